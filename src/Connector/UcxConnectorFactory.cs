@@ -1,0 +1,55 @@
+using System;
+using DradeLin.Common.Consts;
+using DradeLin.Common.Consts.Enums;
+using DradeLin.Common.Log;
+using DradeLin.Common.Resources;
+using DradeLin.Common.Util;
+using DradeLin.Runtime.Cybelor.Model;
+using DradeLin.Runtime.Cybelor.Model.Input;
+using DradeLin.Runtime.Cybelor.Model.Output;
+using DradeLin.Runtime.Cybelor.Plugin;
+
+namespace DradeLin.Runtime.Cybelor.Connector
+{
+    /// <summary>
+    /// ユーザ帳票の連携プラグインのFactoryクラス
+    /// </summary>
+    class UcxConnectorFactory
+    {
+
+        /// <summary>
+        /// ユーザ帳票の処理プラグイン
+        /// </summary>
+        public static void Execute(CommonRuntimeData common)
+        {
+            InputData inputData = common.InputData;
+
+            // ユーザ様式印刷を行うかチェック
+            // ユーザ帳票モード以外は未実行
+
+            Predicate<PrintInfo> match = delegate(PrintInfo r)
+            {
+                return r.PrintDiv != PrintDiv.None && r.RuntimeMode == RuntimeMode.UserReport;
+            };
+
+            if (common.InputData.PrintInfoList.Exists(match))
+            {
+                CreateConnector(common).Execute();
+            }
+            return;
+        }
+
+        /// <summary>
+        /// ユーザ帳票連携プラグインオブジェクト作成
+        /// </summary>
+        /// <returns>プラグインオブジェクト</returns>
+        private static IListPlugin CreateConnector(CommonRuntimeData common)
+        {
+            IListPlugin connectorPlugin;
+            connectorPlugin = (IListPlugin)AssemblyLoader.Load(
+                "DradeLin.Runtime.Reporting.Ucx.dll", "DradeLin.Runtime.Reporting.Ucx.Connector.UcxConnector");
+            connectorPlugin.CommonData = common;
+            return connectorPlugin;
+        }
+    }
+}
