@@ -18,7 +18,7 @@ namespace DradeLin.Runtime.Cybelor.Connector
         /// <param name="common">共有情報</param>
         public static void Execute(CommonRuntimeData common)
         {
-            if (common.InputData.PrintInfoList.Exists(r => r.PrintDiv != PrintDiv.File && r.RuntimeMode == RuntimeMode.ListCreator))
+            if (common.InputData.PrintInfoList.Exists(r => r.PrintDiv != PrintDiv.CSV && r.RuntimeMode == RuntimeMode.BATCH))
             {
                 //帳票生成処理
                 CreateConnector(common).Execute();

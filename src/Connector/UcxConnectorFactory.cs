@@ -29,7 +29,7 @@ namespace DradeLin.Runtime.Cybelor.Connector
 
             Predicate<PrintInfo> match = delegate(PrintInfo r)
             {
-                return r.PrintDiv != PrintDiv.None && r.RuntimeMode == RuntimeMode.UserReport;
+                return r.PrintDiv != PrintDiv.None && r.RuntimeMode == RuntimeMode.UcxCreateCsv;
             };
 
             if (common.InputData.PrintInfoList.Exists(match))

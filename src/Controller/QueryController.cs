@@ -34,7 +34,7 @@ namespace DradeLin.Runtime.Cybelor.Controller
 
             // リスト呼出時の共通処理
             // パラメータの不備をチェックし、デフォルト値をセット
-            Validate(inputData, RuntimeExecuteType.QUERY, true);
+            Validate(inputData, RuntimeExecuteType.PrintQuery, true);
 
             // 件数取得フラグをセット（次のExecute時に使用）
             inputData.SetQueryCount(inputData.QueryIdList[0], true);
@@ -82,7 +82,7 @@ namespace DradeLin.Runtime.Cybelor.Controller
 
             // リスト呼出時の共通処理
             // パラメータの不備をチェックし、デフォルト値をセット
-            Validate(inputData, RuntimeExecuteType.QUERY, true);
+            Validate(inputData, RuntimeExecuteType.PrintQuery, true);
 
             // 件数取得フラグをクリア（先頭要素である検索を対象としているため）
             ClearCountQuery(inputData);
@@ -110,7 +110,7 @@ namespace DradeLin.Runtime.Cybelor.Controller
 
             // リスト呼出時の共通処理
             // パラメータの不備をチェックし、デフォルト値をセット
-            Validate(inputData, RuntimeExecuteType.QUERY, false);
+            Validate(inputData, RuntimeExecuteType.PrintQuery, false);
 
             // 件数取得フラグをクリア
             ClearCountQuery(inputData);
@@ -201,7 +201,7 @@ namespace DradeLin.Runtime.Cybelor.Controller
             // トランザクションを管理しているマネージャーにコミット処理委譲
             if (common.QueryTranscationManager != null)
             {
-                common.QueryTranscationManager.Commit(DbConnectKind.LIST);
+                common.QueryTranscationManager.Commit(DbConnectKind.All);
             }
         }
 
@@ -220,7 +220,7 @@ namespace DradeLin.Runtime.Cybelor.Controller
             // トランザクションを管理しているマネージャーにロールバック処理委譲
             if (common.QueryTranscationManager != null)
             {
-                common.QueryTranscationManager.Rollback(DbConnectKind.LIST);
+                common.QueryTranscationManager.Rollback(DbConnectKind.All);
             }
         }
 

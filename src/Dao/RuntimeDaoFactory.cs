@@ -22,11 +22,11 @@ namespace DradeLin.Runtime.Cybelor.Dao
         public static BaseListOutputDataDao GetListOutputDataDao(ProjectConfig project, DbConnect dbConnect)
         {
             // Only the first project info entry decides the database type.
-            if (project.ProjectInfo[0].Database == Database.ORACLE)
+            if (project.ProjectInfo[0].Database == Database.Oracle)
             {
                 return new ListOutputDataDaoOracle(project.ProjectInfo[0].Database, dbConnect);
             }
-            else if (project.ProjectInfo[0].Database == Database.SYMFOWARE)
+            else if (project.ProjectInfo[0].Database == Database.Symfoware)
             {
                 return new ListOutputDataDaoSymfoware(project.ProjectInfo[0].Database, dbConnect);
             }

@@ -125,7 +125,7 @@ namespace DradeLin.Runtime.Cybelor.DataAccess
 
                 switch (dataSourceType)
                 {
-                    case DataSourceType.DataObject:
+                    case DataSourceType.Database:
                         {
                             String id = "W10055";
                             // Count is set on the exception as well so a caller can read the
@@ -143,7 +143,7 @@ namespace DradeLin.Runtime.Cybelor.DataAccess
                             // {0} = ファイル名/オブジェクトデータ
                             // {1} = 検出された大きい方の値
 
-                            String param1 = (dataSourceType == DataSourceType.CsvData) ? Word.CsvFile : Word.ObjectData;
+                            String param1 = (dataSourceType == DataSourceType.Csv) ? Word.CsvFile : Word.ObjectData;
                             MaxRecordException ex = new MaxRecordException(id, new string[] { param1, count.ToString() });
                             ex.Count = count;
                             throw ex;

@@ -395,10 +395,10 @@ namespace DradeLin.Runtime.Cybelor.DataAccess
         {
             switch (kind)
             {
-                case DbConnectKind.CtlgDb:
+                case DbConnectKind.Repository:
                     this.DbConnect = Manager.GetRepositoryTransaction();
                     break;
-                case DbConnectKind.ApplDb:
+                case DbConnectKind.Data:
                     this.DbConnect = Manager.GetDataTransaction();
                     break;
             }

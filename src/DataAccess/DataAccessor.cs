@@ -240,7 +240,7 @@ namespace DradeLin.Runtime.Cybelor.DataAccess
 			var sortDic = new SortedDictionary<int, string>();
 			foreach (var dataSource in report.DataSource)
 			{
-				if (this.common.InputData.PrintInfoList.Exists(r => r.RuntimeMode == RuntimeMode.Event && r.PrintDiv == PrintDiv.Event))
+				if (this.common.InputData.PrintInfoList.Exists(r => r.RuntimeMode == RuntimeMode.ExcelExpansion && r.PrintDiv == PrintDiv.Event))
 				{
 					var reportEventRow = report.ReportEvent.FirstOrDefault(r => r.DataSourceId == dataSource.DataSourceId);
 					if (reportEventRow != null)
@@ -290,7 +290,7 @@ namespace DradeLin.Runtime.Cybelor.DataAccess
 				if (requiredReport)
 				{
 					DataSourceType type = plugin.DataSourceType;
-					if (type == DataSourceType.Query)
+					if (type == DataSourceType.Database)
 					{
 						// 処理対象帳票を出力するデータがありません。
 						throw new DataNotFoundException("W10051");
@@ -298,7 +298,7 @@ namespace DradeLin.Runtime.Cybelor.DataAccess
 					else
 					{
 						// 処理対象{0}に出力するデータがありません。
-						throw new DataNotFoundException("W10052", new[]{type == DataSourceType.CsvFile ? Word.CsvFile : Word.ObjectData});
+						throw new DataNotFoundException("W10052", new[]{type == DataSourceType.Csv ? Word.CsvFile : Word.ObjectData});
 					}
 				}
 			}
@@ -314,11 +314,11 @@ namespace DradeLin.Runtime.Cybelor.DataAccess
 		private BaseDataAccessorPlugin GetDataAccessor(ReportRepository report, ReportRepository.DataSourceRow dataSource)
 		{
 			BaseDataAccessorPlugin dataAccessorPlugin = null;
-			if (dataSource.DataSourceType == DataSourceType.Query)
+			if (dataSource.DataSourceType == DataSourceType.Database)
 			{
 				dataAccessorPlugin = this.pluginContainer.GetQueryPlugin(dataSource.DataSourceId, dataSource.CacheFlg, this.manager);
 			}
-			else if (dataSource.DataSourceType == DataSourceType.CsvFile)
+			else if (dataSource.DataSourceType == DataSourceType.Csv)
 			{
 				dataAccessorPlugin = new DefaultCsvReaderPlugin();
 			}
@@ -340,7 +340,7 @@ namespace DradeLin.Runtime.Cybelor.DataAccess
 		/// <returns>主データの場合は、true</returns>
 		private bool IsMainData(ReportRepository report, ReportRepository.DataSourceRow dataSource)
 		{
-			if (this.common.InputData.PrintInfoList.Exists(r => r.RuntimeMode == RuntimeMode.Normal || r.PrintDiv == PrintDiv.Reprint || r.RuntimeMode == RuntimeMode.Batch)
+			if (this.common.InputData.PrintInfoList.Exists(r => r.RuntimeMode == RuntimeMode.BATCH || r.PrintDiv == PrintDiv.Reprint)
 			    && dataSource.DefaultFlg)
 			{
 				return true;
@@ -359,9 +359,9 @@ namespace DradeLin.Runtime.Cybelor.DataAccess
 			List<DataInfo> dataInfoList = new List<DataInfo>();
 
 			// 機能名の場合
-			if (this.common.InputData.PrintInfoList.FirstOrDefault(r => r.RuntimeMode == RuntimeMode.Event) != null)
+			if (this.common.InputData.PrintInfoList.FirstOrDefault(r => r.RuntimeMode == RuntimeMode.ExcelExpansion) != null)
 			{
-				var reportEventList = report.ReportEvent.Where(r => r.OccurFactor == EventOccurFactor.EventName && r.DataSourceId == dataSource.DataSourceId);
+				var reportEventList = report.ReportEvent.Where(r => r.OccurFactor == EventOccurFactor.Event && r.DataSourceId == dataSource.DataSourceId);
 				foreach (var reportEvent in reportEventList)
 				{
 					dataInfoList.Add(new DataInfo {Report = report, DataSource = dataSource, ReportEvent = reportEvent});
@@ -413,8 +413,8 @@ namespace DradeLin.Runtime.Cybelor.DataAccess
 				{
 					foreach (ReportRepository report in this.common.RepositoryData.ReportRepositoryList)
 					{
-						maxCount += report.DataSource.Count(r => r.DataSourceType == DataSourceType.Query);
-						if (report.DataSource.Count(r => r.CacheFlg == false && r.DataSourceType == DataSourceType.Query) > 0)
+						maxCount += report.DataSource.Count(r => r.DataSourceType == DataSourceType.Database);
+						if (report.DataSource.Count(r => r.CacheFlg == false && r.DataSourceType == DataSourceType.Database) > 0)
 						{
 							hasCache = true;
 						}

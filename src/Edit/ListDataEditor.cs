@@ -77,7 +77,7 @@ namespace DradeLin.Runtime.Cybelor.Edit
             // any form is in CsvConvert mode. It is skipped when the caller already supplies a
             // finished CSV through LcInputCsvFilePath.
             this.execCsvEdit = this.common.InputData.PrintInfoList.Exists(r =>
-                (r.PrintDiv == PrintDiv.Csv && r.RuntimeMode != RuntimeMode.UcxCreateCsv) || r.RuntimeMode == RuntimeMode.CsvConvert) &&
+                (r.PrintDiv == PrintDiv.CSV && r.RuntimeMode != RuntimeMode.UcxCreateCsv) || r.RuntimeMode == RuntimeMode.BATCH) &&
                 (this.common.InputData.ListCreatorInfo == null || string.IsNullOrEmpty(this.common.InputData.ListCreatorInfo.LcInputCsvFilePath));
             this.execExEdit = this.common.InputData.PrintInfoList.Exists(r =>
                 (r.PrintDiv == PrintDiv.Excel || r.PrintDiv == PrintDiv.Pdf) &&
@@ -122,16 +122,16 @@ namespace DradeLin.Runtime.Cybelor.Edit
                 {
                     // Only Sub and SumItem transfers need a column number, so every other transfer
                     // type is left as it is.
-                    if (trans.TransferType == TransferType.Sub || trans.TransferType == TransferType.SumItem)
+                    if (trans.TransferType == TransferType.Data || trans.TransferType == TransferType.Scala)
                     {
                         //CsvConvertで必要のない場合は省く
-                        if(!this.common.InputData.PrintInfoList.Any(p=>p.RuntimeMode == RuntimeMode.CsvConvert))
+                        if(!this.common.InputData.PrintInfoList.Any(p=>p.RuntimeMode == RuntimeMode.BATCH))
                         {
                             //CSVに必要のない場合は省く
                             if (!this.common.InputData.PrintInfoList.Any(p => p.RuntimeMode == RuntimeMode.UcxCreateCsv))
                             {
                                 //通常モードに必要のない場合かつイベントのないトランスは省く
-                                if(!this.common.InputData.PrintInfoList.Any(p=>p.RuntimeMode == RuntimeMode.Normal) &&
+                                if(!this.common.InputData.PrintInfoList.Any(p=>p.RuntimeMode == RuntimeMode.BATCH) &&
                                    string.IsNullOrEmpty(trans.EventId))
                                     continue;
                             }
@@ -570,12 +570,12 @@ namespace DradeLin.Runtime.Cybelor.Edit
                     common.ResultData.CsvFileUri = uri;
 
                     //PrintInfoにPrintDiv = CSV_FILEのデータがある場合出力結果情報を追加する
-                    if (this.common.InputData.PrintInfoList.Exists(r => r.PrintDiv == PrintDiv.Csv))
+                    if (this.common.InputData.PrintInfoList.Exists(r => r.PrintDiv == PrintDiv.CSV))
                     {
                         OutputData output = new OutputData();
                         // SingleOrDefault throws if more than one form prints to CSV, so at most
                         // one CSV form is expected.
-                        output.PrintInfo = this.common.InputData.PrintInfoList.SingleOrDefault(pi => pi.PrintDiv == PrintDiv.Csv);
+                        output.PrintInfo = this.common.InputData.PrintInfoList.SingleOrDefault(pi => pi.PrintDiv == PrintDiv.CSV);
                         output.ReportFileUri = uri;
                         this.common.ResultData.AddOutputData(output);
                     }
@@ -597,10 +597,10 @@ namespace DradeLin.Runtime.Cybelor.Edit
                 this.common.ResultData.CsvFile = new FileInfo(csvFilePath);
 
                 //PrintInfoにPrintDiv = CSV_FILEのデータがある場合出力結果情報を追加する
-                if (this.common.InputData.PrintInfoList.Exists(r => r.PrintDiv == PrintDiv.Csv))
+                if (this.common.InputData.PrintInfoList.Exists(r => r.PrintDiv == PrintDiv.CSV))
                 {
                     OutputData output = new OutputData();
-                    output.PrintInfo = this.common.InputData.PrintInfoList.SingleOrDefault(pi => pi.PrintDiv == PrintDiv.Csv);
+                    output.PrintInfo = this.common.InputData.PrintInfoList.SingleOrDefault(pi => pi.PrintDiv == PrintDiv.CSV);
                     output.ReportFile = this.common.ResultData.CsvFile;
                     this.common.ResultData.AddOutputData(output);
                 }
@@ -730,8 +730,8 @@ namespace DradeLin.Runtime.Cybelor.Edit
             //printDivIsCsvFileの場合、CsvFileObjectの要素はnullではないので
             //EXCELの処理は実ファイルに出力される
             if (this.common.InputData.PrintInfoList.Exists(
-                r => (r.PrintDiv == PrintDiv.Csv ||
-                r.RuntimeMode == RuntimeMode.CsvConvert || r.RuntimeMode == RuntimeMode.UcxCreateCsv)))
+                r => (r.PrintDiv == PrintDiv.CSV ||
+                r.RuntimeMode == RuntimeMode.BATCH || r.RuntimeMode == RuntimeMode.UcxCreateCsv)))
             {
                 this.CloseCsvFileObject();
             }
@@ -756,7 +756,7 @@ namespace DradeLin.Runtime.Cybelor.Edit
                     var query = this.common.GetQuery(trans.DataSourceId);
                     // A plain SQL query that is not a plugin takes its column number straight from
                     // the query definition. An unknown key fails with E92034.
-                    if(query.Query[0].QueryType == QueryType.SQL && !query.Query[0].PluginFlg)
+                    if(query.Query[0].QueryType == QueryType.Select && !query.Query[0].PluginFlg)
                     {
                         var item = query.QueryItem.FirstOrDefault(r => r.QueryColumnKey == trans.QueryColumnKey);
                         if (item == null)
@@ -772,7 +772,7 @@ namespace DradeLin.Runtime.Cybelor.Edit
                         DataObject dataObject = null;
                         // SumItem reads from its own data source's object. Other transfers read
                         // from the first main data object with the same source.
-                        if (trans.TransferType == TransferType.SumItem)
+                        if (trans.TransferType == TransferType.Scala)
                         {
                             dataObject = common.DataObjectContainer.GetDataObject(trans.DataSourceId);
                         }

@@ -1,8 +1,8 @@
 namespace DradeLin.Runtime.Cybelor.Exceptions
 {
     using System;
-    using GenericList.Common.Consts.Enums;
-    using GenericList.Common.Exceptions;
+    using DradeLin.Common.Consts.Enums;
+    using DradeLin.Common.Exceptions;
 
     /// <summary>
     /// 帳票システム例外クラス。

@@ -1,7 +1,7 @@
-using GenericList.Common.Data;
-using GenericList.Common.DataModel;
-using GenericList.Common.Exceptions;
-using GenericList.Common.Resources;
+using DradeLin.Common.Data;
+using DradeLin.Common.DataModel;
+using DradeLin.Common.Exceptions;
+using DradeLin.Common.Resources;
 using DradeLin.Runtime.Cybelor.Common.Db;
 using DradeLin.Runtime.Cybelor.Model.Output;
 

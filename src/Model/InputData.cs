@@ -464,7 +464,7 @@ namespace DradeLin.Runtime.Cybelor.Model
         /// DB接続を格納します。
         /// </summary>
         public void SetDbConnect(DbConnect dbConnect,
-            DbConnectKind kind = DbConnectKind.Both)
+            DbConnectKind kind = DbConnectKind.All)
         {
             if (kind != DbConnectKind.Data)
             {

@@ -49,7 +49,7 @@ namespace DradeLin.Runtime.Cybelor.Util
         /// </summary>
         /// <param name="logger"></param>
         /// <param name="e"></param>
-        public static void Log(ILogger logger, Exception e)
+        public static void Log(this ILogger logger, Exception e)
         {
             // Database exceptions use DbUtil's detail text in place of Message.
             var message = e is DbException ? DbUtil.GetDetailMessage(e as DbException) : e.Message;
@@ -125,23 +125,23 @@ namespace DradeLin.Runtime.Cybelor.Util
         /// </summary>
         /// <param name="e"></param>
         /// <returns></returns>
-        public static string GetDetailMessage(Exception e)
+        public static string GetDetailMessage(this Exception e)
         {
-            // Returns null for a ReportingSystemException whose RuntimeMode is not LIST, EXCEL or
-            // DPC. Returns an empty string when there is no inner exception.
+            // Returns null for a ReportingSystemException whose RuntimeMode is not BATCH, ExcelExpansion or
+            // UcxCreateCsv. Returns an empty string when there is no inner exception.
             string resultMessage = null;
             if (e is ReportingSystemException && !String.IsNullOrEmpty(((ReportingSystemException)e).DetailErrorMessage))
             {
                 var reportR = (ReportingSystemException)e;
-                if (reportR.RuntimeMode == RuntimeMode.LIST)
+                if (reportR.RuntimeMode == RuntimeMode.BATCH)
                 {
                     resultMessage = String.Format("[{0}:{1}]{2}", Word.ListCreatorError, reportR.ErrorCode, reportR.DetailErrorMessage);
                 }
-                else if (reportR.RuntimeMode == RuntimeMode.EXCEL)
+                else if (reportR.RuntimeMode == RuntimeMode.ExcelExpansion)
                 {
                     resultMessage = String.Format("[{0}]{1}", Word.ExcelError, reportR.DetailErrorMessage);
                 }
-                else if (reportR.RuntimeMode == RuntimeMode.DPC)
+                else if (reportR.RuntimeMode == RuntimeMode.UcxCreateCsv)
                 {
                     resultMessage = String.Format("[{0}]{1}", Word.SvfUcxError, reportR.DetailErrorMessage);
                 }

@@ -81,7 +81,7 @@ namespace DradeLin.Runtime.Cybelor.Common.Db
             try
             {
                 // 帳票リポジトリのデータベースコネクション使用
-                if (DbConnectKind.Resp == dbKind)
+                if (DbConnectKind.Repository == dbKind)
                 {
                     //データソースクエリ用の接続があり、接続先が帳票リポジトリと同じ場合、同じ接続を利用して処理を終了する
                     if (null != DataTransaction && IsSameDbConnect())
@@ -196,7 +196,7 @@ namespace DradeLin.Runtime.Cybelor.Common.Db
                 }
 
                 //データ用DB接続処理
-                if (kind != DbConnectKind.Resp)
+                if (kind != DbConnectKind.Repository)
                 {
                     if (null != DataTransaction && DataTransaction is TransactionManager)
                     {
@@ -232,7 +232,7 @@ namespace DradeLin.Runtime.Cybelor.Common.Db
                 }
 
                 //データ用DB接続処理
-                if (kind != DbConnectKind.Resp)
+                if (kind != DbConnectKind.Repository)
                 {
                     if (null != DataTransaction && DataTransaction is TransactionManager)
                     {
@@ -261,7 +261,7 @@ namespace DradeLin.Runtime.Cybelor.Common.Db
                 {
                     return true;
                 }
-                var data = reportRepo.DataSource.FirstOrDefault(r => r.DataSourceType == DataSourceType.Query);
+                var data = reportRepo.DataSource.FirstOrDefault(r => r.DataSourceType == DataSourceType.Database);
                 if (data != null)
                 {
                     return true;
@@ -437,7 +437,7 @@ namespace DradeLin.Runtime.Cybelor.Common.Db
             }
 
             //データ用DB接続処理
-            if (kind != DbConnectKind.Resp)
+            if (kind != DbConnectKind.Repository)
             {
                 if (null != DataTransaction)
                 {
@@ -450,7 +450,7 @@ namespace DradeLin.Runtime.Cybelor.Common.Db
         {
             // The repository is disposed first. If it is shared with the data side, the second
             // call disposes it again, because the early return only applies inside a single call.
-            Dispose(DbConnectKind.Resp);
+            Dispose(DbConnectKind.Repository);
             Dispose(DbConnectKind.Data);
         }
 

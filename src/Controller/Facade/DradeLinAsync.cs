@@ -73,7 +73,7 @@ namespace DradeLin.Runtime.Cybelor.Controller.Facade
                 try
                 {
                     //非同期実行時のみトランザクション開始
-                    manager.Begin(DbConnectKind.Report);
+                    manager.Begin(DbConnectKind.Data);
 
                     //InputDataとpluginContainerに処理結果を格納する
                     pluginContainer = ListPluginFactoryContainer.GetInstance(this.common);

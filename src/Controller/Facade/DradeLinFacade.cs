@@ -80,16 +80,16 @@ namespace DradeLin.Runtime.Cybelor.Controller.Facade
                 manager = new RuntimeTransactionManager(common, true);
 
                 // トランザクション開始
-                manager.Begin(DbConnectKind.REPOSITORY);
+                manager.Begin(DbConnectKind.Repository);
 
                 // リポジトリデータのローディング
                 BaseRepositoryLoader load = RepositoryLoaderFactory.GetLoader(true);
                 // Loads by the query ID list in RUNNER mode, unlike Generate, which loads by a
                 // single report ID in NORMAL mode.
-                common.RepositoryData = load.Load(common.InputData.QueryIdList, RuntimeExecuteType.RUNNER, manager.GetRepositoryTransaction()); // パフォーマンスの観点で、キャッシュは行わない。開始終了ログは呼び出し先起動時にしている。
+                common.RepositoryData = load.Load(common.InputData.QueryIdList, RuntimeExecuteType.PrintQuery, manager.GetRepositoryTransaction()); // パフォーマンスの観点で、キャッシュは行わない。開始終了ログは呼び出し先起動時にしている。
 
                 // トランザクション開始（データ取得）
-                manager.Begin(DbConnectKind.DATA);
+                manager.Begin(DbConnectKind.Data);
                 // The manager is stored here and, when cache is false, is neither committed nor
                 // disposed below. Its repository and data transactions stay open and are reachable
                 // through common.QueryTranscationManager, so whoever holds that field must end
@@ -101,12 +101,12 @@ namespace DradeLin.Runtime.Cybelor.Controller.Facade
                 // would end transactions that later work still reads through.
                 if (cache)
                 {
-                    manager.Commit(DbConnectKind.ALL);
+                    manager.Commit(DbConnectKind.All);
                 }
             }
             catch (Exception)
             {
-                manager.Rollback(DbConnectKind.ALL);
+                manager.Rollback(DbConnectKind.All);
                 throw;
             }
             finally
@@ -168,11 +168,11 @@ namespace DradeLin.Runtime.Cybelor.Controller.Facade
             {
 
                 // トランザクション開始
-                manager.Begin(DbConnectKind.REPOSITORY);
+                manager.Begin(DbConnectKind.Repository);
 
                 // リポジトリデータのローディング
                 BaseRepositoryLoader repositoryLoader = RepositoryLoaderFactory.GetLoader(true);
-                common.RepositoryData = repositoryLoader.Load(common.InputData.ReportId, RuntimeExecuteType.NORMAL, manager.GetRepositoryTransaction()); // パフォーマンスの観点で、キャッシュは行わない。開始終了ログは呼び出し先起動時にしている。
+                common.RepositoryData = repositoryLoader.Load(common.InputData.ReportId, RuntimeExecuteType.PrintReport, manager.GetRepositoryTransaction()); // パフォーマンスの観点で、キャッシュは行わない。開始終了ログは呼び出し先起動時にしている。
 
                 // Runs before the sync/async split so print-setting errors are thrown on the
                 // caller's thread, before any history row is inserted.
@@ -197,18 +197,18 @@ namespace DradeLin.Runtime.Cybelor.Controller.Facade
                             // Commits at once so the inserted history row is persisted before data
                             // generation starts, then reopens the repository transaction for the
                             // rest of the run.
-                            manager.Commit(DbConnectKind.REPOSITORY);
-                            manager.Begin(DbConnectKind.REPOSITORY);
+                            manager.Commit(DbConnectKind.Repository);
+                            manager.Begin(DbConnectKind.Repository);
                         }
                     }
 
                     // トランザクション開始（データ取得）
-                    manager.Begin(DbConnectKind.DATA);
+                    manager.Begin(DbConnectKind.Data);
                     this.GenerateSync(manager, container);
 
                     // Repository and data transactions are committed together, only after
                     // generation, connectors, plugins and history registration have all succeeded.
-                    manager.Commit(DbConnectKind.ALL);
+                    manager.Commit(DbConnectKind.All);
                 }
                 else
                 {
@@ -255,7 +255,7 @@ namespace DradeLin.Runtime.Cybelor.Controller.Facade
             // until after the plugin, which still gets the live transaction.
             if (isDbException)
             {
-                manager.Rollback(DbConnectKind.ALL);
+                manager.Rollback(DbConnectKind.All);
             }
             common.ResultData.Exception = e;
 
@@ -274,7 +274,7 @@ namespace DradeLin.Runtime.Cybelor.Controller.Facade
 
             if (!isDbException)
             {
-                manager.Rollback(DbConnectKind.ALL);
+                manager.Rollback(DbConnectKind.All);
             }
         }
 
@@ -373,7 +373,7 @@ namespace DradeLin.Runtime.Cybelor.Controller.Facade
             RegistListOutputData(repositoryConnect, null, true, true);
             if (repositoryConnect != null)
             {
-                manager.Commit(DbConnectKind.REPOSITORY);
+                manager.Commit(DbConnectKind.Repository);
             }
 
             //--------------------------------------------------
@@ -437,14 +437,14 @@ namespace DradeLin.Runtime.Cybelor.Controller.Facade
                         // in a fresh session that commits or rolls back independently of the
                         // caller.
                         manager.UseRepositoryDb = true;
-                        manager.Begin(DbConnectKind.REPOSITORY);
+                        manager.Begin(DbConnectKind.Repository);
                         BaseListOutputDataDao dao = RuntimeDaoFactory.GetListOutputDataDao(ProjectConfigManager.GetProjectConfig(), manager.GetRepositoryTransaction());
                         dao.InsertUpdate(common.InputData, resultData, insert);
-                        manager.Commit(DbConnectKind.ALL);
+                        manager.Commit(DbConnectKind.All);
                     }
                     catch (Exception)
                     {
-                        manager.Rollback(DbConnectKind.ALL);
+                        manager.Rollback(DbConnectKind.All);
                         throw;
                     }
                 }
@@ -580,13 +580,13 @@ namespace DradeLin.Runtime.Cybelor.Controller.Facade
             {
                 // An input directory setting takes precedence. If it is given but not BLOB, the
                 // result is false even when the server default is BLOB.
-                if (common.InputData.AzReportOutuptDir == null && ServerLibAzureConfig.Common.ReportOutputDir.DirectoryType == AzureDirectoryType.BLOB)
+                if (common.InputData.AzReportOutuptDir == null && ServerLibAzureConfig.Common.ReportOutputDir.DirectoryType == AzureDirectoryType.Blob)
                 {
                     blobKey = ServerLibAzureConfig.Common.ReportOutputDir.BlobConnectionKey;
                     container = ServerLibAzureConfig.Common.ReportOutputDir.BlobContainer;
                     result = true;
                 }
-                else if (common.InputData.AzReportOutuptDir != null && common.InputData.AzReportOutuptDir.AzureDirectoryType == AzureDirectoryType.BLOB)
+                else if (common.InputData.AzReportOutuptDir != null && common.InputData.AzReportOutuptDir.AzureDirectoryType == AzureDirectoryType.Blob)
                 {
                     blobKey = common.InputData.AzReportOutuptDir.BlobConnectionKey;
                     container = common.InputData.AzReportOutuptDir.BlobContainer;
@@ -616,7 +616,7 @@ namespace DradeLin.Runtime.Cybelor.Controller.Facade
                 {
                     // DEFAULT resolves to BATCH for any non-OWF output. OWF picks whichever of
                     // ListBatch or AXEL is enabled and fails when both are enabled.
-                    if (printInfo.RuntimeMode == RuntimeMode.DEFAULT)
+                    if (printInfo.RuntimeMode == RuntimeMode.None)
                     {
                         if (printInfo.PrintDiv != PrintDiv.OWF)
                         {
@@ -752,7 +752,7 @@ namespace DradeLin.Runtime.Cybelor.Controller.Facade
             {
                 // Printer IDs can only be resolved from a database repository, so file-managed
                 // repositories reject them.
-                if (ProjectConfigManager.GetProjectConfig().ProjectInfo[0].RepositoryManageType == RepositoryManageType.FILE)
+                if (ProjectConfigManager.GetProjectConfig().ProjectInfo[0].RepositoryManageType == RepositoryManageType.File)
                 {
                     // リポジトリ管理がファイルで、DBからプリンタ情報を解決しようとしているなら例外発生
                     throw new ListSystemException("E92035");

@@ -50,7 +50,7 @@ namespace DradeLin.Runtime.Cybelor.DataAccess.Csv
                 // null, which the empty-path check below turns into E92070.
                 switch (azureInfo.AzureDirectoryType)
                 {
-                    case AzureDirectoryType.LOCAL:
+                    case AzureDirectoryType.LOCAL_STORAGE:
                         // リストインスタンスが動作するサーバ上のパスへ、ローカルストレージのパスを組み合わせる
                         var localDirPath = PathUtilWrapper.GetLocalStorageDirPath(azureInfo.LocalStorageId, azureInfo.RelativePath);
                         // The file is read in place from local storage, so copyedToLocalFlg stays
@@ -58,7 +58,7 @@ namespace DradeLin.Runtime.Cybelor.DataAccess.Csv
                         pathInput = Path.Combine(localDirPath, azureInfo.FileName);
                         break;
 
-                    case AzureDirectoryType.CONATINER:
+                    case AzureDirectoryType.Blob:
                         // Azure Blobコンテナからダウンロード
                         var tempDirPath = PathUtilWrapper.GetTemporaryDir();
                         // A new GUID name keeps concurrent downloads of the same blob from
@@ -124,7 +124,7 @@ namespace DradeLin.Runtime.Cybelor.DataAccess.Csv
                 ReadCsv(table, csvDef, pathInput);
 
                 logger.Info(string.Format("{0}:{1} {2}{3}", Word.GetCount, dataSourceId, table.Rows.Count, Word.Count));
-                DataObject dto = CreateDataObject(dataSourceId, table, DataSourceType.CACHE);
+                DataObject dto = CreateDataObject(dataSourceId, table, DataSourceType.Cache);
 
                 // Azure Blobからリストインスタンスのローカルへコピーしたファイルパスを保持する場合
                 if (copyedToLocalFlg)
@@ -226,7 +226,7 @@ namespace DradeLin.Runtime.Cybelor.DataAccess.Csv
                     DataRow row = table.NewRow();
                     for (int i = 0; i < csvDef.CsvItem.Count; i++)
                     {
-                        if (csvDef.CsvItem[i].DataType == DataType.NUMBER || csvDef.CsvItem[i].DataType == DataType.INT)
+                        if (csvDef.CsvItem[i].DataType == DataType.Number || csvDef.CsvItem[i].DataType == DataType.Int)
                         {
                             // An empty numeric field becomes DBNull rather than zero, so a blank
                             // and a literal 0 stay distinguishable.
@@ -234,7 +234,7 @@ namespace DradeLin.Runtime.Cybelor.DataAccess.Csv
                             {
                                 row[i] = DBNull.Value;
                             }
-                            else if (csvDef.CsvItem[i].DataType == DataType.NUMBER)
+                            else if (csvDef.CsvItem[i].DataType == DataType.Number)
                             {
                                 decimal tmpValNumber;
                                 // decimal.TryParse uses the current culture, so for example
@@ -245,7 +245,7 @@ namespace DradeLin.Runtime.Cybelor.DataAccess.Csv
                                 }
                                 row[i] = tmpValNumber;
                             }
-                            else if (csvDef.CsvItem[i].DataType == DataType.INT)
+                            else if (csvDef.CsvItem[i].DataType == DataType.Int)
                             {
                                 int tmpValInt;
                                 // Values outside the int range, such as 3000000000, fail TryParse
@@ -286,15 +286,15 @@ namespace DradeLin.Runtime.Cybelor.DataAccess.Csv
                 // assignments in ReadCsv.
                 switch (itemRow.DataType)
                 {
-                    case DataType.NUMBER:
+                    case DataType.Number:
                         table.Columns.Add(itemRow.ItemId, typeof(decimal));
                         break;
-                    case DataType.INT:
+                    case DataType.Int:
                         table.Columns.Add(itemRow.ItemId, typeof(int));
                         break;
-                    case DataType.STR:
-                    case DataType.DATE:
-                    case DataType.DATETIME:
+                    case DataType.Varchar:
+                    case DataType.Date:
+                    case DataType.DateTime:
                         // Dates are kept as strings, so sorting and comparing them follows text
                         // order, not time order.
                         table.Columns.Add(itemRow.ItemId, typeof(string));

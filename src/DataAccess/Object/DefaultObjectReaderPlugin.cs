@@ -107,7 +107,7 @@ namespace DradeLin.Runtime.Cybelor.DataAccess.Object
         /// <param name="record">追加行の内容</param>
         /// <param name="objectDef">オブジェクト定義共通データセット</param>
         /// <exception cref="ListSystemException">登録に失敗した場合。</exception>
-        private void AddRows(DataTable table, object[] record, Common.DataModel.CommonObject objectDef)
+        private void AddRows(DataTable table, object[] record, DradeLin.Common.DataModel.CommonObject objectDef)
         {
             var newRow = table.NewRow();
             for (int i = 0; i < objectDef.ObjectItem.Count; i++)

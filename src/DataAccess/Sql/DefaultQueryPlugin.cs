@@ -31,7 +31,7 @@ namespace DradeLin.Runtime.Cybelor.DataAccess.Sql
             // カウントクエリとして実行するかどうか
             var countQuery = this.QueryInfo != null && this.QueryInfo.CountQuery == true;
 
-            if (QueryType == QueryType.Query)
+            if (QueryType == QueryType.Select)
             {
                 // SQLの実行
                 if (this.DataSource != null && this.DataSource.MaxRecordCheckFlg && !countQuery)
@@ -102,7 +102,7 @@ namespace DradeLin.Runtime.Cybelor.DataAccess.Sql
             BaseQueryGenerator queryGenerator = GetQueryGenerator();
             // The query is always generated as a plain query; count mode is read from input data
             // set by the caller.
-            var query = queryGenerator.GenerateQuery(Common.Consts.Enums.QueryType.Query);
+            var query = queryGenerator.GenerateQuery(DradeLin.Common.Consts.Enums.QueryType.Select);
             this.SetParameterizedQuery(query);
 
             // パラメータ値の設定を行う。
@@ -136,7 +136,7 @@ namespace DradeLin.Runtime.Cybelor.DataAccess.Sql
 
             // Only PostgreSQL and Oracle return result sets through a ref cursor, so a cursor name
             // is set just for them.
-            if (this.GetDatabaseKind() == Database.PostgreSql ||
+            if (this.GetDatabaseKind() == Database.PostgreSQL ||
                 this.GetDatabaseKind() == Database.Oracle)
             {
                 // リターン用のカーソル 文字列設定

@@ -11,7 +11,7 @@ using DradeLin.Runtime.Cybelor.Model.Output;
 using DradeLin.Common.Configuration.Server;
 using DradeLin.Runtime.Cybelor.Util;
 using DradeLin.Common.Culture;
-using DradeLin.Common.DataModel.ReportRepository;
+using static DradeLin.Common.DataModel.ReportRepository;
 
 
 namespace DradeLin.Runtime.Cybelor.Edit.Csv
@@ -58,15 +58,15 @@ namespace DradeLin.Runtime.Cybelor.Edit.Csv
             {
                 switch (row.TransferType)
                 {
-                    case TransferType.QueryResult:
+                    case TransferType.Data:
                         list.Add(dataObject.GetCurrentData(row.QueryColumnNo - 1));
                         break;
 
-                    case TransferType.Counter:
+                    case TransferType.RowNumber:
                         list.Add(GetRowNum());
                         break;
 
-                    case TransferType.StaticValue:
+                    case TransferType.Value:
                         list.Add(GetFixedValue(row));
                         break;
 
@@ -74,7 +74,7 @@ namespace DradeLin.Runtime.Cybelor.Edit.Csv
                         list.Add(GetParameter(row.ParameterId));
                         break;
 
-                    case TransferType.GlobalData:
+                    case TransferType.Scala:
                         list.Add(GetScalaData(row.DataSourceId, row.QueryColumnNo - 1));
                         break;
 
@@ -145,7 +145,7 @@ namespace DradeLin.Runtime.Cybelor.Edit.Csv
         protected List<DataTransferRow> GetDataTransferList()
         {
             var rows = from r in this.ReportRepository.DataTransfer
-                       where string.IsNullOrEmpty(r.EventId) && r.TransferType != TransferType.Noset
+                       where string.IsNullOrEmpty(r.EventId) && r.TransferType != TransferType.None
                        select r;
             if (rows.Count() == 0)
             {

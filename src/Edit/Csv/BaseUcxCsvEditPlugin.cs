@@ -191,21 +191,21 @@ namespace DradeLin.Runtime.Cybelor.Edit.Csv
             {
                 switch (row.TransferType)
                 {
-                    case TransferType.QueryColumn:
+                    case TransferType.Data:
                         // QueryColumnNo is 1-based while GetCurrentData takes a 0-based index, so
                         // column 1 reads index 0.
                         list.Add(dataObject.GetCurrentData(row.QueryColumnNo - 1));
                         break;
-                    case TransferType.RowCounter:
+                    case TransferType.RowNumber:
                         list.Add(GetRowNum());
                         break;
-                    case TransferType.FixedValue:
+                    case TransferType.Value:
                         list.Add(GetFixedValue(row));
                         break;
                     case TransferType.Parameter:
                         list.Add(GetParameter(row.ParameterId));
                         break;
-                    case TransferType.ScalarData:
+                    case TransferType.Scala:
                         list.Add(GetScalaData(row.DataSourceId, (row.QueryColumnNo - 1)));
                         break;
                     // Unhandled transfer types add no value, so the row gets fewer cells than the
@@ -368,7 +368,7 @@ namespace DradeLin.Runtime.Cybelor.Edit.Csv
             // Only the first List-mode entry that is not a tray selection is used; with none, no
             // printer commands are queued.
             PrintInfo printInfo = CommonData.InputData.PrintInfoList.FirstOrDefault(
-                r =>r.RuntimeMode == RuntimeMode.List && r.PrintDiv != PrintDiv.TrayName);
+                r =>r.RuntimeMode == RuntimeMode.UcxCreateCsv && r.PrintDiv != PrintDiv.TrayName);
             if (printInfo != null)
             {
                 string printerPort = GetPrinterName(printInfo);

@@ -1061,7 +1061,7 @@ namespace DradeLin.Runtime.Cybelor.Edit.Ex {
                     }
                     catch (Exception ex) {
                         var rex = new ReportingSystemException(ex, "E50215", Word.ConvertFormatString, transRow.ConvertFormatString);
-                        rex.RuntimeMode = RuntimeMode.DataEdit;
+                        rex.RuntimeMode = RuntimeMode.ExcelExpansion;
                         throw rex;
                     }
                     break;
@@ -1074,7 +1074,7 @@ namespace DradeLin.Runtime.Cybelor.Edit.Ex {
                     }
                     catch (Exception ex) {
                         var rex = new ReportingSystemException(ex, "E50215", Word.FormulaString, transRow.ConvertFormatString);
-                        rex.RuntimeMode = RuntimeMode.DataEdit;
+                        rex.RuntimeMode = RuntimeMode.ExcelExpansion;
                         throw rex;
                     }
                     break;
@@ -1151,7 +1151,7 @@ namespace DradeLin.Runtime.Cybelor.Edit.Ex {
 
                 if (@params.Length < 3) {
                     var rex = new ReportingSystemException("E50211", Word.ConvertFormatString, formatStr_tmpl);
-                    rex.RuntimeMode = RuntimeMode.DataEdit;
+                    rex.RuntimeMode = RuntimeMode.ExcelExpansion;
                     throw rex;
                 }
 

@@ -1,5 +1,5 @@
-using GenericList.Common.Consts.Enums;
-using GenericList.Common.DataModel.ReportRepository;
+using DradeLin.Common.Consts.Enums;
+using static DradeLin.Common.DataModel.ReportRepository;
 
 
 namespace DradeLin.Runtime.Cybelor.Edit.Ex
@@ -79,7 +79,7 @@ namespace DradeLin.Runtime.Cybelor.Edit.Ex
                 return true;
             }
 
-            if (evtRow.OccurUnit == EventOccurUnit.SECTION)
+            if (evtRow.OccurUnit == EventOccurUnit.PageStart)
             {
                 // Section-level events neither count nor reset the counter.
                 return false;
@@ -96,7 +96,7 @@ namespace DradeLin.Runtime.Cybelor.Edit.Ex
             }
 
             if (FrequencyEventId == evtRow.EventId
-                && evtRow.OccurUnit == EventOccurUnit.REPEAT)
+                && evtRow.OccurUnit == EventOccurUnit.Record)
             {
                 // Repeat events of the same event ID are ignored without resetting the counter.
                 return false;

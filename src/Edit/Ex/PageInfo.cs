@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
-using GenericList.Common.Util;
+using DradeLin.Common.Util;
 
 
 namespace DradeLin.Runtime.Cybelor.Edit.Ex

@@ -5,7 +5,7 @@ namespace DradeLin.Runtime.Cybelor.Edit.Ex
 {
 	public class ProcessFormatInfo
 	{
-		public Common.DataModel.ReportRepository.DataTransferRow TransferRow { get; set; }
+		public DradeLin.Common.DataModel.ReportRepository.DataTransferRow TransferRow { get; set; }
 		public string FormatStringTmpl { get; set; }
 
 		List<Item> itemList;
@@ -47,7 +47,7 @@ namespace DradeLin.Runtime.Cybelor.Edit.Ex
 			Item newItem = new Item
 			{
 				IsTimeStamp = false,
-				TransferType = Common.Consts.Enums.TransferType.Parameter,
+				TransferType = DradeLin.Common.Consts.Enums.TransferType.Parameter,
 				ParameterId = parameterId,
 				DefaultValue = defaultVal
 			};
@@ -60,7 +60,7 @@ namespace DradeLin.Runtime.Cybelor.Edit.Ex
 			Item newItem = new Item
 			{
 				IsTimeStamp = false,
-				TransferType = Common.Consts.Enums.TransferType.Data,
+				TransferType = DradeLin.Common.Consts.Enums.TransferType.Data,
 				ItemId = itemId,
 				DefaultValue = defaultVal
 			};
@@ -76,7 +76,7 @@ namespace DradeLin.Runtime.Cybelor.Edit.Ex
 			Item newItem = new Item
 			{
 				IsTimeStamp = false,
-				TransferType = Common.Consts.Enums.TransferType.DataSource_Data,
+				TransferType = DradeLin.Common.Consts.Enums.TransferType.Scala,
 				DataSourceId = datasourceId,
 				ItemId = itemId,
 				DefaultValue = defaultVal
@@ -106,7 +106,7 @@ namespace DradeLin.Runtime.Cybelor.Edit.Ex
 
 			public string TimestampFormat { get; set; }
 
-			public Common.Consts.Enums.TransferType TransferType { get; set; }
+			public DradeLin.Common.Consts.Enums.TransferType TransferType { get; set; }
 
 			public string DataSourceId { get; set; }
 

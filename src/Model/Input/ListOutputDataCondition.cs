@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using GL = GenericList.Common.Consts.Enums;
+using GL = DradeLin.Common.Consts.Enums;
 
 namespace DradeLin.Runtime.Cybelor.Model.Input
 {

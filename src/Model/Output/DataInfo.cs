@@ -1,4 +1,4 @@
-using GL = GenericList.Common.DataModel;
+using GL = DradeLin.Common.DataModel;
 namespace DradeLin.Runtime.Cybelor.Model.Output
 {
 

@@ -609,7 +609,7 @@ namespace DradeLin.Runtime.Cybelor.Model.Output
                 // An empty CSV field always becomes null, whatever the column type.
                 return null;
             }
-            if (col.DataType == DataType.Number || col.DataType == DataType.Integer)
+            if (col.DataType == DataType.Number || col.DataType == DataType.Int)
             {
                 if (string.IsNullOrEmpty(csvData))
                 {
@@ -631,7 +631,7 @@ namespace DradeLin.Runtime.Cybelor.Model.Output
                     }
                     return decVal;
                 }
-                if (col.DataType == DataType.Integer)
+                if (col.DataType == DataType.Int)
                 {
                     int intVal;
                     // Values outside the Int32 range, or values with a fractional part, fail here

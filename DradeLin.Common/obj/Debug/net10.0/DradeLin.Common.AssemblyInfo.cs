@@ -13,7 +13,7 @@ using System.Reflection;
 [assembly: System.Reflection.AssemblyCompanyAttribute("DradeLin.Common")]
 [assembly: System.Reflection.AssemblyConfigurationAttribute("Debug")]
 [assembly: System.Reflection.AssemblyFileVersionAttribute("1.0.0.0")]
-[assembly: System.Reflection.AssemblyInformationalVersionAttribute("1.0.0+c334a4579d5e40ee69883565bb6d17ecdafb698b")]
+[assembly: System.Reflection.AssemblyInformationalVersionAttribute("1.0.0+3ea822623055bee4ea1a107639c44266650d05c5")]
 [assembly: System.Reflection.AssemblyProductAttribute("DradeLin.Common")]
 [assembly: System.Reflection.AssemblyTitleAttribute("DradeLin.Common")]
 [assembly: System.Reflection.AssemblyVersionAttribute("1.0.0.0")]

@@ -1,6 +1,6 @@
 namespace DradeLin.Runtime.Cybelor.Edit.Ex.ReportBuilder
 {
-    using GenericList.Common.Consts.Enums;
+    using DradeLin.Common.Consts.Enums;
 
     /// <summary>
     /// 帳票作成コンテキスト

@@ -536,7 +536,7 @@ namespace DradeLin.Runtime.Cybelor.UserReport.Create.Ex
         private RepositoryMapItem CreateRepositoryMap(RepositoryData repoData)
         {
             string id = repoData.ReportRepositoryList[0].Basical[0].ReportId;
-            RepositoryMapItem repoMap = new RepositoryMapItem(id, RuntimeExecuteType.Report);
+            RepositoryMapItem repoMap = new RepositoryMapItem(id, RuntimeExecuteType.PrintReport);
 
             // A key list of the parameter repository which exists already
             List<string> existsKeyList = new List<string>();

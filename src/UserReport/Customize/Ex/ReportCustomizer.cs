@@ -206,7 +206,7 @@ namespace DradeLin.Runtime.Cybelor.UserReport.Customize.Ex
             BaseRepositoryLoader loader = RepositoryLoaderFactory.GetLoader(true);
             DbConnect db;
 
-            if (this.manageType == RepositoryManageType.DB)
+            if (this.manageType == RepositoryManageType.Db)
             {
                 // デフォルトのDB接続情報を取得
                 db = DbUtil.GetDbConnect(ProjectConfigManager.GetDefaultDbConnectionInfo().DbConnectId);
@@ -217,13 +217,13 @@ namespace DradeLin.Runtime.Cybelor.UserReport.Customize.Ex
                     conn.Begin();
 
                     // 帳票定義データクラスを取得し返却
-                    return loader.Load(reportId, RuntimeExecuteType.EX, db);
+                    return loader.Load(reportId, RuntimeExecuteType.PrintReport, db);
                 }
             }
             else
             {
                 // 帳票定義データクラスを取得し返却
-                return loader.Load(reportId, RuntimeExecuteType.EX, null);
+                return loader.Load(reportId, RuntimeExecuteType.PrintReport, null);
             }
         }
 

@@ -1,4 +1,4 @@
-using GenericList.Common.Consts.Enums;
+using DradeLin.Common.Consts.Enums;
 using DradeLin.Runtime.Cybelor.DataAccess.Sql.Generator.Lib.Operator;
 
 namespace DradeLin.Runtime.Cybelor.DataAccess.Sql.Generator.Lib

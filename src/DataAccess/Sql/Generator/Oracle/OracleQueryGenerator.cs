@@ -143,7 +143,7 @@ namespace DradeLin.Runtime.Cybelor.DataAccess.Sql.Generator.Oracle
             }
             // 取得条件
             sb.Append(") IN (");
-            sb.Append(updateConditionQueryGenerator.GenerateQuery(QueryType.NormalQuery));
+            sb.Append(updateConditionQueryGenerator.GenerateQuery(QueryType.UpdateData));
             sb.Append(" )");
 
             // 取得条件で使用したクエリパラメータをバインド用に格納

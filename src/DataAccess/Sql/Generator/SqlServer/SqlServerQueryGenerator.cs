@@ -164,7 +164,7 @@ namespace DradeLin.Runtime.Cybelor.DataAccess.Sql.Generator.SqlServer
 		{
 			StringBuilder lockStr = new StringBuilder();
 			if ((this.queryInfo.LockKind != null && this.queryInfo.LockKind == QueryLockKind.Descendant)
-			    || (this.queryInfo.LockKind != null && this.queryInfo.LockKind == QueryLockKind.Enabled && queryTable.LockFlg))
+			    || (this.queryInfo.LockKind != null && this.queryInfo.LockKind == QueryLockKind.SelectiveTable && queryTable.LockFlg))
 			{
 				lockStr.Append(" WITH(ROWLOCK, UPDLOCK");
 				int lockTimeout = ServerLibConfig.Database.LockTimeout;

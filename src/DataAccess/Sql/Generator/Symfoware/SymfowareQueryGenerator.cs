@@ -55,7 +55,7 @@ namespace DradeLin.Runtime.Cybelor.DataAccess.Sql.Generator.Symfoware
             StringBuilder lockStr = new StringBuilder();
             // FOR UPDATEを使用する。
             lockStr.Append(" FOR UPDATE ");
-            if (this.queryInfo.LockKind == QueryLockKind.Critical)
+            if (this.queryInfo.LockKind == QueryLockKind.SelectiveTable)
             {
                 lockStr.Append("OF ");
                 bool isExist = false;

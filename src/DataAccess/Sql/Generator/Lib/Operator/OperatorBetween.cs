@@ -69,7 +69,7 @@ namespace DradeLin.Runtime.Cybelor.DataAccess.Sql.Generator.Lib.Operator
 
             // Oracle gets a letter suffix while other databases get "#", so with bind char ":" and
             // id P1 Oracle yields ":P1btA AND :P1btB".
-            string hash = database == Database.ORACLE ? "bt" : "#";
+            string hash = database == Database.Oracle ? "bt" : "#";
             // ADODB takes positional "?" markers, so two are written for the lower and upper
             // bound.
             string phrase = lang == Lang.ADODB ? "? AND ?"

@@ -1,4 +1,4 @@
-using GL = GenericList.Common.Consts.Enums;
+using GL = DradeLin.Common.Consts.Enums;
 namespace DradeLin.Runtime.Cybelor.DataAccess.Sql.Generator.Lib.Operator
 {
 

@@ -55,7 +55,7 @@ namespace DradeLin.Runtime.Cybelor.DataAccess.Sql.Generator.Lib.Operator
     {
 			// For C# the % is appended in SQL through combineStr after the "?" marker; otherwise
 			// only the bound name is written, so the bound value must carry its own %.
-			rightBuf.Append((lang == Lang.Csharp) ? "?" + combineStr + "'%'" : bindChar + parameterId);
+			rightBuf.Append((lang == Lang.CS) ? "?" + combineStr + "'%'" : bindChar + parameterId);
     }
 
     /// <summary>

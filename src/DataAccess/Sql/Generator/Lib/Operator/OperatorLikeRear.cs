@@ -2,7 +2,7 @@ namespace DradeLin.Runtime.Cybelor.DataAccess.Sql.Generator.Lib.Operator
 {
 
     using System.Text;
-    using GL = GenericList.Common.Consts.Enums;
+    using GL = DradeLin.Common.Consts.Enums;
 
 
     /// <summary>

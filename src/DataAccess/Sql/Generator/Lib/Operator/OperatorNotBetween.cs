@@ -1,6 +1,6 @@
 using System.Text;
-using GenericList.Common.Consts.Enums;
-using GenericList.Common.Exceptions;
+using DradeLin.Common.Consts.Enums;
+using DradeLin.Common.Exceptions;
 
 
 namespace DradeLin.Runtime.Cybelor.DataAccess.Sql.Generator.Lib.Operator
@@ -52,10 +52,10 @@ namespace DradeLin.Runtime.Cybelor.DataAccess.Sql.Generator.Lib.Operator
         public override void CreatePhraseByParameter(StringBuilder rightBuf, string parameterId, System.Collections.Generic.List<object> list)
 		{
             // The suffix used in the two bind names differs for Oracle.
-            string c = (database == Database.ORACLE) ? "bt" : "#";
+            string c = (database == Database.Oracle) ? "bt" : "#";
             // .NET uses two positional placeholders; other languages get two named binds built
             // from the parameter ID with suffixes A and B, one for each bound.
-            string text = (lang == Lang.DOTNET)
+            string text = (lang == Lang.CS)
                 ? "? AND ?"
                 : string.Format("{0}{1}{4}A AND {2}{3}{4}B", this.bindChar, parameterId, this.bindChar, parameterId, c);
 

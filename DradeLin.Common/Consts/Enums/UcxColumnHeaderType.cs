@@ -1,0 +1,15 @@
+namespace DradeLin.Common.Consts.Enums
+{
+    /// <summary>
+    /// Column header row of the UCX CSV.
+    /// </summary>
+    public enum UcxColumnHeaderType
+    {
+        /// <summary>No header row.</summary>
+        None = 0,
+        /// <summary>Item IDs.</summary>
+        ItemId = 1,
+        /// <summary>Item names.</summary>
+        ItemName = 2
+    }
+}
