@@ -3,7 +3,6 @@ using DradeLin.Common.Exceptions;
 using DradeLin.Common.Resources;
 using DradeLin.Common.Util;
 using DradeLin.Common.Consts;
-using DradeLin.Common.Configuration.Client;
 using DradeLin.Runtime.Cybelor.Common;
 
 namespace DradeLin.Runtime.Cybelor.Edit

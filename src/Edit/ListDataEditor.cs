@@ -18,7 +18,6 @@ using DradeLin.Runtime.Cybelor.Edit.Ex;
 using DradeLin.Runtime.Cybelor.Model;
 using DradeLin.Runtime.Cybelor.Model.Input;
 using DradeLin.Runtime.Cybelor.Model.Output;
-using DradeLin.Runtime.Cybelor.Model.Param;
 using DradeLin.Runtime.Cybelor.Plugin;
 
 namespace DradeLin.Runtime.Cybelor.Edit

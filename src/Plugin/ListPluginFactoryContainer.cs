@@ -9,8 +9,6 @@ using DradeLin.Common.Log;
 using DradeLin.Common.Resources;
 using DradeLin.Common.Util;
 using DradeLin.Common.Configuration;
-using DradeLin.Common.Configuration.Admin;
-using DradeLin.Common.Configuration.Vb;
 using DradeLin.Common.Db;
 using DradeLin.Runtime.Cybelor.DataAccess;
 using DradeLin.Runtime.Cybelor.DataAccess.Sql;

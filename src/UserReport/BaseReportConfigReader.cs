@@ -2,9 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data.Common;
 using DradeLin.Common.Consts;
-using DradeLin.Common.Database;
 using DradeLin.Common.Data;
-using DradeLin.Common.Ids;
 using DradeLin.Common.Log;
 using DradeLin.Common.Resources;
 

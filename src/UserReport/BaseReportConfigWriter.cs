@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Data.Common;
 using DradeLin.Common.Data;
-using DradeLin.Common.Ids;
 using DradeLin.Common.Resources;
 
 namespace DradeLin.Runtime.Cybelor.UserReport

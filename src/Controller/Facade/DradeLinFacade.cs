@@ -27,10 +27,6 @@ using DradeLin.Common.Configuration.Server.Azure;
 using System.Linq;
 using System.IO;
 using DradeLin.Common.Resources;
-using DradeLin.Common.Dao.DBCommand.PStore;
-using DradeLin.Runtime.Cybelor.Dao.DbCommand.PStore;
-using DradeLin.Runtime.Cybelor.Dao.DBCommand;
-using DradeLin.Common.Exceptions.DbAccess;
 using System.Data.Common;
 
 namespace DradeLin.Runtime.Cybelor.Controller.Facade

@@ -2,8 +2,6 @@ using DradeLin.Common.Util;
 using DradeLin.Common.Exceptions;
 using DradeLin.Runtime.Cybelor.Model.Output;
 using DradeLin.Runtime.Cybelor.DataAccess.Sql.Generator;
-using DradeLin.Runtime.Cybelor.CommonData;
-using DradeLin.Runtime.Cybelor.ExecutionEnvironment;
 using DradeLin.Common.Resources;
 using DradeLin.Common.Log;
 

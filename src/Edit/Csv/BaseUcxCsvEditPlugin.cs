@@ -2,7 +2,6 @@ using DradeLin.Common.Configuration.Server;
 using DradeLin.Common.Consts.Enums;
 using DradeLin.Common.Exceptions;
 using DradeLin.Common.Util;
-using DradeLin.Runtime.Cybelor.Edit.Util;
 using DradeLin.Runtime.Cybelor.Model.Input;
 using DradeLin.Runtime.Cybelor.Model.Output;
 using System;

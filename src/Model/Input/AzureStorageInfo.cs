@@ -1,7 +1,6 @@
 using System;
 
 using DradeLin.Common.Configuration;
-using DradeLin.Common.Configuration.Storage;
 using DradeLin.Common.Consts.Enums;
 using DradeLin.Common.Exceptions;
 using DradeLin.Common.Model;

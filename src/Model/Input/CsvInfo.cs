@@ -1,4 +1,3 @@
-using DradeLin.Common.Utilities;
 using System;
 using System.Text;
 using DradeLin.Common.Consts.Enums;

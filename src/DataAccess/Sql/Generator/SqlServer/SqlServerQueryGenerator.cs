@@ -6,14 +6,11 @@ using System.Text;
 using DradeLin.Common.DataModel;
 using DradeLin.Common.Configuration.Server;
 using DradeLin.Common.Consts.Enums;
-using DradeLin.Common.Dao.Comparator.Cond;
 using DradeLin.Common.Exceptions;
-using DradeLin.Runtime.Cybelor.Dao.Param;
 using DradeLin.Runtime.Cybelor.Model;
 using DradeLin.Runtime.Cybelor.Model.Input;
 using DradeLin.Runtime.Cybelor.Util;
 
-using DradeLin.Common.Dao.Comparator.Cond.SearchCond;
 
 namespace DradeLin.Runtime.Cybelor.DataAccess.Sql.Generator.SqlServer
 {

@@ -1,7 +1,5 @@
 using DradeLin.Runtime.Cybelor.DataAccess.Sql.Generator.Lib;
 using DradeLin.Runtime.Cybelor.DataAccess.Sql.Generator.Lib.Operator;
-using DradeLin.Runtime.Cybelor.DataAccess.Sql.Generator.Lib.Table;
-using DradeLin.Runtime.Cybelor.DataAccess.Sql.Generator.Parts;
 using DradeLin.Common.Consts.Enums;
 
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 
-using DradeLin.Common.Utilities;
 using DradeLin.Common.Consts.Enums;
 using DradeLin.Common.DataModel;
 using DradeLin.Common.Exceptions;
