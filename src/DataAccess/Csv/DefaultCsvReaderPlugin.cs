@@ -169,7 +169,7 @@ namespace DradeLin.Runtime.Cybelor.DataAccess.Csv
         /// </summary>
         /// <param name="csvDef">CSV定義体</param>
         /// <returns>エンコーディングを返却</returns>
-        private Encoding GetCsvEncoding(CommonCsv csvDef)
+        private System.Text.Encoding GetCsvEncoding(CommonCsv csvDef)
         {
             // The fully qualified name is needed because this enum clashes with
             // System.Text.Encoding, which this file also imports.

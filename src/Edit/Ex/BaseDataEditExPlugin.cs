@@ -6,7 +6,6 @@ namespace DradeLin.Runtime.Cybelor.Edit.Ex {
     using DradeLin.Common.Data;
     using DradeLin.Common.DataModel;
     using DradeLin.Common.Exceptions;
-    using DradeLin.Common.IO;
     using DradeLin.Common.Log;
     using DradeLin.Common.Resources;
     using DradeLin.Common.Util;
