@@ -130,7 +130,7 @@ namespace DradeLin.Runtime.Cybelor.Edit
                             if (!this.common.InputData.PrintInfoList.Any(p => p.RuntimeMode == RuntimeMode.UcxCreateCsv))
                             {
                                 //通常モードに必要のない場合かつイベントのないトランスは省く
-                                if(!this.common.InputData.PrintInfoList.Any(p=>p.RuntimeMode == RuntimeMode.BATCH) &&
+                                if(!this.common.InputData.PrintInfoList.Any(p=>p.RuntimeMode == RuntimeMode.None) &&
                                    string.IsNullOrEmpty(trans.EventId))
                                     continue;
                             }
