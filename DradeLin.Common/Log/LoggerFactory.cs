@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using DradeLin.Common.Configuration;
+using DradeLin.Common.Util;
 
 namespace DradeLin.Common.Log
 {

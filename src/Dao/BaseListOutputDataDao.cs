@@ -693,7 +693,7 @@ namespace DradeLin.Runtime.Cybelor.Dao
 
             ListOutputData outputData = new ListOutputData();
             outputData.RequestId = DbUtil.GetString(reader, i++);
-            outputData.No = DbUtil.GetDecimal(reader, i++);
+            outputData.No = (int)DbUtil.GetDecimal(reader, i++);
             outputData.PrintDiv = (PrintDiv)Convert.ToInt32(DbUtil.GetString(reader, i++));
             outputData.PrinterId = DbUtil.GetString(reader, i++);
             outputData.ReportId = DbUtil.GetString(reader, i++);

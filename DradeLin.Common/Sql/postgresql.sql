@@ -1,0 +1,91 @@
+-- DradeLin schema for PostgreSQL: output history, repository data and printer master.
+
+-- Output history, one row per print entry of a request (BaseListOutputDataDao). CATEGORY1..4 are
+-- the category columns that the server settings' ListOutputData.ColumnNameList names.
+CREATE TABLE LB_LIST_OUTPUT_DATA (
+    PROJECT_ID VARCHAR(50) NOT NULL,
+    REQUEST_ID VARCHAR(100) NOT NULL,
+    NO INTEGER NOT NULL,
+    PRINT_DIV VARCHAR(2),
+    PRINTER_ID VARCHAR(50),
+    REPORT_ID VARCHAR(50),
+    STATE VARCHAR(2),
+    REPORT_STATE VARCHAR(1),
+    ERROR_MESSAGE TEXT,
+    DETAIL_MESSAGE TEXT,
+    CSV_FILE_PATH TEXT,
+    REPORT_FILE_PATH TEXT,
+    REGIST_DATE VARCHAR(8),
+    CATEGORY1 VARCHAR(100),
+    CATEGORY2 VARCHAR(100),
+    CATEGORY3 VARCHAR(100),
+    CATEGORY4 VARCHAR(100),
+    DELETE_FLG VARCHAR(1) NOT NULL DEFAULT '0',
+    PRIMARY KEY (PROJECT_ID, REQUEST_ID, NO)
+);
+
+-- Repository definitions kept in the database: one row per row of a definition's typed DataSet
+-- table; column i of the table is kept in VAL(i+1). REPO_KIND is the RepoKind number.
+CREATE TABLE LB_REPOSITORY_DATA (
+    PROJECT_ID VARCHAR(50) NOT NULL,
+    REPO_KIND VARCHAR(2) NOT NULL,
+    REPO_ID VARCHAR(100) NOT NULL,
+    DATATABLE_ID VARCHAR(100) NOT NULL,
+    ROW_NO INTEGER NOT NULL,
+    VAL1 TEXT,
+    VAL2 TEXT,
+    VAL3 TEXT,
+    VAL4 TEXT,
+    VAL5 TEXT,
+    VAL6 TEXT,
+    VAL7 TEXT,
+    VAL8 TEXT,
+    VAL9 TEXT,
+    VAL10 TEXT,
+    VAL11 TEXT,
+    VAL12 TEXT,
+    VAL13 TEXT,
+    VAL14 TEXT,
+    VAL15 TEXT,
+    VAL16 TEXT,
+    VAL17 TEXT,
+    VAL18 TEXT,
+    VAL19 TEXT,
+    VAL20 TEXT,
+    VAL21 TEXT,
+    VAL22 TEXT,
+    VAL23 TEXT,
+    VAL24 TEXT,
+    VAL25 TEXT,
+    VAL26 TEXT,
+    VAL27 TEXT,
+    VAL28 TEXT,
+    VAL29 TEXT,
+    VAL30 TEXT,
+    VAL31 TEXT,
+    VAL32 TEXT,
+    VAL33 TEXT,
+    VAL34 TEXT,
+    VAL35 TEXT,
+    VAL36 TEXT,
+    VAL37 TEXT,
+    VAL38 TEXT,
+    VAL39 TEXT,
+    VAL40 TEXT,
+    PRIMARY KEY (PROJECT_ID, REPO_KIND, REPO_ID, DATATABLE_ID, ROW_NO)
+);
+
+-- Printer master (BasePrinterMasterDao): what a printer ID of a print request stands for.
+-- PRINT_DIV is the PrintDiv number; the flags are '1' or '0'.
+CREATE TABLE LB_PRINTER_MASTER (
+    PROJECT_ID VARCHAR(50) NOT NULL,
+    PRINTER_ID VARCHAR(50) NOT NULL,
+    REPORT_ID VARCHAR(50),
+    PRINT_DIV INTEGER NOT NULL,
+    PHYSICAL_PRINTER_NAME VARCHAR(255),
+    HOST_NAME VARCHAR(255),
+    LOCAL_PRINT_PRINTER_DIALOG VARCHAR(1) NOT NULL DEFAULT '0',
+    OWF_PREVIEW VARCHAR(1) NOT NULL DEFAULT '0',
+    DELETE_FLG VARCHAR(1) NOT NULL DEFAULT '0',
+    PRIMARY KEY (PROJECT_ID, PRINTER_ID)
+);
