@@ -314,7 +314,7 @@ namespace DradeLin.Runtime.Cybelor.DataAccess
                             throw new ListSystemException("E92080");
                         }
 
-                        string Type = (GetDatabaseKind() == Database.Symfoware) ? "bt" : "#";
+                        string Type = (GetDatabaseKind() == Database.SqlServer) ? "#" : "bt";
                         SetParameter(bindChar + pOpe.ParameterId + ((i == 0) ? Type + "A" : Type + "B"), value);
                         continue;
                     }

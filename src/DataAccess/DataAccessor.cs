@@ -340,7 +340,7 @@ namespace DradeLin.Runtime.Cybelor.DataAccess
 		/// <returns>主データの場合は、true</returns>
 		private bool IsMainData(ReportRepository report, ReportRepository.DataSourceRow dataSource)
 		{
-			if (this.common.InputData.PrintInfoList.Exists(r => r.RuntimeMode == RuntimeMode.None || r.PrintDiv == PrintDiv.Reprint || r.RuntimeMode == RuntimeMode.BATCH)
+			if (this.common.InputData.PrintInfoList.Exists(r => r.RuntimeMode == RuntimeMode.None || r.PrintDiv == PrintDiv.Reprint || r.RuntimeMode == RuntimeMode.BATCH || r.RuntimeMode == RuntimeMode.UcxCreateCsv)
 			    && dataSource.DefaultFlg)
 			{
 				return true;

@@ -144,7 +144,7 @@ namespace DradeLin.Runtime.Cybelor.Model
         public List<string> CategoryList { get; set; }
 
         /// <summary> 例外部分で後処理を実行するか？ @nullable(IsRequired=false) </summary>
-        public bool? PostProcExecByException { get; set; }
+        public bool? PostProcExecByException { get { return ExecPostProcForException; } set { ExecPostProcForException = value; } }
 
         /// <summary> 各言語個別のデフォルトシートを使用して作成するかのFLG </summary>
         public bool UseEachLangLcDef { get; set; }

@@ -39,6 +39,7 @@ namespace DradeLin.Runtime.Cybelor.Tests
                         if (connect != null)
                         {
                             manager.Commit(DbConnectKind.Repository);
+                            manager.Dispose(DbConnectKind.Repository);
                             manager.Begin(DbConnectKind.Repository);
                         }
                     }

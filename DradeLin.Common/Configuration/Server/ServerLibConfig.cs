@@ -88,25 +88,31 @@ namespace DradeLin.Common.Configuration.Server
         /// <summary>UCX settings.</summary>
         public static class UniversalConnectX
         {
+            /// <summary>Header row of the UCX CSV when the request does not say.</summary>
             public static UcxColumnHeaderType DefaultColumnHeaderType { get { return Get<UcxColumnHeaderType>("UniversalConnectX.DefaultColumnHeaderType"); } }
 
+            /// <summary>Form of the UCX CSV when the request does not say.</summary>
             public static UcxCsvType DefaultCsvType { get { return Get<UcxCsvType>("UniversalConnectX.DefaultCsvType"); } }
 
             /// <summary>Folder of the UCX forms.</summary>
             public static string FormDir { get { return Get<string>("UniversalConnectX.FormDir"); } }
 
+            /// <summary>Printer of a PDF request that names none.</summary>
             public static string PDFPrinterName { get { return Get<string>("UniversalConnectX.PDFPrinterName"); } }
 
+            /// <summary>Printer of an RDE spool request that names none.</summary>
             public static string RDEPrinterName { get { return Get<string>("UniversalConnectX.RDEPrinterName"); } }
 
+            /// <summary>RDE printer group of the spool, when the request does not say.</summary>
             public static string RDSpoolPrinterGroupName { get { return Get<string>("UniversalConnectX.RDSpoolPrinterGroupName"); } }
 
+            /// <summary>RDE printer of the spool, when there is no group.</summary>
             public static string RDSpoolPrinterName { get { return Get<string>("UniversalConnectX.RDSpoolPrinterName"); } }
 
             /// <summary>Image files are on the local server.</summary>
             public static bool ImageFileLocal { get { return Get<bool>("UniversalConnectX.ImageFileLocal"); } }
 
-            /// <summary>PDF reports are made on the local server.</summary>
+            /// <summary>PDF reports are made on the local server (the UCX CSV then names no spool file).</summary>
             public static bool ReportGenerateLocal { get { return Get<bool>("UniversalConnectX.ReportGenerateLocal"); } }
         }
     }

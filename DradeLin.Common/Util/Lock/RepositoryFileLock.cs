@@ -3,12 +3,14 @@ using System.Diagnostics;
 using System.IO;
 using System.Threading;
 using DradeLin.Common.Configuration;
+using DradeLin.Common.Consts;
 
 namespace DradeLin.Common.Util.Lock
 {
     /// <summary>
     /// An exclusive lock on a project's repository (or on one report's customize key), held as an
-    /// unshared open lock file in the project folder until disposed.
+    /// unshared open lock file in the projects' work folder until disposed (not in the project
+    /// folder, which the user-report classes back up and restore while they hold the lock).
     /// </summary>
     public class RepositoryFileLock : IDisposable
     {
@@ -25,18 +27,18 @@ namespace DradeLin.Common.Util.Lock
         }
 
         /// <summary>
-        /// A lock of the current project (the caller sets ThreadLocalStorage.PROJECT_ID to
-        /// projectId when it gives one): of the whole repository when reportId is null, else of
-        /// the report's customize key.
+        /// A lock of the project: of the whole repository when reportId is null, else of the
+        /// report's customize key.
         /// </summary>
-        /// <param name="projectId">project ID (already the current project)</param>
+        /// <param name="projectId">project ID; null or empty for the current project</param>
         /// <param name="reportId">report ID, or null</param>
         /// <param name="customizeKey">customize key, or null</param>
         /// <param name="waitMs">how long GetLock waits, in milliseconds</param>
         public static RepositoryFileLock Create(string projectId, string reportId, string customizeKey, double waitMs)
         {
-            string name = "repository" + (reportId == null ? "" : "_" + reportId) + (customizeKey == null ? "" : "_" + customizeKey) + ".lock";
-            return new RepositoryFileLock(Path.Combine(ProjectConfigManager.ProjectPath, name), waitMs);
+            string name = (string.IsNullOrEmpty(projectId) ? ProjectConfigManager.ProjectId : projectId) + "_repository" + (reportId == null ? "" : "_" + reportId) + (customizeKey == null ? "" : "_" + customizeKey) + ".lock";
+            string dir = PathUtilWrapper.GetDirPath(AppSettingsKey.PROJECT_ROOT_PATH, PJPath.PROJECT_DIR);
+            return new RepositoryFileLock(Path.Combine(dir, PJPath.PROJECT_ROOT_WORK_DIR, name), waitMs);
         }
 
         /// <summary>
@@ -45,6 +47,7 @@ namespace DradeLin.Common.Util.Lock
         /// <returns>false when the lock was not obtained in time</returns>
         public bool GetLock()
         {
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
             Stopwatch watch = Stopwatch.StartNew();
             while (true)
             {

@@ -6,6 +6,7 @@ using System.Linq;
 using DradeLin.Common.Configuration;
 using DradeLin.Common.Consts;
 using DradeLin.Common.Consts.Enums;
+using DradeLin.Common.DataModel;
 using DradeLin.Common.Db;
 using DradeLin.Common.Report.Def;
 using DradeLin.Common.Repository;
@@ -66,12 +67,14 @@ namespace DradeLin.Common.Util.Repository
         }
 
         /// <summary>
-        /// Deletes a user report: the report and CSV definitions registered with it and its map
-        /// entry. Parameters stay, since other reports may share them.
+        /// Deletes a user report: the report and CSV definitions registered with it, its map
+        /// entry and the templates of its reports in the layout folder. Parameters stay, since
+        /// other reports may share them.
         /// </summary>
         public static void DeleteUserReport(string reportId)
         {
             RepositoryMapAccessor accessor = new RepositoryMapAccessor();
+            var templates = new List<string>();
             if (IsDb)
             {
                 using (TransactionManager manager = new TransactionManager(null))
@@ -79,6 +82,11 @@ namespace DradeLin.Common.Util.Repository
                     manager.Begin();
                     foreach (KeyValuePair<string, RepoKind> sub in Registered(accessor.Read(manager.DbConnect), reportId))
                     {
+                        ReportRepository report = new ReportRepository();
+                        if (sub.Value == RepoKind.Excel && RepositoryTable.Read(manager.DbConnect, sub.Value, sub.Key, report))
+                        {
+                            AddTemplate(templates, report);
+                        }
                         RepositoryTable.Delete(manager.DbConnect, sub.Value, sub.Key);
                     }
                     accessor.Delete(reportId, manager.DbConnect);
@@ -90,12 +98,29 @@ namespace DradeLin.Common.Util.Repository
                 List<KeyValuePair<string, RepoKind>> subs = Registered(accessor.Read(), reportId);
                 foreach (KeyValuePair<string, RepoKind> sub in subs)
                 {
-                    File.Delete(FileRepositoryLoader.GetPath(sub.Value, sub.Key));
+                    string path = FileRepositoryLoader.GetPath(sub.Value, sub.Key);
+                    if (sub.Value == RepoKind.Excel && File.Exists(path))
+                    {
+                        ReportRepository report = new ReportRepository();
+                        report.ReadXml(path, XmlReadMode.IgnoreSchema);
+                        AddTemplate(templates, report);
+                    }
+                    File.Delete(path);
                 }
                 if (subs.Count > 0)
                 {
                     accessor.Delete(reportId);
                 }
+            }
+            templates.ForEach(File.Delete);
+        }
+
+        /// <summary>Adds the path of a report's template in the layout folder, if it names one.</summary>
+        private static void AddTemplate(List<string> templates, ReportRepository report)
+        {
+            if (report.ExcelBasical.Count > 0 && !string.IsNullOrEmpty(report.ExcelBasical[0].TemplateFileName))
+            {
+                templates.Add(Path.Combine(ProjectConfigManager.ProjectPath, PJPath.PROJECT_SERVER_LAYOUT, report.ExcelBasical[0].TemplateFileName));
             }
         }
 

@@ -194,6 +194,7 @@ namespace DradeLin.Runtime.Cybelor.Controller.Facade
                             // generation starts, then reopens the repository transaction for the
                             // rest of the run.
                             manager.Commit(DbConnectKind.Repository);
+                            manager.Dispose(DbConnectKind.Repository);
                             manager.Begin(DbConnectKind.Repository);
                         }
                     }
@@ -491,7 +492,7 @@ namespace DradeLin.Runtime.Cybelor.Controller.Facade
                     String container;
 
                     //Azure出力判定
-                    Boolean isAzure = IsAzureRpDirBlob(out blobKey, out container);
+                    Boolean isAzure = IsAzureRpDirBlob(common, out blobKey, out container);
 
 
                     if (isAzure)
@@ -567,7 +568,7 @@ namespace DradeLin.Runtime.Cybelor.Controller.Facade
         /// <param name="blobKey">コネクションキー</param>
         /// <param name="container">コンテナ</param>
         /// <returns></returns>
-        private Boolean IsAzureRpDirBlob(out String blobKey, out String container)
+        internal static Boolean IsAzureRpDirBlob(CommonRuntimeData common, out String blobKey, out String container)
         {
             Boolean result = false;
             blobKey = null;

@@ -46,9 +46,9 @@ namespace DradeLin.Runtime.Cybelor.DataAccess.Csv
                 // Azureの場合は入力CSVパスをAzureStorageInfoオブジェクトから取得
                 AzureStorageInfo azureInfo = this.CommonData.InputData.GetAzInputCsvFilePath(dataSourceId);
 
-                // Only LOCAL and CONATINER set a path; any other directory type leaves pathInput
+                // Only LOCAL and CONATINER set a path; no storage info or another type leaves pathInput
                 // null, which the empty-path check below turns into E92070.
-                switch (azureInfo.AzureDirectoryType)
+                switch (azureInfo?.AzureDirectoryType)
                 {
                     case AzureDirectoryType.LOCAL_STORAGE:
                         // リストインスタンスが動作するサーバ上のパスへ、ローカルストレージのパスを組み合わせる

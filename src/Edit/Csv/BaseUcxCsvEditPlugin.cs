@@ -364,7 +364,7 @@ namespace DradeLin.Runtime.Cybelor.Edit.Csv
 
         protected void SetPrinterInfo()
         {
-            // Only the first List-mode entry that is not a tray selection is used; with none, no
+            // Only the first UCX entry that is not a tray selection is used; with none, no
             // printer commands are queued.
             PrintInfo printInfo = CommonData.InputData.PrintInfoList.FirstOrDefault(
                 r =>r.RuntimeMode == RuntimeMode.UcxCreateCsv && r.PrintDiv != PrintDiv.TrayName);

@@ -551,7 +551,7 @@ namespace DradeLin.Runtime.Cybelor.Model.Output
         public int GetItemIndex(string itemId)
         {
             int ret = -1;
-            if (dataSourceType == DataSourceType.Database
+            if (CacheFlg || dataSourceType == DataSourceType.Database
                 || dataSourceType == DataSourceType.DbWithConvert)
             {
                 if (CacheFlg)
@@ -689,14 +689,14 @@ namespace DradeLin.Runtime.Cybelor.Model.Output
             {
                 csvParser.Close();
                 csvParser.Dispose();
+            }
 
-                // 一時ファイル削除
-                if (!string.IsNullOrEmpty(TemporaryFilePath) && File.Exists(TemporaryFilePath))
-                {
-                    // The temporary file is removed only after the parser is closed, because the
-                    // parser holds the file open until then.
-                    FileUtil.Delete(TemporaryFilePath);
-                }
+            // 一時ファイル削除
+            if (!string.IsNullOrEmpty(TemporaryFilePath) && File.Exists(TemporaryFilePath))
+            {
+                // The temporary file is removed only after the parser is closed, because the
+                // parser holds the file open until then.
+                FileUtil.Delete(TemporaryFilePath);
             }
         }
         #endregion

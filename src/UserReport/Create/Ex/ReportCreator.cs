@@ -492,6 +492,12 @@ namespace DradeLin.Runtime.Cybelor.UserReport.Create.Ex
         /// <returns>If it is registered, return true.</returns>
         private bool IsReportRepositoryExisting(string reportId)
         {
+            // A report that is not a user report (not in the map) holds the ID as well.
+            if (UserReportRepositoryUtil.GetAllReportInfo().Any(r => r.ReportId == reportId))
+            {
+                return true;
+            }
+
             List<RepositoryMapItem> mapList = new List<RepositoryMapItem>();
 
             if (manageType == RepositoryManageType.File)
@@ -523,7 +529,7 @@ namespace DradeLin.Runtime.Cybelor.UserReport.Create.Ex
                 }
             }
 
-            // In file mode a missing map means no report exists yet. With any other manage type
+            // In file mode a missing map means no user report exists yet. With any other manage type
             // the list stays empty and the result is false.
             return mapList.Count() > 0;
         }

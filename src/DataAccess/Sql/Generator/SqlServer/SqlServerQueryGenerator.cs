@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 
+using DradeLin.Common.Configuration;
 using DradeLin.Common.DataModel;
 using DradeLin.Common.Configuration.Server;
 using DradeLin.Common.Consts.Enums;
@@ -31,7 +32,9 @@ namespace DradeLin.Runtime.Cybelor.DataAccess.Sql.Generator.SqlServer
 		public SqlServerQueryGenerator(IDictionary<string, CommonQuery> queryDic, CommonQuery query, QueryInfo queryInfo, InputData inputData)
 			: base(queryDic, query, queryInfo, inputData)
 		{
-			this.database = Database.SqlServer;
+			// PostgreSQL projects are given this generator too; their SQL differs only where the
+			// code tests the database.
+			this.database = ProjectConfigManager.GetProjectInfo().Database == Database.PostgreSQL ? Database.PostgreSQL : Database.SqlServer;
 			this.useJoinPhrase = true;
 		}
 
@@ -62,6 +65,18 @@ namespace DradeLin.Runtime.Cybelor.DataAccess.Sql.Generator.SqlServer
 		protected override void GenerateLock(StringBuilder query)
 		{
 			int lockTimeout = ServerLibConfig.Database.LockTimeout;
+			if (database == Database.PostgreSQL)
+			{
+				// PostgreSQL has no table hints: FOR UPDATE OF the tables that GetLock would hint (it
+				// takes no lock with a union), NOWAIT without a timeout, else SET LOCAL lock_timeout.
+				string[] tables = this.query.QueryTable.Where(t => GetLock(t).Length != 0)
+					.Select(t => string.IsNullOrEmpty(t.TableAlias) ? t.TableId : t.TableAlias).ToArray();
+				if (this.query.QueryUnion.Count > 0 || tables.Length == 0)
+				{
+					return;
+				}
+				query.Append(" FOR UPDATE OF " + string.Join(", ", tables) + (lockTimeout == 0 ? " NOWAIT" : ""));
+			}
 			bool has = (lockTimeout != 0);
 			bool hasDefault = (has && lockTimeout == 0);
 			if (!has || hasDefault)
@@ -70,9 +85,9 @@ namespace DradeLin.Runtime.Cybelor.DataAccess.Sql.Generator.SqlServer
 			}
 			StringBuilder tmp = new StringBuilder();
 
-			tmp.Append("SET LOCK_TIMEOUT ");
+			tmp.Append(database == Database.PostgreSQL ? "SET LOCAL lock_timeout = " : "SET LOCK_TIMEOUT ");
 			tmp.Append((lockTimeout * 1000).ToString());
-			tmp.Append(" ");
+			tmp.Append(database == Database.PostgreSQL ? "; " : " ");
 
 			query.Insert(0, tmp.ToString());
 		}
@@ -120,7 +135,7 @@ namespace DradeLin.Runtime.Cybelor.DataAccess.Sql.Generator.SqlServer
 			query.Append(" FROM (");
 
 			// 更新条件のインラインビューを結合
-			query.Append(updateConditionQueryGenerator.GenerateQuery(QueryType.Select));
+			query.Append(updateConditionQueryGenerator.GenerateQuery(QueryType.UpdateData));
 
 			query.Append(" ) CYBELOR_UPD ");
 

@@ -1,0 +1,22 @@
+using System.IO;
+using NPOI.SS.UserModel;
+using NPOI.XSSF.UserModel;
+
+namespace DradeLin.Runtime.Reporting.Axel.Edit
+{
+    /// <summary>
+    /// An Excel report built from an .xlsx template (or any template other than .xls).
+    /// </summary>
+    public class XlsxReportFileObject : ExcelReportFileObject
+    {
+        protected override string Extension
+        {
+            get { return ".xlsx"; }
+        }
+
+        protected override IWorkbook ReadWorkbook(Stream stream)
+        {
+            return new XSSFWorkbook(stream);
+        }
+    }
+}
