@@ -54,7 +54,7 @@ namespace DradeLin.Runtime.Reporting.Axel.UserReport
                     for (int r = 1; r <= sheet.LastRowNum; r++)
                     {
                         IRow row = sheet.GetRow(r);
-                        var texts = columns.ToDictionary(p => p.Value, p => formatter.FormatCellValue(row == null ? null : row.GetCell(p.Key)));
+                        var texts = columns.Keys.ToDictionary(c => c, c => formatter.FormatCellValue(row == null ? null : row.GetCell(c)));
                         if (texts.Values.All(t => t.Length == 0))
                         {
                             continue;
@@ -62,9 +62,9 @@ namespace DradeLin.Runtime.Reporting.Axel.UserReport
                         try
                         {
                             DataRow dataRow = table.NewRow();
-                            foreach (KeyValuePair<DataColumn, string> text in texts.Where(t => t.Value.Length > 0))
+                            foreach (KeyValuePair<int, string> text in texts.Where(t => t.Value.Length > 0))
                             {
-                                dataRow[text.Key] = ToValue(text.Value, text.Key, sheet.SheetName, r);
+                                dataRow[columns[text.Key]] = ToValue(text.Value, columns[text.Key], sheet.SheetName, r);
                             }
                             table.Rows.Add(dataRow);
                         }

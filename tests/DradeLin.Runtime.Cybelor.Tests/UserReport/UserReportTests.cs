@@ -5,6 +5,7 @@ using System.Linq;
 using DradeLin.Common.Configuration;
 using DradeLin.Common.Consts;
 using DradeLin.Common.Consts.Enums;
+using DradeLin.Common.Exceptions;
 using DradeLin.Common.Util;
 using DradeLin.Runtime.Cybelor.Model;
 using DradeLin.Runtime.Cybelor.Model.Input;
@@ -93,6 +94,19 @@ namespace DradeLin.Runtime.Cybelor.Tests.UserReport
         }
 
         [Theory]
+        [InlineData("SAMPLE")]
+        [InlineData("SAMPLE_FILE")]
+        public void RefusedTemplateUndoesTheRegistration(string project)
+        {
+            string id = DbTestUtil.NewId("UR_");
+            UserReportInfo upload = CopyOfSample(project, id, "OTHER.xlsx");
+
+            Assert.Equal("E92226", Assert.Throws<ListApplicationException>(() => creator.CreateReport(upload)).MessageId);
+            Assert.DoesNotContain(id, creator.GetAllReportList(project).Select(r => r.ReportId));
+            Assert.Empty(creator.GetUserReportList(project, id));
+        }
+
+        [Theory]
         [InlineData(false, "ReportId", "SAMPLE_EX_01", "SAMPLE_EX_01", "E92224")]
         [InlineData(false, "SortOrder", "1", "x", "E92236")]
         [InlineData(false, null, "FixedValue", "Fixed", "E92235")]
@@ -114,14 +128,15 @@ namespace DradeLin.Runtime.Cybelor.Tests.UserReport
 
         /// <summary>
         /// The sample Excel report's downloaded config and template, edited into a new report with
-        /// the ID (its template renamed to match), as an upload to the project.
+        /// the ID (its template renamed to match, unless another file name is given), as an upload
+        /// to the project.
         /// </summary>
-        private UserReportInfo CopyOfSample(string project, string id)
+        private UserReportInfo CopyOfSample(string project, string id, string templateFile = null)
         {
             List<string> files = customizer.PrepareCustomFiles(new UserReportInfo { ProjectId = "SAMPLE", ReportId = "SAMPLE_EX_01", OutputDir = Path.Combine(dir, id) });
             Edit(files[0], "ReportId", "SAMPLE_EX_01", id);
             Edit(files[0], "TemplateFileName", "SAMPLE_EX.xlsx", id + ".xlsx");
-            string template = Path.Combine(dir, id, id + ".xlsx");
+            string template = Path.Combine(dir, id, templateFile ?? id + ".xlsx");
             File.Move(files[1], template);
             var upload = new UserReportInfo { ProjectId = project, ReportId = id };
             upload.AddUploadTemplatePath(UserReportInfo.CONFIG, files[0]);

@@ -171,9 +171,10 @@ namespace DradeLin.Runtime.Cybelor.UserReport.Create.Ex
                         if (!string.IsNullOrEmpty(backupDir))
                         {
                             string projectDir = ProjectConfigManager.ProjectPath;
-                            // Restore copies the snapshot back over the project folder, undoing
+                            // Restore replaces the project folder with the snapshot, undoing
                             // partial writes to the map, repository files and templates before the
                             // exception is rethrown.
+                            Directory.Delete(projectDir, true);
                             FileUtil.CopyDirectory(backupDir, projectDir, string.Empty, Word.Backup, Word.Restore, true);
                         }
 
