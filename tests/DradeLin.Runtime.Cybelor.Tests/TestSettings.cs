@@ -1,6 +1,10 @@
 using System;
 using System.IO;
 using System.Runtime.CompilerServices;
+using Xunit;
+
+// The tests share one process's settings, database rows and output folders: they run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace DradeLin.Runtime.Cybelor.Tests
 {

@@ -11,6 +11,7 @@ using DradeLin.Common.DataModel;
 using DradeLin.Common.Exceptions;
 using DradeLin.Common.Report.Def;
 using DradeLin.Common.Repository;
+using DradeLin.Common.Util;
 using DradeLin.Common.Util.Lock;
 using DradeLin.Common.Util.Repository;
 using DradeLin.Runtime.Cybelor.Tests.Db;
@@ -155,7 +156,7 @@ namespace DradeLin.Runtime.Cybelor.Tests.Repository
             }
             finally
             {
-                File.Delete(Path.Combine(ProjectConfigManager.ProjectPath, "repository_SAMPLE01_" + key + ".lock"));
+                File.Delete(Path.Combine(PathUtilWrapper.GetDirPath(AppSettingsKey.PROJECT_ROOT_PATH, PJPath.PROJECT_DIR), PJPath.PROJECT_ROOT_WORK_DIR, "SAMPLE_repository_SAMPLE01_" + key + ".lock"));
             }
         }
 
