@@ -20,7 +20,7 @@ namespace DradeLin.Runtime.Cybelor.Example
     {
         public static void Main()
         {
-            // 履歴・プリンタマスタの参照（ライセンスチェックなし）
+            // Printer master and output history: no licence check.
             var repository = new RepositoryAccessController();
             var connectInfo = ProjectConfigManager.GetDefaultDbConnectionInfo();
             repository.SetDbConnect(DataProvider.Npgsql, connectInfo.ConnectionString);
@@ -43,7 +43,7 @@ namespace DradeLin.Runtime.Cybelor.Example
                 Console.WriteLine("  {0} user report: {1}", report.ReportId, report.UserReportFlg);
             }
 
-            // 帳票生成とクエリ実行（ライセンスチェックで拒否される）
+            // A report and a query: refused by the licence check.
             var input = new InputData { ReportId = "SAMPLE01" };
             input.AddParameter("P_CUSTOMER", "C001");
             input.AddPrintInfo(PrintDiv.CSV);

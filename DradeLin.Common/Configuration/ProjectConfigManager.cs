@@ -26,7 +26,7 @@ namespace DradeLin.Common.Configuration
         /// <summary>Folder of the current project.</summary>
         public static string ProjectPath
         {
-            get { return Path.Combine(AppSettingsUtil.GetValue(AppSettingsKey.PROJECT_ROOT_PATH), PJPath.PROJECT_DIR, ProjectId); }
+            get { return Path.Combine(PathUtilWrapper.GetDirPath(AppSettingsKey.PROJECT_ROOT_PATH, PJPath.PROJECT_DIR), ProjectId); }
         }
 
         /// <summary>

@@ -45,23 +45,28 @@ namespace DradeLin.Common.Configuration
         }
 
         /// <summary>
-        /// Reads the KEY=value lines of a file in the settings folder; lines starting with # are
-        /// comments. A value that is . or .. or starts with ./ or ../ is a path relative to the settings folder
-        /// and is returned as a full path.
+        /// Reads the KEY=value lines of a file in the settings folder (see ParseKeyValues). A value
+        /// that is . or .. or starts with ./ or ../ is a path relative to the settings folder and is
+        /// returned as a full path.
         /// </summary>
         internal static Dictionary<string, string> ReadKeyValues(string fileName)
         {
+            return ParseKeyValues(File.ReadAllLines(Path.Combine(FolderPath, fileName)), value =>
+                (value + "/").StartsWith("./") || (value + "/").StartsWith("../") ? Path.GetFullPath(Path.Combine(FolderPath, value)) : value);
+        }
+
+        /// <summary>
+        /// Reads KEY=value lines; lines starting with # are comments. Keys and values are trimmed,
+        /// and each value is passed through toValue.
+        /// </summary>
+        internal static Dictionary<string, string> ParseKeyValues(IEnumerable<string> lines, Func<string, string> toValue)
+        {
             var dic = new Dictionary<string, string>();
-            foreach (string line in File.ReadAllLines(Path.Combine(FolderPath, fileName)))
+            foreach (string line in lines)
             {
                 int eq = line.IndexOf('=');
                 if (line.TrimStart().StartsWith("#") || eq < 0) continue;
-                string value = line.Substring(eq + 1).Trim();
-                if ((value + "/").StartsWith("./") || (value + "/").StartsWith("../"))
-                {
-                    value = Path.GetFullPath(Path.Combine(FolderPath, value));
-                }
-                dic[line.Substring(0, eq).Trim()] = value;
+                dic[line.Substring(0, eq).Trim()] = toValue(line.Substring(eq + 1).Trim());
             }
             return dic;
         }

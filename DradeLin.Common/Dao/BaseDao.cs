@@ -52,7 +52,7 @@ namespace DradeLin.Common.Dao
         /// <summary>
         /// Adds a named parameter (null becomes DBNull).
         /// </summary>
-        protected void BindParameter(IDbCommand cmd, string name, object value)
+        protected internal void BindParameter(IDbCommand cmd, string name, object value)
         {
             DbUtil.BindParameter(cmd, null, name, value, baseLogger);
         }

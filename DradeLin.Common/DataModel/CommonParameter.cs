@@ -1,6 +1,5 @@
 using System;
 using System.Data;
-using DradeLin.Common.Consts.Enums;
 
 namespace DradeLin.Common.DataModel
 {
@@ -42,12 +41,6 @@ namespace DradeLin.Common.DataModel
         public class ParameterRow : TypedRow
         {
             public ParameterRow(DataRowBuilder builder) : base(builder) { }
-
-            public string ParameterKey { get { return Get<string>("ParameterKey"); } set { Set("ParameterKey", value); } }
-
-            public string ParameterId { get { return Get<string>("ParameterId"); } set { Set("ParameterId", value); } }
-
-            public string ParameterName { get { return Get<string>("ParameterName"); } set { Set("ParameterName", value); } }
         }
         #endregion
     }

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using DradeLin.Common.Configuration;
+using DradeLin.Common.Consts;
 using DradeLin.Common.Util;
 
 namespace DradeLin.Common.Log
@@ -12,10 +13,6 @@ namespace DradeLin.Common.Log
     public static class LoggerFactory
     {
         private static readonly object lockObject = new object();
-
-        private static string logFile;
-
-        private static bool logFileRead;
 
         public static ILogger GetLogger(string name)
         {
@@ -31,17 +28,13 @@ namespace DradeLin.Common.Log
 
         internal static void Write(string level, string name, string message)
         {
+            string logFile = AppSettingsUtil.GetValue(AppSettingsKey.LOG_FILE);
+            if (string.IsNullOrEmpty(logFile))
+            {
+                return;
+            }
             lock (lockObject)
             {
-                if (!logFileRead)
-                {
-                    logFile = AppSettingsUtil.GetValue("LOG_FILE");
-                    logFileRead = true;
-                }
-                if (string.IsNullOrEmpty(logFile))
-                {
-                    return;
-                }
                 File.AppendAllText(logFile, string.Format("{0:yyyy-MM-dd HH:mm:ss.fff} {1,-5} [{2}] {3}{4}",
                     DateTime.Now, level, name, message, Environment.NewLine));
             }

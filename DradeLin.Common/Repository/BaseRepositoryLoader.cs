@@ -97,7 +97,7 @@ namespace DradeLin.Common.Repository
         /// <summary>
         /// Reads a definition into the DataSet; false when it does not exist.
         /// </summary>
-        protected abstract bool Read(RepoKind kind, string id, DataSet dataSet, DbConnect dbConnect);
+        protected internal abstract bool Read(RepoKind kind, string id, DataSet dataSet, DbConnect dbConnect);
 
         private T Get<T>(RepoKind kind, string id, DbConnect db) where T : DataSet, new()
         {

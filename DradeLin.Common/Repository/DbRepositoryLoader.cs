@@ -23,9 +23,9 @@ namespace DradeLin.Common.Repository
             }
         }
 
-        protected override bool Read(RepoKind kind, string id, DataSet dataSet, DbConnect dbConnect)
+        protected internal override bool Read(RepoKind kind, string id, DataSet dataSet, DbConnect dbConnect)
         {
-            return RepositoryTable.Read(dbConnect, kind, id, dataSet);
+            return new RepositoryTable(dbConnect).Read(kind, id, dataSet);
         }
     }
 }

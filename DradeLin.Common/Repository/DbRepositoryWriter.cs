@@ -19,26 +19,26 @@ namespace DradeLin.Common.Repository
             using (TransactionManager manager = new TransactionManager(dbConnect))
             {
                 manager.Begin();
-                DbConnect db = manager.DbConnect;
+                RepositoryTable table = new RepositoryTable(manager.DbConnect);
                 foreach (ReportRepository report in data.ReportRepositoryList)
                 {
-                    RepositoryTable.Write(db, RepoKind.Excel, report.Basical[0].ReportId, report);
+                    table.Write(RepoKind.Excel, report.Basical[0].ReportId, report);
                 }
                 foreach (KeyValuePair<string, CommonQuery> pair in data.QueryDic)
                 {
-                    RepositoryTable.Write(db, RepoKind.Query, pair.Key, pair.Value);
+                    table.Write(RepoKind.Query, pair.Key, pair.Value);
                 }
                 foreach (KeyValuePair<string, CommonCsv> pair in data.CsvDic)
                 {
-                    RepositoryTable.Write(db, RepoKind.Csv, pair.Key, pair.Value);
+                    table.Write(RepoKind.Csv, pair.Key, pair.Value);
                 }
                 foreach (KeyValuePair<string, CommonObject> pair in data.ObjectDic)
                 {
-                    RepositoryTable.Write(db, RepoKind.Object, pair.Key, pair.Value);
+                    table.Write(RepoKind.Object, pair.Key, pair.Value);
                 }
                 foreach (KeyValuePair<string, CommonParameter> pair in data.ParameterDic)
                 {
-                    RepositoryTable.Write(db, RepoKind.Parameter, pair.Key, pair.Value);
+                    table.Write(RepoKind.Parameter, pair.Key, pair.Value);
                 }
                 manager.Commit();
             }

@@ -25,7 +25,7 @@ namespace DradeLin.Common.Repository
             return Path.Combine(ProjectConfigManager.ProjectPath, folder, id + PJPath.REPOSITORY_EXTENDSION);
         }
 
-        protected override bool Read(RepoKind kind, string id, DataSet dataSet, DbConnect dbConnect)
+        protected internal override bool Read(RepoKind kind, string id, DataSet dataSet, DbConnect dbConnect)
         {
             string path = GetPath(kind, id);
             if (!File.Exists(path))

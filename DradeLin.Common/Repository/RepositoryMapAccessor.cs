@@ -83,19 +83,20 @@ namespace DradeLin.Common.Repository
             using (TransactionManager manager = new TransactionManager(dbConnect))
             {
                 manager.Begin();
+                RepositoryTable table = new RepositoryTable(manager.DbConnect);
                 foreach (RepositoryMapItem item in items)
                 {
                     Delete(item.Id, manager.DbConnect);
                     for (int i = 0; i < item.SubItems.Count; i++)
                     {
-                        using (IDbCommand cmd = RepositoryTable.CreateCommand(manager.DbConnect,
+                        using (IDbCommand cmd = table.CreateCommand(
                             "INSERT INTO LB_REPOSITORY_MAP (PROJECT_ID, REPO_ID, EXECUTE_TYPE, SUB_NO, SUB_ID, SUB_KIND) VALUES ({0}PROJECT_ID, {0}REPO_ID, {0}EXECUTE_TYPE, {0}SUB_NO, {0}SUB_ID, {0}SUB_KIND)", null, null))
                         {
-                            RepositoryTable.Bind(cmd, "REPO_ID", item.Id);
-                            RepositoryTable.Bind(cmd, "EXECUTE_TYPE", (int)item.ExecuteType);
-                            RepositoryTable.Bind(cmd, "SUB_NO", i);
-                            RepositoryTable.Bind(cmd, "SUB_ID", item.SubItems[i].Key);
-                            RepositoryTable.Bind(cmd, "SUB_KIND", (int)item.SubItems[i].Value);
+                            table.BindParameter(cmd, "REPO_ID", item.Id);
+                            table.BindParameter(cmd, "EXECUTE_TYPE", (int)item.ExecuteType);
+                            table.BindParameter(cmd, "SUB_NO", i);
+                            table.BindParameter(cmd, "SUB_ID", item.SubItems[i].Key);
+                            table.BindParameter(cmd, "SUB_KIND", (int)item.SubItems[i].Value);
                             cmd.ExecuteNonQuery();
                         }
                     }
@@ -111,7 +112,7 @@ namespace DradeLin.Common.Repository
             using (ConnectionManager manager = new ConnectionManager(dbConnect))
             {
                 manager.Begin();
-                using (IDbCommand cmd = RepositoryTable.CreateCommand(manager.DbConnect,
+                using (IDbCommand cmd = new RepositoryTable(manager.DbConnect).CreateCommand(
                     "SELECT REPO_ID, EXECUTE_TYPE, SUB_ID, SUB_KIND FROM LB_REPOSITORY_MAP WHERE PROJECT_ID = {0}PROJECT_ID ORDER BY REPO_ID, SUB_NO", null, null))
                 using (IDataReader reader = cmd.ExecuteReader())
                 {
@@ -128,10 +129,11 @@ namespace DradeLin.Common.Repository
         /// <summary>Removes an entry from the database's map (on an open connection).</summary>
         internal void Delete(string id, DbConnect dbConnect)
         {
-            using (IDbCommand cmd = RepositoryTable.CreateCommand(dbConnect,
+            RepositoryTable table = new RepositoryTable(dbConnect);
+            using (IDbCommand cmd = table.CreateCommand(
                 "DELETE FROM LB_REPOSITORY_MAP WHERE PROJECT_ID = {0}PROJECT_ID AND REPO_ID = {0}REPO_ID", null, null))
             {
-                RepositoryTable.Bind(cmd, "REPO_ID", id);
+                table.BindParameter(cmd, "REPO_ID", id);
                 cmd.ExecuteNonQuery();
             }
         }

@@ -4,9 +4,8 @@ using System.Globalization;
 using System.Text;
 using DradeLin.Common.Configuration;
 using DradeLin.Common.Consts.Enums;
+using DradeLin.Common.Dao;
 using DradeLin.Common.Db;
-using DradeLin.Common.Log;
-using DradeLin.Common.Util.Db;
 
 namespace DradeLin.Common.Repository
 {
@@ -16,17 +15,22 @@ namespace DradeLin.Common.Repository
     /// the DataTable name, ROW_NO), its column i (by ordinal) in VAL(i+1) as invariant text;
     /// booleans are '1' or '0', enums their number.
     /// </summary>
-    internal static class RepositoryTable
+    internal class RepositoryTable : BaseDao
     {
         /// <summary>Number of VALn columns.</summary>
         internal const int VALUE_COUNT = 40;
 
-        private static readonly ILogger logger = LoggerFactory.GetLogger(typeof(RepositoryTable).FullName);
+        /// <summary>
+        /// DAO on the given open connection, in the project's database.
+        /// </summary>
+        internal RepositoryTable(DbConnect db) : base(ProjectConfigManager.GetProjectInfo().Database, db)
+        {
+        }
 
         /// <summary>
         /// Reads one definition's rows into the DataSet; false when there are none.
         /// </summary>
-        internal static bool Read(DbConnect db, RepoKind kind, string id, DataSet dataSet)
+        internal bool Read(RepoKind kind, string id, DataSet dataSet)
         {
             StringBuilder sql = new StringBuilder("SELECT DATATABLE_ID");
             for (int i = 1; i <= VALUE_COUNT; i++)
@@ -35,7 +39,7 @@ namespace DradeLin.Common.Repository
             }
             sql.Append(" FROM LB_REPOSITORY_DATA WHERE PROJECT_ID = {0}PROJECT_ID AND REPO_KIND = {0}REPO_KIND AND REPO_ID = {0}REPO_ID ORDER BY DATATABLE_ID, ROW_NO");
             bool found = false;
-            using (IDbCommand cmd = CreateCommand(db, sql.ToString(), kind, id))
+            using (IDbCommand cmd = CreateCommand(sql.ToString(), kind, id))
             using (IDataReader reader = cmd.ExecuteReader())
             {
                 while (reader.Read())
@@ -56,9 +60,9 @@ namespace DradeLin.Common.Repository
         /// <summary>
         /// Replaces one definition's rows with the DataSet's.
         /// </summary>
-        internal static void Write(DbConnect db, RepoKind kind, string id, DataSet dataSet)
+        internal void Write(RepoKind kind, string id, DataSet dataSet)
         {
-            Delete(db, kind, id);
+            Delete(kind, id);
             foreach (DataTable table in dataSet.Tables)
             {
                 StringBuilder columns = new StringBuilder();
@@ -72,13 +76,13 @@ namespace DradeLin.Common.Repository
                     + ") VALUES ({0}PROJECT_ID, {0}REPO_KIND, {0}REPO_ID, {0}DATATABLE_ID, {0}ROW_NO" + values + ")";
                 for (int r = 0; r < table.Rows.Count; r++)
                 {
-                    using (IDbCommand cmd = CreateCommand(db, sql, kind, id))
+                    using (IDbCommand cmd = CreateCommand(sql, kind, id))
                     {
-                        Bind(cmd, "DATATABLE_ID", table.TableName);
-                        Bind(cmd, "ROW_NO", r);
+                        BindParameter(cmd, "DATATABLE_ID", table.TableName);
+                        BindParameter(cmd, "ROW_NO", r);
                         for (int i = 0; i < table.Columns.Count; i++)
                         {
-                            Bind(cmd, "VAL" + (i + 1), ToText(table.Rows[r][i]));
+                            BindParameter(cmd, "VAL" + (i + 1), ToText(table.Rows[r][i]));
                         }
                         cmd.ExecuteNonQuery();
                     }
@@ -89,10 +93,10 @@ namespace DradeLin.Common.Repository
         /// <summary>
         /// Deletes one definition's rows.
         /// </summary>
-        internal static void Delete(DbConnect db, RepoKind kind, string id)
+        internal void Delete(RepoKind kind, string id)
         {
             string sql = "DELETE FROM LB_REPOSITORY_DATA WHERE PROJECT_ID = {0}PROJECT_ID AND REPO_KIND = {0}REPO_KIND AND REPO_ID = {0}REPO_ID";
-            using (IDbCommand cmd = CreateCommand(db, sql, kind, id))
+            using (IDbCommand cmd = CreateCommand(sql, kind, id))
             {
                 cmd.ExecuteNonQuery();
             }
@@ -102,26 +106,17 @@ namespace DradeLin.Common.Repository
         /// A command on the connection and its transaction, with the project bound; kind and id
         /// are bound when kind is given. {0} in the SQL is the bind prefix.
         /// </summary>
-        internal static IDbCommand CreateCommand(DbConnect db, string sql, RepoKind? kind, string id)
+        internal IDbCommand CreateCommand(string sql, RepoKind? kind, string id)
         {
-            IDbCommand cmd = db.Connection.CreateCommand();
-            cmd.Transaction = db.Transaction;
-            cmd.CommandText = string.Format(sql, DbUtil.GetBindChar(ProjectConfigManager.GetProjectInfo().Database));
-            DbUtil.SetBindMethod(cmd, db);
-            logger.Sql(cmd.CommandText);
-            Bind(cmd, "PROJECT_ID", ProjectConfigManager.ProjectId);
+            IDbCommand cmd = DbConnect.Connection.CreateCommand();
+            InitDbCommand(cmd, string.Format(sql, bindChar), baseLogger);
+            BindParameter(cmd, "PROJECT_ID", ProjectConfigManager.ProjectId);
             if (kind.HasValue)
             {
-                Bind(cmd, "REPO_KIND", ((int)kind.Value).ToString(CultureInfo.InvariantCulture));
-                Bind(cmd, "REPO_ID", id);
+                BindParameter(cmd, "REPO_KIND", ((int)kind.Value).ToString(CultureInfo.InvariantCulture));
+                BindParameter(cmd, "REPO_ID", id);
             }
             return cmd;
-        }
-
-        /// <summary>Binds a named parameter.</summary>
-        internal static void Bind(IDbCommand cmd, string name, object value)
-        {
-            DbUtil.BindParameter(cmd, null, DbUtil.GetBindChar(ProjectConfigManager.GetProjectInfo().Database) + name, value, logger);
         }
 
         private static object ToText(object value)

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using DradeLin.Common.Configuration;
 
 namespace DradeLin.Common.Resources
 {
@@ -33,19 +34,11 @@ namespace DradeLin.Common.Resources
 
         private static Dictionary<string, string> Load()
         {
-            var dic = new Dictionary<string, string>();
             using (Stream stream = typeof(MessageManager).Assembly.GetManifestResourceStream("DradeLin.Common.Resources.Messages.txt"))
             using (StreamReader reader = new StreamReader(stream))
             {
-                string line;
-                while ((line = reader.ReadLine()) != null)
-                {
-                    int eq = line.IndexOf('=');
-                    if (line.StartsWith("#") || eq < 0) continue;
-                    dic[line.Substring(0, eq).Trim()] = line.Substring(eq + 1).Trim();
-                }
+                return SettingsFolder.ParseKeyValues(reader.ReadToEnd().Split('\n'), text => text);
             }
-            return dic;
         }
     }
 }

@@ -23,9 +23,7 @@ INSERT INTO LB_REPOSITORY_DATA (PROJECT_ID, REPO_KIND, REPO_ID, DATATABLE_ID, RO
 ('SAMPLE', '1', 'Q_QRY_ORDER', 'QueryItem', 0, 'ORDER_ID', '1', 'SAMPLE_ORDER', 'O', 'ORDER_ID', NULL, NULL, '0', '1', '2', '0', '0', '0'),
 ('SAMPLE', '1', 'Q_QRY_ORDER', 'QueryItem', 1, 'CUSTOMER_CODE', '2', 'SAMPLE_ORDER', 'O', 'CUSTOMER_CODE', NULL, NULL, '0', '0', '0', '0', '0', '0'),
 ('SAMPLE', '1', 'Q_QRY_ORDER', 'QueryItem', 2, 'CUSTOMER_NAME', '3', 'SAMPLE_CUSTOMER', 'C', 'CUSTOMER_NAME', NULL, NULL, '0', '0', '0', '0', '0', '0'),
-('SAMPLE', '1', 'Q_QRY_ORDER', 'QueryItem', 3, 'AMOUNT', '4', 'SAMPLE_ORDER', 'O', 'AMOUNT', NULL, NULL, '0', '0', '-1', '0', '0', '0'),
-('SAMPLE', '1', 'Q_QRY_ORDER', 'QueryItem', 4, 'ORDER_DATE', '5', 'SAMPLE_ORDER', 'O', 'ORDER_DATE', NULL, NULL, '0', '0', '0', '0', '0', '0'),
-('SAMPLE', '1', 'Q_QRY_ORDER', 'QueryItem', 5, 'CATEGORY', '6', 'SAMPLE_ORDER', 'O', 'CATEGORY', NULL, NULL, '0', '0', '0', '0', '0', '0');
+('SAMPLE', '1', 'Q_QRY_ORDER', 'QueryItem', 3, 'AMOUNT', '4', 'SAMPLE_ORDER', 'O', 'AMOUNT', NULL, NULL, '0', '0', '-1', '0', '0', '0');
 -- QueryTable: QueryTableKey, TableNo, TableId, TableAlias, SubQueryId, LockFlg, LockColumnId
 INSERT INTO LB_REPOSITORY_DATA (PROJECT_ID, REPO_KIND, REPO_ID, DATATABLE_ID, ROW_NO, VAL1, VAL2, VAL3, VAL4, VAL5, VAL6, VAL7) VALUES
 ('SAMPLE', '1', 'Q_QRY_ORDER', 'QueryTable', 0, 'T1', '1', 'SAMPLE_ORDER', 'O', NULL, '1', 'ORDER_ID'),

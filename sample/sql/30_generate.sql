@@ -1,7 +1,8 @@
--- Sample data of the generation jobs (tests/DradeLin.Runtime.Cybelor.Tests/Generate): the reports
--- SAMPLE_GEN_CSV (a CSV data source), SAMPLE_GEN_OBJ (an object data source) and SAMPLE_GEN_PLUGIN (the
--- test plug-in factory and a flag update), with their definitions. The same definitions are in
--- sample/projects/SAMPLE/server/{report|query|csv|object}/; the rows are laid out as in 20_repository.sql.
+-- Sample data of the generation jobs (tests/DradeLin.Runtime.Cybelor.Tests/Generate and Azure): the reports
+-- SAMPLE_GEN_CSV (a CSV data source; List Creator form SAMPLE01), SAMPLE_GEN_OBJ (an object data source) and
+-- SAMPLE_GEN_PLUGIN (the test plug-in factory and a flag update), with their definitions. The same
+-- definitions are in sample/projects/SAMPLE/server/{report|query|csv|object}/; the rows are laid out as in
+-- 20_repository.sql.
 
 -- Orders read by query Q_GEN_ORDER; Q_GEN_FLG sets PRINTED_FLG of the rows a report output.
 CREATE TABLE SAMPLE_GEN_ORDER (
@@ -21,7 +22,7 @@ INSERT INTO SAMPLE_GEN_ORDER (ORDER_ID, CUSTOMER_CODE, ITEM_NAME, AMOUNT, PRINTE
 -- columns of the tables that 20_repository.sql also fills are named there.
 -- Basical
 INSERT INTO LB_REPOSITORY_DATA (PROJECT_ID, REPO_KIND, REPO_ID, DATATABLE_ID, ROW_NO, VAL1, VAL2, VAL3, VAL4, VAL5, VAL6, VAL7, VAL8, VAL9, VAL10, VAL11, VAL12, VAL13, VAL14, VAL15, VAL16, VAL17, VAL18) VALUES
-('SAMPLE', '0', 'SAMPLE_GEN_CSV', 'Basical', 0, 'SAMPLE_GEN_CSV', 'Generate sample: CSV data source', '0', '1', '0', '1', '0', '0', NULL, '0', NULL, '0', NULL, NULL, '0', '0', '0', '0'),
+('SAMPLE', '0', 'SAMPLE_GEN_CSV', 'Basical', 0, 'SAMPLE_GEN_CSV', 'Generate sample: CSV data source', '0', '1', '0', '1', '1', '0', NULL, '0', NULL, '0', NULL, NULL, '0', '0', '0', '0'),
 ('SAMPLE', '0', 'SAMPLE_GEN_OBJ', 'Basical', 0, 'SAMPLE_GEN_OBJ', 'Generate sample: object data source', '0', '1', '1', '1', '0', '0', NULL, '0', NULL, '0', NULL, NULL, '0', '0', '0', '0'),
 ('SAMPLE', '0', 'SAMPLE_GEN_PLUGIN', 'Basical', 0, 'SAMPLE_GEN_PLUGIN', 'Generate sample: plug-ins and flag update', '0', '1', '0', '1', '0', '0', NULL, '1', 'Q_GEN_FLG', '1', 'DradeLin.Runtime.Cybelor.TestPlugin.dll', 'DradeLin.Runtime.Cybelor.TestPlugin.TestPluginFactory', '1', '1', '1', '0');
 -- DataSource
@@ -43,6 +44,9 @@ INSERT INTO LB_REPOSITORY_DATA (PROJECT_ID, REPO_KIND, REPO_ID, DATATABLE_ID, RO
 ('SAMPLE', '0', 'SAMPLE_GEN_PLUGIN', 'DataTransfer', 1, NULL, NULL, NULL, 'CUSTOMER_CODE', '1', 'Q_GEN_ORDER', 'CUSTOMER_CODE', '2', NULL, NULL, NULL, '0', '0', '1', NULL, NULL),
 ('SAMPLE', '0', 'SAMPLE_GEN_PLUGIN', 'DataTransfer', 2, NULL, NULL, NULL, 'ITEM_NAME', '1', 'Q_GEN_ORDER', 'ITEM_NAME', '3', NULL, NULL, NULL, '0', '0', '1', NULL, NULL),
 ('SAMPLE', '0', 'SAMPLE_GEN_PLUGIN', 'DataTransfer', 3, NULL, NULL, NULL, 'AMOUNT', '1', 'Q_GEN_ORDER', 'AMOUNT', '4', NULL, NULL, NULL, '0', '0', '1', NULL, NULL);
+-- ListBatch
+INSERT INTO LB_REPOSITORY_DATA (PROJECT_ID, REPO_KIND, REPO_ID, DATATABLE_ID, ROW_NO, VAL1) VALUES
+('SAMPLE', '0', 'SAMPLE_GEN_CSV', 'ListBatch', 0, 'SAMPLE01');
 -- Csv: CaptionRow, Encoding, Delimiter
 INSERT INTO LB_REPOSITORY_DATA (PROJECT_ID, REPO_KIND, REPO_ID, DATATABLE_ID, ROW_NO, VAL1, VAL2, VAL3) VALUES
 ('SAMPLE', '2', 'CSV_GEN_ORDER', 'Csv', 0, '1', '0', '0');

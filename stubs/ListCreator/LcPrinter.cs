@@ -4,9 +4,9 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Linq;
 using System.Text;
 using Microsoft.VisualBasic.FileIO;
+using Stubs;
 
 namespace LcApi
 {
@@ -73,18 +73,15 @@ namespace LcApi
             {
                 throw new LcException("LC102", "CSV data file not found: " + request.CsvFile);
             }
-            Dictionary<string, string> form = File.ReadAllLines(request.FormFile)
-                .Where(l => l.Contains("=") && !l.StartsWith("#"))
-                .ToDictionary(l => l.Substring(0, l.IndexOf('=')), l => l.Substring(l.IndexOf('=') + 1));
-            int[] columns = form["Columns"].Split(',').Select(int.Parse).ToArray();
+            StandInForm form = StandInForm.Read(request.FormFile);
 
-            var lines = new List<string> { form["Title"], string.Format("{0} {1} {2}", request.PrintDiv, request.PrinterName, request.HostName).TrimEnd() };
+            var lines = new List<string> { form.Title, string.Format("{0} {1} {2}", request.PrintDiv, request.PrinterName, request.HostName).TrimEnd() };
             using (var parser = new TextFieldParser(request.CsvFile, request.CsvEncoding) { Delimiters = new[] { request.CsvDelimiter } })
             {
                 while (!parser.EndOfData)
                 {
                     string[] fields = parser.ReadFields();
-                    lines.Add(string.Join("\t", columns.Select(c => c <= fields.Length ? fields[c - 1] : "")));
+                    lines.Add(form.Line(fields));
                 }
             }
             File.WriteAllLines(request.OutputFile, lines);

@@ -4,9 +4,9 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Linq;
 using System.Text;
 using Microsoft.VisualBasic.FileIO;
+using Stubs;
 
 namespace UcxApi
 {
@@ -42,7 +42,7 @@ namespace UcxApi
                 throw new UcxException("UCX201", "CSV file not found: " + csvFile);
             }
             string spoolFile = null;
-            int[] columns = new int[0];
+            StandInForm form = null;
             var lines = new List<string>();
             using (var parser = new TextFieldParser(csvFile, encoding) { Delimiters = new[] { delimiter } })
             {
@@ -70,17 +70,14 @@ namespace UcxApi
                                 {
                                     throw new UcxException("UCX202", "Form not found: " + formFile);
                                 }
-                                Dictionary<string, string> form = File.ReadAllLines(formFile)
-                                    .Where(l => l.Contains("=") && !l.StartsWith("#"))
-                                    .ToDictionary(l => l.Substring(0, l.IndexOf('=')), l => l.Substring(l.IndexOf('=') + 1));
-                                lines.Add(form["Title"]);
-                                columns = form["Columns"].Split(',').Select(int.Parse).ToArray();
+                                form = StandInForm.Read(formFile);
+                                lines.Add(form.Title);
                             }
                         }
                         continue;
                     }
                     string[] fields = parser.ReadFields();
-                    lines.Add(string.Join("\t", columns.Select(c => c <= fields.Length ? fields[c - 1] : "")));
+                    lines.Add(form == null ? "" : form.Line(fields));
                 }
             }
             if (spoolFile != null)

@@ -41,9 +41,10 @@ namespace DradeLin.Common.Util.Repository
                 {
                     manager.Begin();
                     string sql = "SELECT DISTINCT REPO_ID FROM LB_REPOSITORY_DATA WHERE PROJECT_ID = {0}PROJECT_ID AND REPO_KIND = {0}REPO_KIND";
-                    using (IDbCommand cmd = RepositoryTable.CreateCommand(manager.DbConnect, sql, null, null))
+                    RepositoryTable table = new RepositoryTable(manager.DbConnect);
+                    using (IDbCommand cmd = table.CreateCommand(sql, null, null))
                     {
-                        RepositoryTable.Bind(cmd, "REPO_KIND", ((int)RepoKind.Excel).ToString());
+                        table.BindParameter(cmd, "REPO_KIND", ((int)RepoKind.Excel).ToString());
                         using (IDataReader reader = cmd.ExecuteReader())
                         {
                             while (reader.Read())
@@ -74,20 +75,18 @@ namespace DradeLin.Common.Util.Repository
         public static void DeleteUserReport(string reportId)
         {
             RepositoryMapAccessor accessor = new RepositoryMapAccessor();
+            BaseRepositoryLoader loader = RepositoryLoaderFactory.GetLoader(true);
             var templates = new List<string>();
             if (IsDb)
             {
                 using (TransactionManager manager = new TransactionManager(null))
                 {
                     manager.Begin();
+                    RepositoryTable table = new RepositoryTable(manager.DbConnect);
                     foreach (KeyValuePair<string, RepoKind> sub in Registered(accessor.Read(manager.DbConnect), reportId))
                     {
-                        ReportRepository report = new ReportRepository();
-                        if (sub.Value == RepoKind.Excel && RepositoryTable.Read(manager.DbConnect, sub.Value, sub.Key, report))
-                        {
-                            AddTemplate(templates, report);
-                        }
-                        RepositoryTable.Delete(manager.DbConnect, sub.Value, sub.Key);
+                        AddTemplate(templates, loader, sub, manager.DbConnect);
+                        table.Delete(sub.Value, sub.Key);
                     }
                     accessor.Delete(reportId, manager.DbConnect);
                     manager.Commit();
@@ -98,14 +97,8 @@ namespace DradeLin.Common.Util.Repository
                 List<KeyValuePair<string, RepoKind>> subs = Registered(accessor.Read(), reportId);
                 foreach (KeyValuePair<string, RepoKind> sub in subs)
                 {
-                    string path = FileRepositoryLoader.GetPath(sub.Value, sub.Key);
-                    if (sub.Value == RepoKind.Excel && File.Exists(path))
-                    {
-                        ReportRepository report = new ReportRepository();
-                        report.ReadXml(path, XmlReadMode.IgnoreSchema);
-                        AddTemplate(templates, report);
-                    }
-                    File.Delete(path);
+                    AddTemplate(templates, loader, sub, null);
+                    File.Delete(FileRepositoryLoader.GetPath(sub.Value, sub.Key));
                 }
                 if (subs.Count > 0)
                 {
@@ -115,10 +108,15 @@ namespace DradeLin.Common.Util.Repository
             templates.ForEach(File.Delete);
         }
 
-        /// <summary>Adds the path of a report's template in the layout folder, if it names one.</summary>
-        private static void AddTemplate(List<string> templates, ReportRepository report)
+        /// <summary>
+        /// Adds the path of the template in the layout folder that a registered report names, if
+        /// it is a report that names one.
+        /// </summary>
+        private static void AddTemplate(List<string> templates, BaseRepositoryLoader loader, KeyValuePair<string, RepoKind> sub, DbConnect db)
         {
-            if (report.ExcelBasical.Count > 0 && !string.IsNullOrEmpty(report.ExcelBasical[0].TemplateFileName))
+            ReportRepository report = new ReportRepository();
+            if (sub.Value == RepoKind.Excel && loader.Read(sub.Value, sub.Key, report, db)
+                && report.ExcelBasical.Count > 0 && !string.IsNullOrEmpty(report.ExcelBasical[0].TemplateFileName))
             {
                 templates.Add(Path.Combine(ProjectConfigManager.ProjectPath, PJPath.PROJECT_SERVER_LAYOUT, report.ExcelBasical[0].TemplateFileName));
             }

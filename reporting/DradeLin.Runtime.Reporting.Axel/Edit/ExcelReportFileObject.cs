@@ -28,9 +28,6 @@ namespace DradeLin.Runtime.Reporting.Axel.Edit
         /// <summary>Extension of the written workbook.</summary>
         protected abstract string Extension { get; }
 
-        /// <summary>Reads a workbook of this file type.</summary>
-        protected abstract IWorkbook ReadWorkbook(Stream stream);
-
         /// <summary>
         /// Reads the template named by the first report's ExcelBasical, from the customize key's
         /// folder when the request has a key and the folder holds it, else from the layout folder.
@@ -51,7 +48,7 @@ namespace DradeLin.Runtime.Reporting.Axel.Edit
             }
             using (Stream stream = File.OpenRead(path))
             {
-                Workbook = ReadWorkbook(stream);
+                Workbook = WorkbookFactory.Create(stream);
             }
             templateSheetNames = Enumerable.Range(0, Workbook.NumberOfSheets).Select(Workbook.GetSheetName).ToList();
             string name = string.IsNullOrEmpty(input.ReportFileName) ? input.RequestId + input.ReportId : input.ReportFileName;

@@ -1,7 +1,3 @@
-using System.IO;
-using NPOI.SS.UserModel;
-using NPOI.XSSF.UserModel;
-
 namespace DradeLin.Runtime.Reporting.Axel.Edit
 {
     /// <summary>
@@ -12,11 +8,6 @@ namespace DradeLin.Runtime.Reporting.Axel.Edit
         protected override string Extension
         {
             get { return ".xlsx"; }
-        }
-
-        protected override IWorkbook ReadWorkbook(Stream stream)
-        {
-            return new XSSFWorkbook(stream);
         }
     }
 }

@@ -18,10 +18,13 @@ namespace DradeLin.Runtime.Reporting.Axel.UserReport
     {
         /// <summary>
         /// Replaces the rows of each table that has a sheet with the sheet's rows (blank rows are
-        /// skipped, blank cells are null).
+        /// skipped, blank cells are null), then checks that the report has its one Basical row with
+        /// its ReportId and its one ExcelBasical row with its TemplateFileName. ErrorList gets the
+        /// errors of this reading only.
         /// </summary>
         protected void ReadSheets(ReportRepository report)
         {
+            ErrorList = new List<string>();
             ConfigFileObject file = (ConfigFileObject)FileObject;
             file.Open();
             try
@@ -79,12 +82,14 @@ namespace DradeLin.Runtime.Reporting.Axel.UserReport
             {
                 file.Close();
             }
+            CheckRequired(report.Basical, "ReportId");
+            CheckRequired(report.ExcelBasical, "TemplateFileName");
         }
 
         /// <summary>
         /// Adds an error unless the table has exactly one row and the column is set in it.
         /// </summary>
-        protected void CheckRequired(DataTable table, string column)
+        private void CheckRequired(DataTable table, string column)
         {
             if (table.Rows.Count != 1 || string.IsNullOrEmpty(table.Rows[0][column] as string))
             {

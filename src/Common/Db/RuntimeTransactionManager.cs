@@ -448,9 +448,10 @@ namespace DradeLin.Runtime.Cybelor.Common.Db
         }
         public void Dispose()
         {
-            // The repository is disposed first; a manager shared with the data side goes with it.
+            // The repository is disposed first. If it is shared with the data side, the second
+            // call disposes it again, because the early return only applies inside a single call.
             Dispose(DbConnectKind.Repository);
-            if (RepositoryTransaction != DataTransaction) Dispose(DbConnectKind.Data);
+            Dispose(DbConnectKind.Data);
         }
 
         /// <summary>

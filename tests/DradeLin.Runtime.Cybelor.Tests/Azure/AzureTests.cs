@@ -16,16 +16,13 @@ using static DradeLin.Runtime.Cybelor.Tests.Generate.GenerateTestUtil;
 namespace DradeLin.Runtime.Cybelor.Tests.Azure
 {
     /// <summary>
-    /// Report SAMPLE_AZ_01 on the Azure platform behind the licence check: CSV input from Blob or
+    /// Report SAMPLE_GEN_CSV on the Azure platform behind the licence check: CSV input from Blob or
     /// local storage, CSV and List Creator output to Blob storage (azurite on 127.0.0.1).
     /// </summary>
     public class AzureTests
     {
         /// <summary>App setting of the Blob storage connection string.</summary>
         private const string KEY = "AZURE_STORAGE";
-
-        /// <summary>The rows of gen_orders.csv as the server settings write them.</summary>
-        private const string ORDERS = "\"1\",\"G001\",\"Note, \"\"A4\"\"\",\"120.50\"\r\n\"2\",\"G002\",\"Pencil\",\"80\"\r\n\"3\",\"G001\",\"Eraser\",\"\"\r\n";
 
         /// <summary>List Creator's output of form SAMPLE01 for a PDF request.</summary>
         private const string PDF = "Sample order list\nPdf\n1\tNote, \"A4\"\t120.50\n2\tPencil\t80\n3\tEraser\t\n";
@@ -53,7 +50,7 @@ namespace DradeLin.Runtime.Cybelor.Tests.Azure
                 ResultData result = BehindLicenceCheck.Generate(input).ResultData;
 
                 string csvUri = result.GetOutputData(0).ReportFileUri;
-                Assert.Equal(ORDERS, Blob("report", csvUri));
+                Assert.Equal(GEN_ORDERS, Blob("report", csvUri));
                 Assert.Equal(PDF, Blob("report", result.GetOutputData(1).ReportFileUri));
                 Assert.All(result.OutputDataList, o => Assert.Null(o.ReportFile));
                 string local = Path.Combine(BaseDataEditPlugin.GetCsvOutputDir(), Path.GetFileName(csvUri));
@@ -78,7 +75,7 @@ namespace DradeLin.Runtime.Cybelor.Tests.Azure
                 ResultData result = BehindLicenceCheck.Generate(input).ResultData;
 
                 Assert.Null(result.CsvFile);
-                Assert.Equal(ORDERS, Blob("csv", result.CsvFileUri));
+                Assert.Equal(GEN_ORDERS, Blob("csv", result.CsvFileUri));
                 Assert.False(File.Exists(Path.Combine(BaseDataEditPlugin.GetCsvOutputDir(), Path.GetFileName(result.CsvFileUri))));
                 Assert.Equal(result.CsvFileUri, result.GetOutputData(0).ReportFileUri);
                 Assert.Equal(PDF, Blob("report", result.GetOutputData(1).ReportFileUri));
@@ -96,10 +93,10 @@ namespace DradeLin.Runtime.Cybelor.Tests.Azure
             OnAzure(() => Assert.Equal(messageId, Assert.Throws<ListSystemException>(() => BehindLicenceCheck.Generate(input)).MessageId));
         }
 
-        /// <summary>A CSV and a PDF request of SAMPLE_AZ_01 reading its CSV from the storage given.</summary>
+        /// <summary>A CSV and a PDF request of SAMPLE_GEN_CSV reading its CSV from the storage given.</summary>
         private static InputData Input(AzureStorageInfo csv)
         {
-            var input = new InputData() { ReportId = "SAMPLE_AZ_01" };
+            var input = new InputData() { ReportId = "SAMPLE_GEN_CSV" };
             if (csv != null)
             {
                 input.SetAzInputCsvFilePath("CSV_GEN_ORDER", csv);

@@ -14,8 +14,8 @@ namespace DradeLin.Runtime.Cybelor.Tests.Common
         [Fact]
         public void QuotesEveryValueAndDoublesInnerQuotes()
         {
-            string text = Write(Encoding.UTF8, Quotation.Double, "F1@", new List<object> { "a\"b,c", null, 12 });
-            Assert.Equal("CAPTION\n\"F1@\",\"a\"\"b,c\",\"\",\"12\"\n", text);
+            byte[] text = Write(Encoding.UTF8, Quotation.Double, "CAPTION", "F1@", "a\"b,c", null, 12);
+            Assert.Equal("CAPTION\n\"F1@\",\"a\"\"b,c\",\"\",\"12\"\n", System.Text.Encoding.UTF8.GetString(text));
         }
 
         [Theory]
@@ -23,28 +23,21 @@ namespace DradeLin.Runtime.Cybelor.Tests.Common
         [InlineData(Encoding.UTF8, new byte[] { 0xE3, 0x81, 0x82, 0xEF, 0xBD, 0x9E, 0x0A })]
         public void WritesTheEncodingWithoutByteOrderMark(Encoding encoding, byte[] expected)
         {
-            string path = Path.GetTempFileName();
-            File.Delete(path);
-            var writer = new CsvWriter(encoding, Delimiter.Comma, Quotation.None) { NewLineChar = "LF" };
-            writer.Open(path);
-            writer.Write(new List<object> { StrUtil.ConvertWaveDash("あ\u301C") }, false);
-            writer.Close();
-            Assert.Equal(expected, File.ReadAllBytes(path));
-            File.Delete(path);
+            Assert.Equal(expected, Write(encoding, Quotation.None, null, null, StrUtil.ConvertWaveDash("あ\u301C")));
         }
 
-        private static string Write(Encoding encoding, Quotation quotation, string firstColumn, List<object> row)
+        private static byte[] Write(Encoding encoding, Quotation quotation, string firstRow, string firstColumn, params object[] row)
         {
             string path = Path.GetTempFileName();
             File.Delete(path);
-            var writer = new CsvWriter(encoding, Delimiter.Comma, quotation) { FirstRow = "CAPTION", NewLineChar = "LF" };
+            var writer = new CsvWriter(encoding, Delimiter.Comma, quotation) { FirstRow = firstRow, NewLineChar = "LF" };
             writer.Open(path);
             writer.FirstColumn = firstColumn;
-            writer.Write(row, false);
+            writer.Write(new List<object>(row), false);
             writer.Close();
-            string text = File.ReadAllText(path);
+            byte[] bytes = File.ReadAllBytes(path);
             File.Delete(path);
-            return text;
+            return bytes;
         }
     }
 }

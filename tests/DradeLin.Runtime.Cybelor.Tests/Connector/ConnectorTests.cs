@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using DradeLin.Common.Configuration.Server;
 using DradeLin.Common.Consts.Enums;
-using DradeLin.Runtime.Cybelor.Controller;
 using DradeLin.Runtime.Cybelor.Exceptions;
 using DradeLin.Runtime.Cybelor.Model;
 using DradeLin.Runtime.Cybelor.Model.Input;
@@ -12,6 +11,7 @@ using DradeLin.Runtime.Cybelor.Model.Output;
 using DradeLin.Runtime.Cybelor.Util;
 using DradeLin.Runtime.Reporting.Ucx.Connector;
 using Xunit;
+using static DradeLin.Runtime.Cybelor.Tests.Generate.GenerateTestUtil;
 
 namespace DradeLin.Runtime.Cybelor.Tests.Connector
 {
@@ -31,11 +31,6 @@ namespace DradeLin.Runtime.Cybelor.Tests.Connector
             return input;
         }
 
-        private static List<ListOutputData> History(InputData input)
-        {
-            return new RepositoryAccessController().SearchListOutputData(input.RequestId);
-        }
-
         [Fact]
         public void ListCreatorWritesOneFilePerRequestFromTheCsvRows()
         {
@@ -46,7 +41,7 @@ namespace DradeLin.Runtime.Cybelor.Tests.Connector
 
             Assert.Equal(new[] { "Sample order list", "Pdf" }.Concat(Rows), File.ReadAllLines(result.GetOutputData(0).ReportFile.FullName));
             Assert.Equal(new[] { "Sample order list", "PrinterName OfficePrinter printhost" }.Concat(Rows), File.ReadAllLines(result.GetOutputData(1).ReportFile.FullName));
-            List<ListOutputData> rows = History(input);
+            List<ListOutputData> rows = History(input.RequestId);
             Assert.Equal(result.OutputDataList.Select(o => o.ReportFile.FullName), rows.Select(r => r.ReportFilePath));
             Assert.All(rows, r => Assert.Equal(ListOutputDataState.OUTPUT_SUCCESS, r.State));
         }
@@ -77,7 +72,7 @@ namespace DradeLin.Runtime.Cybelor.Tests.Connector
 
             var e = Assert.IsType<ReportingSystemException>(output.Exception);
             Assert.Equal(new object[] { "E92140", RuntimeMode.BATCH, "LC101" }, new object[] { e.MessageId, e.RuntimeMode, e.ErrorCode });
-            ListOutputData row = Assert.Single(History(input));
+            ListOutputData row = Assert.Single(History(input.RequestId));
             Assert.Equal(ListOutputDataState.ERROR, row.State);
             Assert.StartsWith("[ListCreator error:LC101]Form definition not found: ", row.DetailMessage);
             Assert.EndsWith("NO_SUCH_FORM.bip", row.DetailMessage);
@@ -101,7 +96,7 @@ namespace DradeLin.Runtime.Cybelor.Tests.Connector
             Assert.Equal(commands.Concat(data), File.ReadAllLines(result.CsvFile.FullName));
             Assert.Equal(new[] { "Printer PDF", "Sample order list (UCX)", string.Join("\t", header) }.Concat(Rows), File.ReadAllLines(spool));
             Assert.Equal(new[] { spool, null }, result.OutputDataList.Select(o => o.ReportFile == null ? null : o.ReportFile.FullName));
-            Assert.Equal(new[] { spool, null }, History(input).Select(r => r.ReportFilePath));
+            Assert.Equal(new[] { spool, null }, History(input.RequestId).Select(r => r.ReportFilePath));
         }
 
         [Fact]

@@ -57,6 +57,15 @@ namespace DradeLin.Runtime.Cybelor.Tests.Db
             return (long)Execute("SELECT COUNT(*) FROM LB_PRINTER_MASTER WHERE PRINTER_ID = @p0", printerId);
         }
 
+        /// <summary>Deletes the repository rows of the IDs in project SAMPLE.</summary>
+        public static void DeleteRepository(params string[] ids)
+        {
+            foreach (string id in ids)
+            {
+                Execute("DELETE FROM LB_REPOSITORY_DATA WHERE PROJECT_ID = 'SAMPLE' AND REPO_ID = @p0", id);
+            }
+        }
+
         /// <summary>Deletes the printer master rows whose ID starts with the prefix.</summary>
         public static void DeletePrinters(string prefix)
         {

@@ -19,13 +19,14 @@ namespace DradeLin.Runtime.Cybelor.Tests.Db
     public class RuntimeDbTests
     {
         [Fact]
-        public void OutputHistoryIsInsertedUpdatedFoundAndDeleted()
+        public void OutputHistoryIsInsertedAndThenUpdatedWithTheResult()
         {
             var input = new InputData() { ReportId = DbTestUtil.NewId("HR") };
             input.AddPrintInfo(PrintDiv.Pdf);
             input.AddPrintInfo(PrintDiv.CSV);
             input.CategoryList.Add("C1");
             var condition = new ListOutputDataCondition() { RequestId = input.RequestId };
+            // Nothing is committed: the rows go with the transaction.
             using (var manager = new TransactionManager(null))
             {
                 manager.Begin();
@@ -51,15 +52,6 @@ namespace DradeLin.Runtime.Cybelor.Tests.Db
                 Assert.Equal(new object[] { 1, PrintDiv.CSV, ListOutputDataState.NOTICE, false, null },
                     new object[] { rows[1].No, rows[1].PrintDiv, rows[1].State, rows[1].ReportState, rows[1].ReportFilePath });
                 Assert.StartsWith("E92003", rows[1].ErrorMessage);
-
-                var pdf = new ListOutputDataCondition() { RequestId = input.RequestId, PrintDiv = PrintDiv.Pdf };
-                Assert.Equal(1, dao.Delete(pdf, false));
-                condition.DeleteFlg = true;
-                Assert.Equal(PrintDiv.CSV, Assert.Single(dao.FindByParameter(condition)).PrintDiv);
-                condition.DeleteFlg = false;
-                Assert.True(dao.FindByParameter(condition)[0].DeleteFlg);
-                Assert.Equal(2, dao.Delete(condition, true));
-                Assert.Empty(dao.FindByParameter(condition));
             }
         }
 

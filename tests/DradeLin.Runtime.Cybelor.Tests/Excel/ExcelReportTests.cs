@@ -180,7 +180,7 @@ namespace DradeLin.Runtime.Cybelor.Tests.Excel
             }
             finally
             {
-                DbTestUtil.Execute("DELETE FROM LB_REPOSITORY_DATA WHERE PROJECT_ID = 'SAMPLE' AND REPO_ID = @p0", id);
+                DbTestUtil.DeleteRepository(id);
             }
         }
 

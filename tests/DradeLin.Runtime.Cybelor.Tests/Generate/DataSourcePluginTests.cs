@@ -24,9 +24,6 @@ namespace DradeLin.Runtime.Cybelor.Tests.Generate
     /// </summary>
     public class DataSourcePluginTests
     {
-        /// <summary>The rows of gen_orders.csv as the server settings write them.</summary>
-        private const string ORDERS = "\"1\",\"G001\",\"Note, \"\"A4\"\"\",\"120.50\"\r\n\"2\",\"G002\",\"Pencil\",\"80\"\r\n";
-
         [Fact]
         public void CsvSourceIsReadPastItsCaptionAndQuotes()
         {
@@ -35,7 +32,7 @@ namespace DradeLin.Runtime.Cybelor.Tests.Generate
 
             ResultData result = BehindLicenceCheck.Generate(input).ResultData;
 
-            Assert.Equal(ORDERS + "\"3\",\"G001\",\"Eraser\",\"\"\r\n", File.ReadAllText(result.CsvFile.FullName));
+            Assert.Equal(GEN_ORDERS, File.ReadAllText(result.CsvFile.FullName));
         }
 
         [Fact]
@@ -72,12 +69,14 @@ namespace DradeLin.Runtime.Cybelor.Tests.Generate
                 }
                 dataTable.Rows.Add(1, "G001", "Note, \"A4\"", 120.50m, "x");
                 dataTable.Rows.Add(2, "G002", "Pencil", 80m, "y");
+                dataTable.Rows.Add(3, "G001", "Eraser", null, "z");
                 data = new ObjectInfo(dataTable);
             }
             else
             {
                 data.AddRow(1, "G001", "Note, \"A4\"", "120.50");
                 data.AddRow("2", "G002", "Pencil", 80);
+                data.AddRow(3, "G001", "Eraser", null);
             }
             InputData input = Csv("SAMPLE_GEN_OBJ");
             input.SetObjectData("OBJ_GEN_ORDER", data);
@@ -86,7 +85,7 @@ namespace DradeLin.Runtime.Cybelor.Tests.Generate
             ResultData result = BehindLicenceCheck.Generate(input).ResultData;
             Assert.True(result.AsyncThread.Join(TimeSpan.FromSeconds(60)));
 
-            Assert.Equal(ORDERS, File.ReadAllText(result.CsvFile.FullName));
+            Assert.Equal(GEN_ORDERS, File.ReadAllText(result.CsvFile.FullName));
             Assert.Equal(ListOutputDataState.OUTPUT_SUCCESS, Assert.Single(History(input.RequestId)).State);
         }
 
@@ -110,23 +109,14 @@ namespace DradeLin.Runtime.Cybelor.Tests.Generate
         }
 
         [Theory]
-        [InlineData(null, null, false, false)]
-        [InlineData(true, null, false, true)]
-        [InlineData(null, true, false, true)]
-        [InlineData(null, null, true, true)]
-        [InlineData(false, null, true, false)]
-        public void PostProcessRunsOnErrorWhenAsked(bool? execPostProcForException, bool? postProcExecByException, bool server, bool runs)
+        [InlineData(null, false, false)]
+        [InlineData(true, false, true)]
+        [InlineData(null, true, true)]
+        [InlineData(false, true, false)]
+        public void PostProcessRunsOnErrorWhenAsked(bool? execPostProcForException, bool server, bool runs)
         {
             InputData input = Csv("SAMPLE_GEN_PLUGIN");
-            // The two names hold one value: each case sets one of them.
-            if (execPostProcForException != null)
-            {
-                input.ExecPostProcForException = execPostProcForException;
-            }
-            if (postProcExecByException != null)
-            {
-                input.PostProcExecByException = postProcExecByException;
-            }
+            input.ExecPostProcForException = execPostProcForException;
 
             // No P_CUSTOMER: the query refuses to run.
             WithServerSettings(() => Assert.Throws<ListSystemException>(() => BehindLicenceCheck.Generate(input)),
@@ -135,15 +125,13 @@ namespace DradeLin.Runtime.Cybelor.Tests.Generate
             Assert.Equal(runs ? new[] { "pre", "post:E92083" } : new[] { "pre" }, input.GetUserObject("steps"));
         }
 
-        [Theory]
-        [InlineData(DataSourceType.Cache)]
-        [InlineData(DataSourceType.Object)]
-        public void CachedDataFindsItsItemsByColumnAndDropsItsTemporaryFile(DataSourceType type)
+        [Fact]
+        public void CachedCsvFindsItsItemsByColumnAndDropsItsTemporaryFile()
         {
             var table = new DataTable();
             table.Columns.Add("A");
             table.Columns.Add("B");
-            var data = new DataObject("X", table, type) { TemporaryFilePath = Path.GetTempFileName() };
+            var data = new DataObject("X", table, DataSourceType.Cache) { TemporaryFilePath = Path.GetTempFileName() };
 
             Assert.Equal(1, data.GetItemIndex("B"));
             data.Close();

@@ -138,7 +138,7 @@ namespace DradeLin.Runtime.Cybelor.Tests.Generate
         [InlineData("SAMPLE01", "E92038", RuntimeMode.AXEL, PrintDiv.OWF)]
         [InlineData("SAMPLE01", "E92130", RuntimeMode.ANYMAIL, PrintDiv.Pdf)]
         [InlineData("SAMPLE01", "E92131", RuntimeMode.BATCH, PrintDiv.ANYMAIL)]
-        [InlineData("SAMPLE_GEN_CSV", "E92041", RuntimeMode.None, PrintDiv.PrinterName)]
+        [InlineData("SAMPLE_GEN_OBJ", "E92041", RuntimeMode.None, PrintDiv.PrinterName)]
         [InlineData("SAMPLE01", "E92046", RuntimeMode.None, PrintDiv.CSV, RuntimeMode.None, PrintDiv.CSV)]
         [InlineData("SAMPLE01", "E92122", RuntimeMode.ANYMAIL, PrintDiv.ANYMAIL, RuntimeMode.BATCH, PrintDiv.PrinterName)]
         public void PrintRequestsWithoutAnEditorAndConnectorAreRefused(string reportId, string code, params object[] printInfos)

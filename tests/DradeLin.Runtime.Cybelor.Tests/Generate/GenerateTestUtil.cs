@@ -11,11 +11,14 @@ using DradeLin.Runtime.Cybelor.Model.Output;
 namespace DradeLin.Runtime.Cybelor.Tests.Generate
 {
     /// <summary>
-    /// What the generation tests share: the output history of a request, their data files and
-    /// runs under changed server settings.
+    /// What the generation tests share: the output history of a request, their data files (and
+    /// gen_orders.csv's rows as written) and runs under changed server settings.
     /// </summary>
     internal static class GenerateTestUtil
     {
+        /// <summary>The rows of gen_orders.csv as the sample server settings write them.</summary>
+        public const string GEN_ORDERS = "\"1\",\"G001\",\"Note, \"\"A4\"\"\",\"120.50\"\r\n\"2\",\"G002\",\"Pencil\",\"80\"\r\n\"3\",\"G001\",\"Eraser\",\"\"\r\n";
+
         /// <summary>The output history rows of a request.</summary>
         public static List<ListOutputData> History(string requestId)
         {

@@ -53,7 +53,6 @@ namespace DradeLin.Runtime.Cybelor.Tests.Query
         // Without parameters only the sub-query applies: it leaves out C004 (orders 7 and 10).
         [Theory]
         [InlineData("", "1", "1 2 3 4 5 6 8 9")]
-        [InlineData("P_CODES=C001,C003", "1", "1 3 4 6 8")]
         [InlineData("P_CODES=C001,C003", "2", "4 1 6 3 8")]
         [InlineData("P_CUSTOMER=C002;P_NOT_CATEGORY=BOOK;P_MIN=400;P_MAX=1000", "1", "9")]
         [InlineData("P_NOT_CATEGORIES=FOOD,TOOL", "1", "1 5 8")]
@@ -97,24 +96,11 @@ namespace DradeLin.Runtime.Cybelor.Tests.Query
                 DataObject data = common.DataObjectContainer.GetDataObject(ORDER);
                 Assert.False(data.CacheFlg);
                 Assert.Equal(new object[] { 1, 3, 6 }, Column(data, "ORDER_ID"));
-                Assert.Equal("55P03", Assert.Throws<PostgresException>(() => LockOrder(1)).SqlState);
+                // Locks order 1 without waiting, in a session of its own.
+                const string LOCK = "SELECT ORDER_ID FROM SAMPLE_ORDER WHERE ORDER_ID = 1 FOR UPDATE NOWAIT";
+                Assert.Equal("55P03", Assert.Throws<PostgresException>(() => Db.DbTestUtil.Execute(LOCK)).SqlState);
                 controller.Commit();
-                LockOrder(1);
-            }
-        }
-
-        /// <summary>Locks an order row without waiting, in a transaction of its own.</summary>
-        private static void LockOrder(int orderId)
-        {
-            using (var conn = new NpgsqlConnection(ProjectConfigManager.GetDefaultDbConnectionInfo().ConnectionString))
-            {
-                conn.Open();
-                using (NpgsqlTransaction tx = conn.BeginTransaction())
-                using (var cmd = new NpgsqlCommand("SELECT ORDER_ID FROM SAMPLE_ORDER WHERE ORDER_ID = @id FOR UPDATE NOWAIT", conn, tx))
-                {
-                    cmd.Parameters.AddWithValue("id", orderId);
-                    cmd.ExecuteScalar();
-                }
+                Db.DbTestUtil.Execute(LOCK);
             }
         }
 

@@ -23,22 +23,21 @@ namespace DradeLin.Runtime.Cybelor.Tests.Query
         private static readonly string ConnectionString = ProjectConfigManager.GetDefaultDbConnectionInfo().ConnectionString;
 
         [Theory]
-        [InlineData("provider")]
-        [InlineData("connection")]
-        [InlineData("transaction")]
-        public void PrinterMasterIsReadOnTheCallersConnection(string form)
+        [InlineData(false)]
+        [InlineData(true)]
+        public void PrinterMasterIsReadOnTheCallersConnection(bool callersTransaction)
         {
             var controller = new RepositoryAccessController();
             using (var conn = new NpgsqlConnection(ConnectionString))
             {
-                if (form == "provider")
+                if (callersTransaction)
                 {
-                    controller.SetDbConnect(DataProvider.Npgsql, ConnectionString);
+                    conn.Open();
+                    controller.SetDbConnect(conn.BeginTransaction(), conn);
                 }
                 else
                 {
-                    conn.Open();
-                    controller.SetDbConnect(form == "transaction" ? conn.BeginTransaction() : null, conn);
+                    controller.SetDbConnect(DataProvider.Npgsql, ConnectionString);
                 }
                 Assert.Equal(new[] { "PRN_EXCEL", "PRN_OFFICE", "PRN_PDF" }, controller.GetPrinterMaster("SAMPLE01").Select(p => p.PrinterId));
                 Assert.Equal("PRN_PDF", Assert.Single(controller.GetPrinterMaster("SAMPLE01", PrintDiv.Pdf)).PrinterId);

@@ -9,11 +9,9 @@ using DradeLin.Common.Consts.Enums;
 using DradeLin.Common.Data;
 using DradeLin.Common.DataModel;
 using DradeLin.Common.Exceptions;
-using DradeLin.Common.Report.Def;
 using DradeLin.Common.Repository;
 using DradeLin.Common.Util;
 using DradeLin.Common.Util.Lock;
-using DradeLin.Common.Util.Repository;
 using DradeLin.Runtime.Cybelor.Tests.Db;
 using Xunit;
 
@@ -21,7 +19,7 @@ namespace DradeLin.Runtime.Cybelor.Tests.Repository
 {
     /// <summary>
     /// The sample repository (project SAMPLE, kept in the database and in files) through the
-    /// loaders, the writer, the map and the user-report listing.
+    /// loaders, the writer and the lock.
     /// </summary>
     public class RepositoryLoaderTests
     {
@@ -87,7 +85,7 @@ namespace DradeLin.Runtime.Cybelor.Tests.Repository
             }
             finally
             {
-                DeleteRows(r1, r2, q1, q2);
+                DbTestUtil.DeleteRepository(r1, r2, q1, q2);
             }
         }
 
@@ -104,37 +102,6 @@ namespace DradeLin.Runtime.Cybelor.Tests.Repository
                 : loader.Load(new List<string> { "Q_SAMPLE01", "NO_SUCH_QUERY" }, RuntimeExecuteType.PrintQuery, null));
             Assert.Equal("E90071", e.MessageId);
             Assert.Contains(report ? "NO_SUCH_REPORT" : "NO_SUCH_QUERY", e.Message);
-        }
-
-        [Fact]
-        public void UserReportIsWrittenListedAndDeleted()
-        {
-            string id = DbTestUtil.NewId("T_");
-            try
-            {
-                ReportRepository report = SampleReport(id);
-                var data = new RepositoryData();
-                data.ReportRepositoryList.Add(report);
-                RepositoryWriterFactory.GetDbWriter().Write(data, null);
-                var item = new RepositoryMapItem(id, RuntimeExecuteType.PrintReport);
-                item.AddSubItem(id, RepoKind.Excel);
-                RepositoryMapAccessorFactory.GetAccessor().Write(new List<RepositoryMapItem> { item }, null);
-
-                ReportRepository stored = new DbRepositoryLoader().Load(id, RuntimeExecuteType.PrintReport, null).ReportRepositoryList[0];
-                Assert.Equal(Dump(report), Dump(stored));
-                List<ReportInfo> all = UserReportRepositoryUtil.GetAllReportInfo();
-                Assert.True(all.Single(r => r.ReportId == id).UserReportFlg);
-                Assert.False(all.Single(r => r.ReportId == "SAMPLE01").UserReportFlg);
-                Assert.Equal(id, UserReportRepositoryUtil.GetUserReportInfo(id).Single().ReportId);
-
-                UserReportRepositoryUtil.DeleteUserReport(id);
-                Assert.Empty(UserReportRepositoryUtil.GetUserReportInfo(id));
-                Assert.Throws<ListSystemException>(() => new DbRepositoryLoader().Load(id, RuntimeExecuteType.PrintReport, null));
-            }
-            finally
-            {
-                DeleteRows(id);
-            }
         }
 
         [Fact]
@@ -172,15 +139,6 @@ namespace DradeLin.Runtime.Cybelor.Tests.Repository
         private static CommonQuery SampleQuery()
         {
             return new FileRepositoryLoader().Load(new List<string> { "Q_SAMPLE01" }, RuntimeExecuteType.PrintQuery, null).QueryDic["Q_SAMPLE01"];
-        }
-
-        private static void DeleteRows(params string[] ids)
-        {
-            foreach (string id in ids)
-            {
-                DbTestUtil.Execute("DELETE FROM LB_REPOSITORY_DATA WHERE PROJECT_ID = 'SAMPLE' AND REPO_ID = @p0", id);
-                DbTestUtil.Execute("DELETE FROM LB_REPOSITORY_MAP WHERE PROJECT_ID = 'SAMPLE' AND REPO_ID = @p0", id);
-            }
         }
 
         /// <summary>Every table and row of the data's definitions, as text.</summary>

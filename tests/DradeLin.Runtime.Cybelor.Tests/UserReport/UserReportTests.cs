@@ -6,6 +6,7 @@ using DradeLin.Common.Configuration;
 using DradeLin.Common.Consts;
 using DradeLin.Common.Consts.Enums;
 using DradeLin.Common.Exceptions;
+using DradeLin.Common.Report.Def;
 using DradeLin.Common.Util;
 using DradeLin.Runtime.Cybelor.Model;
 using DradeLin.Runtime.Cybelor.Model.Input;
@@ -46,7 +47,9 @@ namespace DradeLin.Runtime.Cybelor.Tests.UserReport
             {
                 Assert.Empty(creator.CreateReport(CopyOfSample(project, id)).ErrorDetails);
                 Assert.Equal(id, Assert.Single(creator.GetUserReportList(project, id)).ReportId);
-                Assert.True(creator.GetAllReportList(project).Single(r => r.ReportId == id).UserReportFlg);
+                List<ReportInfo> all = creator.GetAllReportList(project);
+                Assert.True(all.Single(r => r.ReportId == id).UserReportFlg);
+                Assert.DoesNotContain(all, r => r.UserReportFlg && r.ReportId.StartsWith("SAMPLE"));
                 Assert.Contains(id, creator.GetAllUserReportList(project).Select(r => r.ReportId));
 
                 Assert.True(creator.DeleteUserReport(project, id));
@@ -123,7 +126,7 @@ namespace DradeLin.Runtime.Cybelor.Tests.UserReport
             List<string> errors = (customize ? customizer.RegisterCustomFiles(upload) : creator.CreateReport(upload)).ErrorDetails;
 
             Assert.StartsWith(code + ":", errors.First());
-            Assert.Empty(customizer.GetCustomizedReportKeyList("SAMPLE", "SAMPLE_EX_01").Where(k => k == "K1"));
+            Assert.DoesNotContain("K1", customizer.GetCustomizedReportKeyList("SAMPLE", "SAMPLE_EX_01"));
         }
 
         /// <summary>

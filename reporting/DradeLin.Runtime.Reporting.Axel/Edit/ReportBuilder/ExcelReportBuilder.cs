@@ -140,7 +140,8 @@ namespace DradeLin.Runtime.Reporting.Axel.Edit.ReportBuilder
 
         public override void SetActivePage(string pageName)
         {
-            SetActivePage(pages.FindIndex(p => p.Sheet.SheetName == GetSheet(pageName).SheetName) + 1);
+            ISheet sheet = GetSheet(pageName);
+            SetActivePage(pages.FindIndex(p => p.Sheet.SheetName == sheet.SheetName) + 1);
         }
 
         /// <summary>
@@ -384,7 +385,7 @@ namespace DradeLin.Runtime.Reporting.Axel.Edit.ReportBuilder
             CellRangeAddress section = Area(sectionId), item = Area(sectionId + "." + itemId);
             CellAddress at = Placed(sectionId);
             int rows = at.Row - section.FirstRow, cols = at.Column - section.FirstColumn;
-            return new CellRangeAddress(item.FirstRow + rows, item.LastRow + rows, item.FirstColumn + cols, item.LastColumn + cols);
+            return Moved(item, rows, cols);
         }
 
         /// <summary>
@@ -422,7 +423,7 @@ namespace DradeLin.Runtime.Reporting.Axel.Edit.ReportBuilder
             CellRangeAddress area = Area(sectionId);
             int rows = at.Row - area.FirstRow, cols = at.Column - area.FirstColumn;
             ISheet sheet = page.Sheet;
-            RemoveMergedRegions(sheet, new CellRangeAddress(area.FirstRow + rows, area.LastRow + rows, area.FirstColumn + cols, area.LastColumn + cols));
+            RemoveMergedRegions(sheet, Moved(area, rows, cols));
             for (int r = area.FirstRow; r <= area.LastRow; r++)
             {
                 IRow from = template.GetRow(r);
@@ -450,7 +451,7 @@ namespace DradeLin.Runtime.Reporting.Axel.Edit.ReportBuilder
             }
             foreach (CellRangeAddress merged in template.MergedRegions.Where(m => area.IsInRange(m.FirstRow, m.FirstColumn) && area.IsInRange(m.LastRow, m.LastColumn)))
             {
-                sheet.AddMergedRegion(new CellRangeAddress(merged.FirstRow + rows, merged.LastRow + rows, merged.FirstColumn + cols, merged.LastColumn + cols));
+                sheet.AddMergedRegion(Moved(merged, rows, cols));
             }
             page.Placed[sectionId] = at;
             page.Row = at.Row;
@@ -459,6 +460,14 @@ namespace DradeLin.Runtime.Reporting.Axel.Edit.ReportBuilder
             page.Width = area.LastColumn - area.FirstColumn + 1;
             Context.PrevSectionId = sectionId;
             SyncContext();
+        }
+
+        /// <summary>
+        /// The cells rows below and cols right of the given ones.
+        /// </summary>
+        private static CellRangeAddress Moved(CellRangeAddress area, int rows, int cols)
+        {
+            return new CellRangeAddress(area.FirstRow + rows, area.LastRow + rows, area.FirstColumn + cols, area.LastColumn + cols);
         }
 
         private static void CopyValue(ICell source, ICell cell)

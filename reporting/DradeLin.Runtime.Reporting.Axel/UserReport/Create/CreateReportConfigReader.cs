@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using DradeLin.Common.Data;
 using DradeLin.Common.DataModel;
 
@@ -13,11 +12,8 @@ namespace DradeLin.Runtime.Reporting.Axel.UserReport.Create
     {
         public override void Read()
         {
-            ErrorList = new List<string>();
             ReportRepository report = new ReportRepository();
             ReadSheets(report);
-            CheckRequired(report.Basical, "ReportId");
-            CheckRequired(report.ExcelBasical, "TemplateFileName");
             RepoData = new RepositoryData();
             RepoData.ReportRepositoryList.Add(report);
         }

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Data;
 using DradeLin.Common.DataModel;
 using DradeLin.Common.Resources;
@@ -15,12 +14,9 @@ namespace DradeLin.Runtime.Reporting.Axel.UserReport.Customize
     {
         public override void Read()
         {
-            ErrorList = new List<string>();
             ReportRepository report = RepoData.ReportRepositoryList[0];
             ReportRepository custom = (ReportRepository)report.Copy();
             ReadSheets(custom);
-            CheckRequired(custom.Basical, "ReportId");
-            CheckRequired(custom.ExcelBasical, "TemplateFileName");
             if (ErrorList.Count == 0 && custom.Basical[0].ReportId != report.Basical[0].ReportId)
             {
                 ErrorList.Add(MessageManager.GetMessage("E92225"));
