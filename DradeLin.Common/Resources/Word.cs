@@ -227,8 +227,8 @@ namespace DradeLin.Common.Resources
         /// <summary>prefix of Excel error details</summary>
         public const string ExcelError = "Excel error";
 
-        /// <summary>prefix of SVF UCX error details</summary>
-        public const string SvfUcxError = "SVF UCX error";
+        /// <summary>prefix of UCX error details</summary>
+        public const string SvfUcxError = "UCX error";
 
         #endregion
     }

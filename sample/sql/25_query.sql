@@ -1,6 +1,7 @@
 -- Sample data and queries for the QueryController jobs: customers (joined to SAMPLE_ORDER) and the
 -- queries Q_QRY_ORDER, Q_QRY_BIG and Q_QRY_NONOTE (the same definitions as the files under
--- sample/projects/SAMPLE/server/query/; rows as described at the top of 20_repository.sql).
+-- sample/projects/SAMPLE/server/query/; rows as described at the top of 20_repository.sql), and
+-- Q_QRY_GROUP, kept in the database only.
 
 -- Customers of SAMPLE_ORDER; C004 has a note, so Q_QRY_NONOTE leaves it out.
 CREATE TABLE SAMPLE_CUSTOMER (
@@ -73,3 +74,12 @@ INSERT INTO LB_REPOSITORY_DATA (PROJECT_ID, REPO_KIND, REPO_ID, DATATABLE_ID, RO
 -- QueryCondition: ConditionNo, DependConditionNo, ConditionOperator, JoinType, QueryId, LeftQueryTableKey, LeftTableId, LeftTableAlias, LeftColumnId, LeftFormatString, CompareOperator, CompareValueType, ParameterId, RequiredFlg, FixedValue, RightQueryId, RightQueryTableKey, RightTableId, RightTableAlias, RightColumnId, RightFormatString, SubQueryId
 INSERT INTO LB_REPOSITORY_DATA (PROJECT_ID, REPO_KIND, REPO_ID, DATATABLE_ID, ROW_NO, VAL1, VAL2, VAL3, VAL4, VAL5, VAL6, VAL7, VAL8, VAL9, VAL10, VAL11, VAL12, VAL13, VAL14, VAL15, VAL16, VAL17, VAL18, VAL19, VAL20, VAL21, VAL22) VALUES
 ('SAMPLE', '1', 'Q_QRY_NONOTE', 'QueryCondition', 0, '1', '1', '0', '0', 'Q_QRY_NONOTE', 'T1', 'SAMPLE_CUSTOMER', 'N', 'NOTE', NULL, '6', '1', NULL, '0', NULL, NULL, NULL, NULL, NULL, NULL, NULL, NULL);
+
+-- Query Q_QRY_GROUP (REPO_KIND 1): the order total of each customer, GROUP BY CUSTOMER_CODE.
+INSERT INTO LB_REPOSITORY_DATA (PROJECT_ID, REPO_KIND, REPO_ID, DATATABLE_ID, ROW_NO, VAL1, VAL2, VAL3, VAL4, VAL5, VAL6, VAL7) VALUES
+('SAMPLE', '1', 'Q_QRY_GROUP', 'Query', 0, '0', '0', NULL, NULL, '0', NULL, NULL);
+INSERT INTO LB_REPOSITORY_DATA (PROJECT_ID, REPO_KIND, REPO_ID, DATATABLE_ID, ROW_NO, VAL1, VAL2, VAL3, VAL4, VAL5, VAL6, VAL7, VAL8, VAL9, VAL10, VAL11, VAL12, VAL13) VALUES
+('SAMPLE', '1', 'Q_QRY_GROUP', 'QueryItem', 0, 'CUSTOMER_CODE', '1', 'SAMPLE_ORDER', 'O', 'CUSTOMER_CODE', NULL, NULL, '1', '1', '0', '0', '0', '0'),
+('SAMPLE', '1', 'Q_QRY_GROUP', 'QueryItem', 1, 'TOTAL', '2', 'SAMPLE_ORDER', 'O', 'AMOUNT', 'TOTAL', 'SUM({@1})', '0', '0', '0', '0', '0', '0');
+INSERT INTO LB_REPOSITORY_DATA (PROJECT_ID, REPO_KIND, REPO_ID, DATATABLE_ID, ROW_NO, VAL1, VAL2, VAL3, VAL4, VAL5, VAL6, VAL7) VALUES
+('SAMPLE', '1', 'Q_QRY_GROUP', 'QueryTable', 0, 'T1', '1', 'SAMPLE_ORDER', 'O', NULL, '0', NULL);

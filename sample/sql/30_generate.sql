@@ -61,7 +61,8 @@ INSERT INTO LB_REPOSITORY_DATA (PROJECT_ID, REPO_KIND, REPO_ID, DATATABLE_ID, RO
 ('SAMPLE', '3', 'OBJ_GEN_ORDER', 'ObjectItem', 0, 'ORDER_ID', 'ORDER_ID', 'Order', '3', '1'),
 ('SAMPLE', '3', 'OBJ_GEN_ORDER', 'ObjectItem', 1, 'CUSTOMER_CODE', 'CUSTOMER_CODE', 'Customer', '0', '2'),
 ('SAMPLE', '3', 'OBJ_GEN_ORDER', 'ObjectItem', 2, 'ITEM_NAME', 'ITEM_NAME', 'Item', '0', '3'),
-('SAMPLE', '3', 'OBJ_GEN_ORDER', 'ObjectItem', 3, 'AMOUNT', 'AMOUNT', 'Amount', '2', '4');
+('SAMPLE', '3', 'OBJ_GEN_ORDER', 'ObjectItem', 3, 'AMOUNT', 'AMOUNT', 'Amount', '2', '4'),
+('SAMPLE', '3', 'OBJ_GEN_ORDER', 'ObjectItem', 4, 'ORDERED_AT', 'ORDERED_AT', 'Ordered at', '5', '5');
 -- Query
 INSERT INTO LB_REPOSITORY_DATA (PROJECT_ID, REPO_KIND, REPO_ID, DATATABLE_ID, ROW_NO, VAL1, VAL2, VAL3, VAL4, VAL5, VAL6, VAL7) VALUES
 ('SAMPLE', '1', 'Q_GEN_FLG', 'Query', 0, '3', '0', NULL, NULL, '0', NULL, NULL),

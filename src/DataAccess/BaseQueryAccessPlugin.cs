@@ -314,7 +314,7 @@ namespace DradeLin.Runtime.Cybelor.DataAccess
                             throw new ListSystemException("E92080");
                         }
 
-                        string Type = (GetDatabaseKind() == Database.SqlServer) ? "#" : "bt";
+                        string Type = (GetDatabaseKind() == Database.Oracle || GetDatabaseKind() == Database.PostgreSQL) ? "bt" : "#";
                         SetParameter(bindChar + pOpe.ParameterId + ((i == 0) ? Type + "A" : Type + "B"), value);
                         continue;
                     }

@@ -400,12 +400,12 @@ namespace DradeLin.Runtime.Cybelor.DataAccess
 		#region CheckMultiCursor
 
 		/// <summary>
-		/// SQL Server・Oracle使用時にはカーソル複数取得できるかチェックします。
+		/// SQL Server・Oracle・PostgreSQL使用時にはカーソル複数取得できるかチェックします。
 		/// </summary>
 		private void CheckMultiCursor()
 		{
 			Database database = ProjectConfigManager.GetProjectConfig().ProjectInfo[0].Database;
-			if (database == Database.SqlServer || database == Database.Oracle)
+			if (database == Database.SqlServer || database == Database.Oracle || database == Database.PostgreSQL)
 			{
 				int maxCount = 0;
 				bool hasCache = false;

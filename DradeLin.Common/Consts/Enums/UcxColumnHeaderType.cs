@@ -5,7 +5,7 @@ namespace DradeLin.Common.Consts.Enums
     /// </summary>
     public enum UcxColumnHeaderType
     {
-        /// <summary>No header row.</summary>
+        /// <summary>No item names: the header row is written empty.</summary>
         None = 0,
         /// <summary>Item IDs.</summary>
         ItemId = 1,

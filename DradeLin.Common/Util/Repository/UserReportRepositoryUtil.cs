@@ -110,7 +110,8 @@ namespace DradeLin.Common.Util.Repository
 
         /// <summary>
         /// Adds the path of the template in the layout folder that a registered report names, if
-        /// it is a report that names one.
+        /// it is a report that names one, and of its culture variants there (&lt;base&gt;_&lt;culture&gt;&lt;ext&gt;;
+        /// a _Config workbook is none).
         /// </summary>
         private static void AddTemplate(List<string> templates, BaseRepositoryLoader loader, KeyValuePair<string, RepoKind> sub, DbConnect db)
         {
@@ -118,7 +119,11 @@ namespace DradeLin.Common.Util.Repository
             if (sub.Value == RepoKind.Excel && loader.Read(sub.Value, sub.Key, report, db)
                 && report.ExcelBasical.Count > 0 && !string.IsNullOrEmpty(report.ExcelBasical[0].TemplateFileName))
             {
-                templates.Add(Path.Combine(ProjectConfigManager.ProjectPath, PJPath.PROJECT_SERVER_LAYOUT, report.ExcelBasical[0].TemplateFileName));
+                string layout = Path.Combine(ProjectConfigManager.ProjectPath, PJPath.PROJECT_SERVER_LAYOUT);
+                string name = report.ExcelBasical[0].TemplateFileName;
+                templates.Add(Path.Combine(layout, name));
+                templates.AddRange(Directory.GetFiles(layout, Path.GetFileNameWithoutExtension(name) + "_*" + Path.GetExtension(name))
+                    .Where(f => !Path.GetFileName(f).Contains("_Config.")));
             }
         }
 

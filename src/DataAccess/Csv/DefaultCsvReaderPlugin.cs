@@ -282,8 +282,6 @@ namespace DradeLin.Runtime.Cybelor.DataAccess.Csv
 
             foreach (CommonCsv.CsvItemRow itemRow in csvDef.CsvItem)
             {
-                // Data types not listed here get no column, which would shift positional row[i]
-                // assignments in ReadCsv.
                 switch (itemRow.DataType)
                 {
                     case DataType.Number:
@@ -293,6 +291,7 @@ namespace DradeLin.Runtime.Cybelor.DataAccess.Csv
                         table.Columns.Add(itemRow.ItemId, typeof(int));
                         break;
                     case DataType.Varchar:
+                    case DataType.NVarchar:
                     case DataType.Date:
                     case DataType.DateTime:
                         // Dates are kept as strings, so sorting and comparing them follows text

@@ -192,8 +192,6 @@ namespace DradeLin.Runtime.Cybelor.DataAccess.Object
 
             foreach (CommonObject.ObjectItemRow item in objectDef.ObjectItem)
             {
-                // Data types not listed here get no column, which would shift column positions
-                // relative to ObjectItem indexes used in AddRows.
                 switch (item.DataType)
                 {
                     case DataType.Number:
@@ -208,6 +206,7 @@ namespace DradeLin.Runtime.Cybelor.DataAccess.Object
                     case DataType.Varchar:
                     case DataType.NVarchar:
                     case DataType.Date:
+                    case DataType.DateTime:
                         table.Columns.Add(item.ItemId, typeof(string));
                         break;
                 }

@@ -113,7 +113,7 @@ namespace DradeLin.Runtime.Cybelor.Tests.Connector
             Assert.Equal(new[] { 0, 2 }, common.ResultData.OutputDataList.Select(o => o.PrintInfo.No));
             var e = Assert.IsType<ReportingSystemException>(common.ResultData.OutputDataList[1].Exception);
             Assert.Equal(new object[] { "E92141", RuntimeMode.UcxCreateCsv, "UCX201" }, new object[] { e.MessageId, e.RuntimeMode, e.ErrorCode });
-            Assert.Equal("[SVF UCX error]CSV file not found: " + common.ResultData.CsvFile.FullName, e.GetDetailMessage());
+            Assert.Equal("[UCX error]CSV file not found: " + common.ResultData.CsvFile.FullName, e.GetDetailMessage());
         }
     }
 }

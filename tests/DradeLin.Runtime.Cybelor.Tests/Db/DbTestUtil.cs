@@ -44,11 +44,11 @@ namespace DradeLin.Runtime.Cybelor.Tests.Db
         }
 
         /// <summary>Inserts a printer master row of the current project.</summary>
-        public static void InsertPrinter(DbConnect db, string printerId, string reportId, int printDiv, string dialog = "0", string owf = "0", string deleteFlg = "0")
+        public static void InsertPrinter(DbConnect db, string printerId, string reportId, int printDiv)
         {
             Execute(db, "INSERT INTO LB_PRINTER_MASTER (PROJECT_ID, PRINTER_ID, REPORT_ID, PRINT_DIV, PHYSICAL_PRINTER_NAME, HOST_NAME,"
-                + " LOCAL_PRINT_PRINTER_DIALOG, OWF_PREVIEW, DELETE_FLG) VALUES (@p0, @p1, @p2, @p3, @p1 || '_PHYS', 'host1', @p4, @p5, @p6)",
-                ProjectConfigManager.ProjectId, printerId, reportId, printDiv, dialog, owf, deleteFlg);
+                + " LOCAL_PRINT_PRINTER_DIALOG, OWF_PREVIEW, DELETE_FLG) VALUES (@p0, @p1, @p2, @p3, @p1 || '_PHYS', 'host1', '0', '0', '0')",
+                ProjectConfigManager.ProjectId, printerId, reportId, printDiv);
         }
 
         /// <summary>Number of printer master rows with the ID, read in a session of its own.</summary>

@@ -43,11 +43,11 @@ namespace DradeLin.Runtime.Cybelor.Tests.Db
 
                 // The first entry made its report; the request failed with a notice for the rest.
                 var result = new ResultData() { Exception = new ListApplicationException("E92003") };
-                result.AddOutputData(new OutputData() { PrintInfo = input.PrintInfoList[0], ReportFile = new FileInfo("/tmp/r.pdf") });
+                result.AddOutputData(new OutputData() { PrintInfo = input.PrintInfoList[0], ReportFile = new FileInfo(Path.Combine(Path.GetTempPath(), "r.pdf")) });
                 dao.InsertUpdate(input, result, false);
                 var rows = dao.FindByParameter(condition);
                 Assert.Equal(2, rows.Count);
-                Assert.Equal(new object[] { 0, PrintDiv.Pdf, ListOutputDataState.NOTICE, true, "/tmp/r.pdf" },
+                Assert.Equal(new object[] { 0, PrintDiv.Pdf, ListOutputDataState.NOTICE, true, Path.Combine(Path.GetTempPath(), "r.pdf") },
                     new object[] { rows[0].No, rows[0].PrintDiv, rows[0].State, rows[0].ReportState, rows[0].ReportFilePath });
                 Assert.Equal(new object[] { 1, PrintDiv.CSV, ListOutputDataState.NOTICE, false, null },
                     new object[] { rows[1].No, rows[1].PrintDiv, rows[1].State, rows[1].ReportState, rows[1].ReportFilePath });

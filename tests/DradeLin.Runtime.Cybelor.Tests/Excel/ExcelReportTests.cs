@@ -40,9 +40,10 @@ namespace DradeLin.Runtime.Cybelor.Tests.Excel
             {
                 Assert.Equal(new[] { "SAMPLE_EX_01_1", "SAMPLE_EX_01_2", "SAMPLE_EX_01_3", "SAMPLE_EX_01_4" }, Sheets(book));
                 ISheet first = book.GetSheetAt(0), last = book.GetSheetAt(3);
-                Assert.Equal(new[] { "Order list", "", "No|Order|Date|Amount|Tax", "C001 Aoba Trading|||2279.99", "1|1|2024/04/01|1200|120",
-                    "2|3|2024/04/03|80|8", "3|6|2024/04/10|999.99|100", "Subtotal|||2279.99", "End of page" }, Rows(first));
-                Assert.Equal(new[] { "C004 Minami Foods|||1730", "9|7|2024/04/11|230|23", "10|10|2024/04/30|1500|150", "Subtotal|||1730",
+                // The detail row's template formula (amount plus tax) reads its own row on each copy.
+                Assert.Equal(new[] { "Order list", "", "No|Order|Date|Amount|Tax|With tax", "C001 Aoba Trading|||2279.99", "1|1|2024/04/01|1200|120|1320",
+                    "2|3|2024/04/03|80|8|88", "3|6|2024/04/10|999.99|100|1099.99", "Subtotal|||2279.99", "End of page" }, Rows(first));
+                Assert.Equal(new[] { "C004 Minami Foods|||1730", "9|7|2024/04/11|230|23|253", "10|10|2024/04/30|1500|150|1650", "Subtotal|||1730",
                     "Total|||20020.24", "End of page" }, Rows(last).Skip(3));
                 Assert.Equal(1, first.NumMergedRegions);
                 Assert.Equal(3, Pictures(first).Single().ClientAnchor.Col1);
@@ -50,6 +51,7 @@ namespace DradeLin.Runtime.Cybelor.Tests.Excel
             string text = Process.Start(new ProcessStartInfo("pdftotext", outputs[1].ReportFile.FullName + " -") { RedirectStandardOutput = true }).StandardOutput.ReadToEnd();
             Assert.Contains("Aoba Trading", text);
             Assert.Contains("20,020.24", text);
+            Assert.Contains("1,099.99", text);
         }
 
         [Theory]
@@ -67,7 +69,7 @@ namespace DradeLin.Runtime.Cybelor.Tests.Excel
             using (IWorkbook book = WorkbookFactory.Create(file.FullName))
             {
                 Assert.IsType<HSSFWorkbook>(book);
-                Assert.Equal("1|1|2024/04/01|1200|120", Rows(book.GetSheetAt(0))[4]);
+                Assert.Equal("2|3|2024/04/03|80|8|88", Rows(book.GetSheetAt(0))[5]);
                 Assert.Single(Pictures(book.GetSheetAt(0)));
             }
         }
@@ -108,7 +110,7 @@ namespace DradeLin.Runtime.Cybelor.Tests.Excel
                 id => Generate(id, null, PrintDiv.Excel)).ResultData.GetOutputData().ReportFile;
             using (IWorkbook book = WorkbookFactory.Create(file.FullName))
             {
-                Assert.Equal(new[] { "|C001 Aoba Trading|||2279.99", "|1|1|2024/04/01|1200|120" }, Rows(book.GetSheetAt(0)).Skip(10).Take(2));
+                Assert.Equal(new[] { "|C001 Aoba Trading|||2279.99", "|1|1|2024/04/01|1200|120|1320" }, Rows(book.GetSheetAt(0)).Skip(10).Take(2));
             }
         }
 
@@ -189,12 +191,13 @@ namespace DradeLin.Runtime.Cybelor.Tests.Excel
             return Enumerable.Range(0, book.NumberOfSheets).Select(book.GetSheetName);
         }
 
-        /// <summary>Each row's cells as text, joined by '|' (trailing empty cells left out).</summary>
+        /// <summary>Each row's cells as text, formulas by their computed value, joined by '|' (trailing empty cells left out).</summary>
         private static List<string> Rows(ISheet sheet)
         {
+            sheet.Workbook.GetCreationHelper().CreateFormulaEvaluator().EvaluateAll();
             return Enumerable.Range(0, sheet.LastRowNum + 1).Select(r => sheet.GetRow(r)).Select(row => row == null ? ""
                 : string.Join("|", Enumerable.Range(0, row.LastCellNum < 0 ? 0 : row.LastCellNum).Select(c => row.GetCell(c)).Select(c => c == null ? ""
-                    : c.CellType == CellType.Numeric ? c.NumericCellValue.ToString(CultureInfo.InvariantCulture) : c.StringCellValue)).TrimEnd('|')).ToList();
+                    : (c.CellType == CellType.Formula ? c.CachedFormulaResultType : c.CellType) == CellType.Numeric ? c.NumericCellValue.ToString(CultureInfo.InvariantCulture) : c.StringCellValue)).TrimEnd('|')).ToList();
         }
 
         private static IEnumerable<IPicture> Pictures(ISheet sheet)

@@ -63,20 +63,20 @@ namespace DradeLin.Runtime.Cybelor.Tests.Generate
             if (table)
             {
                 var dataTable = new DataTable();
-                foreach (string column in new[] { "ORDER_ID", "CUSTOMER_CODE", "ITEM_NAME", "AMOUNT", "UNUSED" })
+                foreach (string column in new[] { "ORDER_ID", "CUSTOMER_CODE", "ITEM_NAME", "AMOUNT", "ORDERED_AT", "UNUSED" })
                 {
                     dataTable.Columns.Add(column, column == "ORDER_ID" ? typeof(int) : column == "AMOUNT" ? typeof(decimal) : typeof(string));
                 }
-                dataTable.Rows.Add(1, "G001", "Note, \"A4\"", 120.50m, "x");
-                dataTable.Rows.Add(2, "G002", "Pencil", 80m, "y");
-                dataTable.Rows.Add(3, "G001", "Eraser", null, "z");
+                dataTable.Rows.Add(1, "G001", "Note, \"A4\"", 120.50m, "2024/04/03 10:00", "x");
+                dataTable.Rows.Add(2, "G002", "Pencil", 80m, "2024/04/03 11:00", "y");
+                dataTable.Rows.Add(3, "G001", "Eraser", null, "2024/04/04 09:30", "z");
                 data = new ObjectInfo(dataTable);
             }
             else
             {
-                data.AddRow(1, "G001", "Note, \"A4\"", "120.50");
-                data.AddRow("2", "G002", "Pencil", 80);
-                data.AddRow(3, "G001", "Eraser", null);
+                data.AddRow(1, "G001", "Note, \"A4\"", "120.50", "2024/04/03 10:00");
+                data.AddRow("2", "G002", "Pencil", 80, "2024/04/03 11:00");
+                data.AddRow(3, "G001", "Eraser", null, "2024/04/04 09:30");
             }
             InputData input = Csv("SAMPLE_GEN_OBJ");
             input.SetObjectData("OBJ_GEN_ORDER", data);

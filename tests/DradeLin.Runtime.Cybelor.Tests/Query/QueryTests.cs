@@ -6,6 +6,7 @@ using System.Reflection;
 using DradeLin.Common.Configuration;
 using DradeLin.Common.Consts.Enums;
 using DradeLin.Common.DataModel;
+using DradeLin.Common.Exceptions;
 using DradeLin.Common.Repository;
 using DradeLin.Runtime.Cybelor.Controller;
 using DradeLin.Runtime.Cybelor.DataAccess.Sql.Generator;
@@ -77,11 +78,20 @@ namespace DradeLin.Runtime.Cybelor.Tests.Query
         [Theory]
         [InlineData(ORDER, "P_CODES=C001,C003", 5L)]
         [InlineData("Q_QRY_BIG", "P_BIG=1500", 5L)]
+        [InlineData("Q_QRY_GROUP", "", 4L)]
         public void CountQueryCountsTheRows(string queryId, string parameters, long expected)
         {
             InputData input = Input(queryId, parameters);
             input.SetQueryCount(queryId, true);
             Assert.Equal(expected, BehindLicenceCheck.ExecuteQuery(input, true).DataObjectContainer.GetDataObject(queryId).GetData(0, 0));
+        }
+
+        [Fact]
+        public void TwoUncachedQueriesAreRefusedOnOneConnection()
+        {
+            InputData input = Input(ORDER);
+            input.AddQueryId("Q_QRY_GROUP");
+            Assert.Equal("E92024", Assert.Throws<ListSystemException>(() => BehindLicenceCheck.ExecuteQuery(input, false)).MessageId);
         }
 
         [Fact]
@@ -110,7 +120,7 @@ namespace DradeLin.Runtime.Cybelor.Tests.Query
         [InlineData(Database.Oracle, " FOR UPDATE OF O.ORDER_ID WAIT 10", "FROM SAMPLE_ORDER O INNER JOIN SAMPLE_CUSTOMER C ON O.CUSTOMER_CODE = C.CUSTOMER_CODE",
             "O.ORDER_DATE BETWEEN :P_DATESbtA AND :P_DATESbtB")]
         [InlineData(Database.Symfoware, " FOR UPDATE OF O ", "FROM SAMPLE_ORDER O INNER JOIN SAMPLE_CUSTOMER C ON O.CUSTOMER_CODE = C.CUSTOMER_CODE",
-            "O.ORDER_DATE BETWEEN :P_DATESbtA AND :P_DATESbtB")]
+            "O.ORDER_DATE BETWEEN :P_DATES#A AND :P_DATES#B")]
         [InlineData(Database.PostgreSQL, "SET LOCAL lock_timeout = 10000; SELECT ", "FROM SAMPLE_ORDER O INNER JOIN SAMPLE_CUSTOMER C ON O.CUSTOMER_CODE = C.CUSTOMER_CODE",
             "O.ORDER_DATE BETWEEN @P_DATESbtA AND @P_DATESbtB")]
         public void GeneratorsWriteTheirDialect(Database database, string lockPhrase, string join, string condition)

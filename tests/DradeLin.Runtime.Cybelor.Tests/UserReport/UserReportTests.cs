@@ -45,7 +45,13 @@ namespace DradeLin.Runtime.Cybelor.Tests.UserReport
             string id = DbTestUtil.NewId("UR_");
             try
             {
-                Assert.Empty(creator.CreateReport(CopyOfSample(project, id)).ErrorDetails);
+                UserReportInfo upload = CopyOfSample(project, id);
+                string variant = Path.Combine(dir, id, id + "_en.xlsx");
+                File.Copy(upload.UploadTemplatePath[UserReportInfo.TEMPLATE], variant);
+                upload.AddUploadTemplatePath("en", variant);
+                Assert.Empty(creator.CreateReport(upload).ErrorDetails);
+                string layout = Path.Combine(ProjectConfigManager.ProjectPath, PJPath.PROJECT_SERVER_LAYOUT);
+                Assert.True(File.Exists(Path.Combine(layout, id + "_en.xlsx")));
                 Assert.Equal(id, Assert.Single(creator.GetUserReportList(project, id)).ReportId);
                 List<ReportInfo> all = creator.GetAllReportList(project);
                 Assert.True(all.Single(r => r.ReportId == id).UserReportFlg);
@@ -55,7 +61,8 @@ namespace DradeLin.Runtime.Cybelor.Tests.UserReport
                 Assert.True(creator.DeleteUserReport(project, id));
                 Assert.DoesNotContain(id, creator.GetAllReportList(project).Select(r => r.ReportId));
                 Assert.Empty(creator.GetUserReportList(project, id));
-                Assert.False(File.Exists(Path.Combine(ProjectConfigManager.ProjectPath, PJPath.PROJECT_SERVER_LAYOUT, id + ".xlsx")));
+                Assert.False(File.Exists(Path.Combine(layout, id + ".xlsx")));
+                Assert.False(File.Exists(Path.Combine(layout, id + "_en.xlsx")));
             }
             finally
             {

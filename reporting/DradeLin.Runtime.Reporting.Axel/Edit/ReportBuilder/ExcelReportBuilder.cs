@@ -12,8 +12,12 @@ using DradeLin.Common.Exceptions;
 using DradeLin.Runtime.Cybelor.Edit.Ex;
 using DradeLin.Runtime.Cybelor.Edit.Ex.ReportBuilder;
 using DradeLin.Runtime.Cybelor.Model.Output;
+using NPOI.HSSF.UserModel;
+using NPOI.SS.Formula;
+using NPOI.SS.Formula.PTG;
 using NPOI.SS.UserModel;
 using NPOI.SS.Util;
+using NPOI.XSSF.UserModel;
 
 namespace DradeLin.Runtime.Reporting.Axel.Edit.ReportBuilder
 {
@@ -445,7 +449,7 @@ namespace DradeLin.Runtime.Reporting.Axel.Edit.ReportBuilder
                     cell.CellStyle = source.CellStyle;
                     if (!keepValues)
                     {
-                        CopyValue(source, cell);
+                        CopyValue(source, cell, area, rows, cols);
                     }
                 }
             }
@@ -470,7 +474,7 @@ namespace DradeLin.Runtime.Reporting.Axel.Edit.ReportBuilder
             return new CellRangeAddress(area.FirstRow + rows, area.LastRow + rows, area.FirstColumn + cols, area.LastColumn + cols);
         }
 
-        private static void CopyValue(ICell source, ICell cell)
+        private void CopyValue(ICell source, ICell cell, CellRangeAddress area, int rows, int cols)
         {
             switch (source.CellType)
             {
@@ -484,12 +488,33 @@ namespace DradeLin.Runtime.Reporting.Axel.Edit.ReportBuilder
                     cell.SetCellValue(source.BooleanCellValue);
                     break;
                 case CellType.Formula:
-                    cell.SetCellFormula(source.CellFormula);
+                    cell.SetCellFormula(Moved(source.CellFormula, area, rows, cols));
                     break;
                 default:
                     cell.SetBlank();
                     break;
             }
+        }
+
+        /// <summary>
+        /// A template formula of the area as it reads copied rows below and cols right: its
+        /// relative references move with it, absolute ones stay.
+        /// </summary>
+        private string Moved(string formula, CellRangeAddress area, int rows, int cols)
+        {
+            IFormulaParsingWorkbook book = workbook is HSSFWorkbook hssf ? HSSFEvaluationWorkbook.Create(hssf) : XSSFEvaluationWorkbook.Create((XSSFWorkbook)workbook);
+            int index = workbook.GetSheetIndex(template);
+            Ptg[] ptgs = FormulaParser.Parse(formula, book, FormulaType.Cell, index);
+            // NPOI's shifters refuse a zero move.
+            if (rows != 0)
+            {
+                FormulaShifter.CreateForRowCopy(index, template.SheetName, area.FirstRow, area.LastRow, rows, workbook.SpreadsheetVersion).AdjustFormula(ptgs, index);
+            }
+            if (cols != 0)
+            {
+                FormulaShifter.CreateForColumnCopy(index, template.SheetName, area.FirstColumn, area.LastColumn, cols, workbook.SpreadsheetVersion).AdjustFormula(ptgs, index);
+            }
+            return FormulaRenderer.ToFormulaString((IFormulaRenderingWorkbook)book, ptgs);
         }
 
         /// <summary>

@@ -174,9 +174,9 @@ namespace DradeLin.Runtime.Cybelor.DataAccess.Sql.Generator
             // UNION（件数取得の場合）
             if (queryInfo.CountQuery ?? false)
             {
-                // When unions exist, GenerateSelect returned real columns instead of COUNT(*), so
-                // the whole UNION is wrapped and counted as one derived table here.
-                if (this.query.QueryUnion.Count > 0)
+                // When unions or GROUP BY items exist, GenerateSelect returned real columns instead
+                // of COUNT(*), so the whole query is wrapped and counted as one derived table here.
+                if (this.query.QueryUnion.Count > 0 || this.query.QueryItem.Any(r => r.GroupKey != 0))
                 {
                         // The prefix goes in only after every clause is built, so the wrapper
                         // encloses both the main SELECT and all UNION parts.
@@ -200,9 +200,9 @@ namespace DradeLin.Runtime.Cybelor.DataAccess.Sql.Generator
             // 副問い合わせならSELECT句、問合せ種別がCOUNTならSELECT COUNT(*)を生成
             if (queryInfo.CountQuery ?? false)
             {
-                // A subquery or union part must return columns even under a count query; COUNT(*)
-                // is emitted only at the outermost, non-union level.
-                if (!subQueryFlg && query.QueryUnion.Count == 0)
+                // A subquery, union or grouped query must return columns even under a count query;
+                // COUNT(*) is emitted only at the outermost, non-union, ungrouped level.
+                if (!subQueryFlg && query.QueryUnion.Count == 0 && !query.QueryItem.Any(r => r.GroupKey != 0))
                 {
                     return "COUNT(*)";
                 }

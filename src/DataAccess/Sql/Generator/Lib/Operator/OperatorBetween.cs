@@ -67,10 +67,9 @@ namespace DradeLin.Runtime.Cybelor.DataAccess.Sql.Generator.Lib.Operator
         /// <param name="list">プレースフォルダにセットするための値リスト</param>
         public override void CreatePhraseByParameter(StringBuilder rightBuf, string parameterId, List<object> list) {
 
-            // SQL Server's bind names keep "#"; the others get a letter suffix (Npgsql ends a name at
-            // "#"), so with bind char ":" and id P1 Oracle yields ":P1btA AND :P1btB". The binder
-            // picks the same suffix.
-            string hash = database == Database.SqlServer ? "#" : "bt";
+            // Oracle (and PostgreSQL, whose bind names end at "#") gets a letter suffix while other
+            // databases get "#", so with bind char ":" and id P1 Oracle yields ":P1btA AND :P1btB".
+            string hash = database == Database.Oracle || database == Database.PostgreSQL ? "bt" : "#";
             // ADODB takes positional "?" markers, so two are written for the lower and upper
             // bound.
             string phrase = lang == Lang.ADODB ? "? AND ?"

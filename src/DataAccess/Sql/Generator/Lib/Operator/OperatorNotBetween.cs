@@ -51,8 +51,8 @@ namespace DradeLin.Runtime.Cybelor.DataAccess.Sql.Generator.Lib.Operator
         /// <param name="list">変数リスト</param>
         public override void CreatePhraseByParameter(StringBuilder rightBuf, string parameterId, System.Collections.Generic.List<object> list)
 		{
-            // The suffix used in the two bind names is "#" for SQL Server only, as in BETWEEN.
-            string c = (database == Database.SqlServer) ? "#" : "bt";
+            // The suffix used in the two bind names differs for Oracle (and PostgreSQL).
+            string c = (database == Database.Oracle || database == Database.PostgreSQL) ? "bt" : "#";
             // .NET uses two positional placeholders; other languages get two named binds built
             // from the parameter ID with suffixes A and B, one for each bound.
             string text = (lang == Lang.CS)
