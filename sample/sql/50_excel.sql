@@ -1,8 +1,8 @@
 -- Sample data of the Excel jobs (tests/DradeLin.Runtime.Cybelor.Tests/Excel): query Q_EX_ORDER (every
 -- SAMPLE_ORDER row by customer), report SAMPLE_EX_01 (an order list, a page per customer: a header with an
--- image, a customer header with the customer's total, order rows with a tax formula, the customer total,
--- the grand total, a page footer) and SAMPLE_EX_02 (customer totals, a page each, output with SAMPLE_EX_01
--- as its second form). Their template is sample/projects/SAMPLE/server/layout/SAMPLE_EX.xlsx (a sheet per
+-- image, a customer header with the customer's total, order rows with a tax formula and the template's
+-- amount-plus-tax cell formula, the customer total, the grand total, a page footer) and SAMPLE_EX_02
+-- (customer totals, a page each, output with SAMPLE_EX_01 as its second form). Their template is sample/projects/SAMPLE/server/layout/SAMPLE_EX.xlsx (a sheet per
 -- report; workbook names mark the sections and items). The same definitions are in
 -- sample/projects/SAMPLE/server/{report|query}/; the rows are laid out as in 20_repository.sql.
 
