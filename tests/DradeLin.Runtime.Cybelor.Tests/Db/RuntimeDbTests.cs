@@ -42,12 +42,13 @@ namespace DradeLin.Runtime.Cybelor.Tests.Db
                 Assert.Equal(input.RequestId.Substring(0, 8), first.RegistDate);
 
                 // The first entry made its report; the request failed with a notice for the rest.
+                string report = Path.Combine(Path.GetTempPath(), "r.pdf");
                 var result = new ResultData() { Exception = new ListApplicationException("E92003") };
-                result.AddOutputData(new OutputData() { PrintInfo = input.PrintInfoList[0], ReportFile = new FileInfo(Path.Combine(Path.GetTempPath(), "r.pdf")) });
+                result.AddOutputData(new OutputData() { PrintInfo = input.PrintInfoList[0], ReportFile = new FileInfo(report) });
                 dao.InsertUpdate(input, result, false);
                 var rows = dao.FindByParameter(condition);
                 Assert.Equal(2, rows.Count);
-                Assert.Equal(new object[] { 0, PrintDiv.Pdf, ListOutputDataState.NOTICE, true, Path.Combine(Path.GetTempPath(), "r.pdf") },
+                Assert.Equal(new object[] { 0, PrintDiv.Pdf, ListOutputDataState.NOTICE, true, report },
                     new object[] { rows[0].No, rows[0].PrintDiv, rows[0].State, rows[0].ReportState, rows[0].ReportFilePath });
                 Assert.Equal(new object[] { 1, PrintDiv.CSV, ListOutputDataState.NOTICE, false, null },
                     new object[] { rows[1].No, rows[1].PrintDiv, rows[1].State, rows[1].ReportState, rows[1].ReportFilePath });
