@@ -2,7 +2,9 @@ using System;
 using System.IO;
 using System.Linq;
 using DradeLin.Common.Configuration.Server;
+using DradeLin.Common.Configuration.Server.Azure;
 using DradeLin.Common.Consts.Enums;
+using DradeLin.Common.Resources;
 using DradeLin.Common.Util;
 using DradeLin.Runtime.Cybelor.Exceptions;
 using DradeLin.Runtime.Cybelor.Model;
@@ -14,7 +16,8 @@ using UcxApi;
 namespace DradeLin.Runtime.Reporting.Ucx.Connector
 {
     /// <summary>
-    /// Hands the UCX CSV (ResultData.CsvFile) to UCX and records the result of each UCX print
+    /// Hands the UCX CSV (ResultData.CsvFile, or a downloaded copy of the blob at ResultData.CsvFileUri
+    /// that the editor uploaded on Azure) to UCX and records the result of each UCX print
     /// request (UcxCreateCsv mode, PrintDiv other than CSV) in ResultData.
     /// </summary>
     public class UcxConnector : IListPlugin
@@ -33,9 +36,18 @@ namespace DradeLin.Runtime.Reporting.Ucx.Connector
             CsvInfo csvInfo = input.OutputCsvInfo;
             string spoolFile = null;
             Exception error = null;
+            string downloadedCsv = null;
             try
             {
-                spoolFile = UcxPrinter.Print(CommonData.ResultData.CsvFile.FullName,
+                ResultData result = CommonData.ResultData;
+                if (result.CsvFile == null && !string.IsNullOrEmpty(result.CsvFileUri))
+                {
+                    // A missing blob writes no file, which UCX reports.
+                    downloadedCsv = Path.Combine(PathUtilWrapper.GetTemporaryDir(), Guid.NewGuid() + ".csv");
+                    AzureDirectoryConfig dir = ServerLibAzureConfig.OutputCsv.OutputDir;
+                    FileUtilWrapper.DownloadBlob(dir.BlobConnectionKey, dir.BlobContainer, Uri.UnescapeDataString(Path.GetFileName(new Uri(result.CsvFileUri).AbsolutePath)), downloadedCsv, Word.CsvFile, true);
+                }
+                spoolFile = UcxPrinter.Print(downloadedCsv ?? result.CsvFile.FullName,
                     StrUtil.GetEncoding(csvInfo != null && csvInfo.Encoding.HasValue ? csvInfo.Encoding.Value : ServerLibConfig.OutputCsv.Encoding),
                     EnumUtil.GetFileSeparater(csvInfo != null && csvInfo.Delimiter.HasValue ? csvInfo.Delimiter.Value : ServerLibConfig.OutputCsv.Delimiter));
             }
@@ -48,6 +60,13 @@ namespace DradeLin.Runtime.Reporting.Ucx.Connector
                     ErrorCode = ucxException == null ? null : ucxException.ErrorCode,
                     DetailErrorMessage = e.Message,
                 };
+            }
+            finally
+            {
+                if (downloadedCsv != null)
+                {
+                    File.Delete(downloadedCsv);
+                }
             }
             PrintInfo spoolPrintInfo = input.PrintInfoList.FirstOrDefault(r => r.RuntimeMode == RuntimeMode.UcxCreateCsv && r.PrintDiv != PrintDiv.TrayName);
             foreach (PrintInfo printInfo in input.PrintInfoList.Where(r => r.RuntimeMode == RuntimeMode.UcxCreateCsv && r.PrintDiv != PrintDiv.None && r.PrintDiv != PrintDiv.CSV))

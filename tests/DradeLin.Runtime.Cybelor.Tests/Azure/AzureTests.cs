@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using Azure.Storage.Blobs;
+using DradeLin.Common.Configuration.Server;
 using DradeLin.Common.Consts;
 using DradeLin.Common.Consts.Enums;
 using DradeLin.Common.Exceptions;
@@ -17,7 +18,8 @@ namespace DradeLin.Runtime.Cybelor.Tests.Azure
 {
     /// <summary>
     /// Report SAMPLE_GEN_CSV on the Azure platform behind the licence check: CSV input from Blob or
-    /// local storage, CSV and List Creator output to Blob storage (azurite on 127.0.0.1).
+    /// local storage, CSV and List Creator output to Blob storage, UCX output from the uploaded CSV
+    /// (azurite on 127.0.0.1).
     /// </summary>
     public class AzureTests
     {
@@ -79,6 +81,15 @@ namespace DradeLin.Runtime.Cybelor.Tests.Azure
                 Assert.False(File.Exists(Path.Combine(BaseDataEditPlugin.GetCsvOutputDir(), Path.GetFileName(result.CsvFileUri))));
                 Assert.Equal(result.CsvFileUri, result.GetOutputData(0).ReportFileUri);
                 Assert.Equal(PDF, Blob("report", result.GetOutputData(1).ReportFileUri));
+
+                var ucx = new InputData() { ReportId = "SAMPLE_CONN_01" };
+                ucx.AddParameter("P_CUSTOMER", "C001");
+                ucx.AddPrintInfo(RuntimeMode.UcxCreateCsv, PrintDiv.Pdf);
+                result = BehindLicenceCheck.Generate(ucx).ResultData;
+                Assert.Null(result.CsvFile);
+                string spool = Path.Combine(ServerLibConfig.Common.ReportOutputDir, ucx.RequestId + "SAMPLE_CONN_01.pdf");
+                Assert.Equal(spool, result.GetOutputData(0).ReportFile?.FullName);
+                Assert.Equal("1\tAoba Trading\t1200.00", File.ReadAllLines(spool)[3]);
             }, "Azure.Common.ReportOutputDir.DirectoryType=Blob", "Azure.OutputCsv.OutputDir.DirectoryType=Blob");
             File.Delete(Path.Combine(dir, name));
         }
