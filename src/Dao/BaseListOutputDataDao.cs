@@ -56,8 +56,8 @@ namespace DradeLin.Runtime.Cybelor.Dao
             // before any command is built.
             baseLogger = logger;
             // The SQL builders index this list at 0 to 3 directly, so the configured list must
-            // hold at least four column names; the select and insert name only those four, while
-            // the insert binding and row reader walk the whole list.
+            // hold at least four column names; the select, insert and row reader use only those
+            // four, while the insert binding walks the whole list.
             categoryColumnIdList = ServerLibConfig.ListOutputData.ColumnNameList;
         }
 
@@ -705,13 +705,13 @@ namespace DradeLin.Runtime.Cybelor.Dao
             outputData.ReportFilePath = DbUtil.GetString(reader, i++);
             outputData.RegistDate = DbUtil.GetString(reader, i++);
             List<string> categoryList = new List<string>();
-            foreach (string category in this.categoryColumnIdList)
+            // Only the four category columns that GetSqlSelect names are read.
+            foreach (string category in this.categoryColumnIdList.GetRange(0, 4))
             {
                 categoryList.Add(DbUtil.GetString(reader, i++));
             }
             outputData.CategoryList = categoryList;
-            // Both reads follow the category columns, so the number of configured categories sets
-            // their positions.
+            // Both reads follow the four category columns.
             outputData.DeleteFlg = DbUtil.GetBoolean(reader, i++);
             outputData.ReportName = DbUtil.GetString(reader, i++);
 

@@ -732,7 +732,19 @@ namespace DradeLin.Runtime.Cybelor.Edit
                 r => (r.PrintDiv == PrintDiv.CSV ||
                 r.RuntimeMode == RuntimeMode.BATCH || r.RuntimeMode == RuntimeMode.UcxCreateCsv)))
             {
-                this.CloseCsvFileObject();
+                try
+                {
+                    this.CloseCsvFileObject();
+                }
+                catch
+                {
+                    // A failed CSV close still closes the workbook, as after an edit error.
+                    if (excelFileObject != null)
+                    {
+                        this.excelFileObject.Close(true);
+                    }
+                    throw;
+                }
             }
 
             //excelExpansionの場合、excelFileObjectはnullではないので

@@ -86,10 +86,10 @@ namespace DradeLin.Runtime.Cybelor.Controller.Facade
 
                 // トランザクション開始（データ取得）
                 manager.Begin(DbConnectKind.Data);
-                // The manager is stored here and, when cache is false, is neither committed nor
-                // disposed below. Its repository and data transactions stay open and are reachable
-                // through common.QueryTranscationManager, so whoever holds that field must end
-                // them.
+                // The manager is stored here and, when cache is false and the read succeeds, is
+                // neither committed nor disposed below. Its repository and data transactions stay
+                // open and are reachable through common.QueryTranscationManager, so whoever holds
+                // that field must end them.
                 common.QueryTranscationManager = manager;
                 DataAccessor accessor = new DataAccessor(common, manager, cache);
                 accessor.Read();
@@ -103,6 +103,11 @@ namespace DradeLin.Runtime.Cybelor.Controller.Facade
             catch (Exception)
             {
                 manager.Rollback(DbConnectKind.All);
+                // A failed uncached read hands no open transaction on, so it is released here.
+                if (!cache)
+                {
+                    manager.Dispose();
+                }
                 throw;
             }
             finally

@@ -114,9 +114,9 @@ namespace DradeLin.Runtime.Cybelor.DataAccess.Csv
                 CheckMaxRecord(CountRecord(csvDef, dataSourceId, pathInput, csvDef.Csv[0].CaptionRow));
             }
 
-            // Cache mode loads every row into a typed DataTable now; the other branch hands out a
-            // live parser that reads rows on demand.
-            if (DataSource.CacheFlg)
+            // Cache mode loads every row into a typed DataTable now; the other branch, also taken
+            // with no data source set, hands out a live parser that reads rows on demand.
+            if (DataSource != null && DataSource.CacheFlg)
             {
                 // The schema is built first so that ReadCsv can assign row[i] by position, which
                 // relies on the column order matching CsvItem order.
@@ -138,18 +138,27 @@ namespace DradeLin.Runtime.Cybelor.DataAccess.Csv
             }
             else
             {
-                // This parser is not disposed here; its file stays open and ownership passes to
-                // the returned data object.
+                // On success this parser is not disposed here; its file stays open and ownership
+                // passes to the returned data object. A failure before that closes it.
                 TextFieldParser parser = GetTextFieldParser(csvDef, pathInput);
 
-                bool captionRow = csvDef.Csv[0].CaptionRow;
-                // The caption row is consumed up front so that the data object sees only data
-                // rows; on an empty file nothing is skipped.
-                if (captionRow && !parser.EndOfData)
+                DataObject dto;
+                try
                 {
-                    parser.ReadFields();
+                    bool captionRow = csvDef.Csv[0].CaptionRow;
+                    // The caption row is consumed up front so that the data object sees only data
+                    // rows; on an empty file nothing is skipped.
+                    if (captionRow && !parser.EndOfData)
+                    {
+                        parser.ReadFields();
+                    }
+                    dto = CreateDataObject(dataSourceId, parser);
                 }
-                DataObject dto = CreateDataObject(dataSourceId, parser);
+                catch
+                {
+                    parser.Close();
+                    throw;
+                }
                 // The definition is attached so that later readers can interpret the raw string
                 // fields the parser yields.
                 dto.CommonCsv = csvDef;
@@ -322,10 +331,16 @@ namespace DradeLin.Runtime.Cybelor.DataAccess.Csv
             FileUtil.FileRead(path, dataSourceId, Word.CsvFile, StrUtil.GetEncoding(csv.Csv[0].Encoding), (sr) =>
             {
                 // ファイルを開く
-                while ((sr.ReadLine()) != null)
+                // Records are counted as the reader parses them, so a quoted field with line
+                // breaks counts once.
+                using (TextFieldParser parser = new TextFieldParser(sr) { TextFieldType = FieldType.Delimited, Delimiters = new string[] { EnumUtil.GetFileSeparater(csv.Csv[0].Delimiter) }, HasFieldsEnclosedInQuotes = true })
                 {
-                    // ファイルを読み込み、カウント
-                    count++;
+                    while (!parser.EndOfData)
+                    {
+                        // ファイルを読み込み、カウント
+                        parser.ReadFields();
+                        count++;
+                    }
                 }
             });
 

@@ -130,7 +130,7 @@ namespace DradeLin.Runtime.Cybelor.DataAccess.Object
                                 // one.
                                 throw new ListSystemException("E92077",
                                     (table.Rows.Count + 1).ToString(),
-                                    this.DataSource.DataSourceId,
+                                    this.DataSource?.DataSourceId,
                                     objectDef.ObjectItem[i].ItemId,
                                     objectDef.ObjectItem[i].ItemName,
                                     objectDef.ObjectItem[i].DataType.ToString()
@@ -145,7 +145,7 @@ namespace DradeLin.Runtime.Cybelor.DataAccess.Object
                             {
                                 throw new ListSystemException("E92077",
                                     (table.Rows.Count + 1).ToString(),
-                                    this.DataSource.DataSourceId,
+                                    this.DataSource?.DataSourceId,
                                     objectDef.ObjectItem[i].ItemId,
                                     objectDef.ObjectItem[i].ItemName,
                                     objectDef.ObjectItem[i].DataType.ToString()

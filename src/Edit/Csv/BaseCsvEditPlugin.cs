@@ -188,7 +188,7 @@ namespace DradeLin.Runtime.Cybelor.Edit.Csv
             Model.Input.CsvInfo csvInfo = this.CommonData.InputData.OutputCsvInfo;
             Encoding encoding = csvInfo != null && csvInfo.Encoding.HasValue ? csvInfo.Encoding.Value : ServerLibConfig.OutputCsv.Encoding;
             Delimiter delimiter = csvInfo != null && csvInfo.Delimiter.HasValue ? csvInfo.Delimiter.Value : ServerLibConfig.OutputCsv.Delimiter;
-            Quotation? quotation = this.CommonData.InputData.OutputCsvInfo != null && csvInfo.Quotation.HasValue ? csvInfo.Quotation.Value : ServerLibConfig.OutputCsv.Quotation.Value;
+            Quotation? quotation = this.CommonData.InputData.OutputCsvInfo != null && csvInfo.Quotation.HasValue ? csvInfo.Quotation.Value : ServerLibConfig.OutputCsv.Quotation;
             // CsvWriter の生成（ここではファイルを開いてはいない）
             this.csvWriter = new CsvWriter(encoding, delimiter, quotation);
 

@@ -456,6 +456,7 @@ namespace DradeLin.Runtime.Cybelor.Edit.Ex {
 
                         if (!pi.DoPageEndEvent) {
 
+                            pi.DoPageEndEvent = true;
                             this.builder.SetActivePage(pi.PageIndex);
                             // PageEnd
                             foreach (ReportDetailEventRow detailEvent in this.pageEndEvts) {

@@ -182,7 +182,7 @@ namespace DradeLin.Runtime.Cybelor.Model.Input
 
             StringBuilder sb = new StringBuilder();
 
-            string[] propertyReplaceArray = propertyReplace.Split(';');
+            string[] propertyReplaceArray = propertyReplace.Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
 
             foreach (var propertyRepl in propertyReplaceArray)
             {

@@ -12,7 +12,9 @@ using DradeLin.Common.DataModel;
 using DradeLin.Common.Exceptions;
 using DradeLin.Common.Repository;
 using DradeLin.Runtime.Cybelor.Edit.Ex;
+using DradeLin.Runtime.Cybelor.Edit.Ex.ReportBuilder;
 using DradeLin.Runtime.Cybelor.Model;
+using DradeLin.Runtime.Cybelor.Model.Input;
 using DradeLin.Runtime.Cybelor.Model.Output;
 using DradeLin.Runtime.Cybelor.Plugin;
 using DradeLin.Runtime.Cybelor.Tests.Db;
@@ -112,6 +114,39 @@ namespace DradeLin.Runtime.Cybelor.Tests.Excel
             {
                 Assert.Equal(new[] { "|C001 Aoba Trading|||2279.99", "|1|1|2024/04/01|1200|120|1320" }, Rows(book.GetSheetAt(0)).Skip(10).Take(2));
             }
+        }
+
+        [Fact]
+        public void PagesLeftWithoutTheirPageEndGetItOnce()
+        {
+            // A second event reads three object rows and starts a page on the last one, while the
+            // first event's last pages still lack their page end.
+            var data = new ObjectInfo();
+            data.AddRow(1, "G001", "Note", "1", "2024/04/01");
+            data.AddRow(2, "G001", "Pen", "2", "2024/04/02");
+            data.AddRow(3, "G002", "Ink", "3", "2024/04/03");
+            FileInfo file = WithReport(r =>
+            {
+                string id = r.Basical[0].ReportId;
+                r.DataSource.Rows.Add("OBJ_GEN_ORDER", DataSourceType.Object, false, true, false, false, 0);
+                r.ReportEvent.Rows.Add("EV2", "OBJ_GEN_ORDER", EventOccurFactor.Event, 2);
+                r.ExcelReportEvent.Rows.Add(id, "EV2", DetailStartPosType.Continue, 0, 0);
+                r.ReportDetailEvent.Rows.Add(id, "EV2", "B2", EventOccurUnit.BreakBeforeFirst, "GHEAD", PageControlType.Break, PrintControlType.None, 0, false, null, 7);
+                r.EventBreakItem.Rows.Add(id, "EV2", "B2", "CUSTOMER_CODE", "CUSTOMER_CODE", 1);
+            }, id => Generate(id, i => i.SetObjectData("OBJ_GEN_ORDER", data), PrintDiv.Excel)).ResultData.GetOutputData().ReportFile;
+            using (IWorkbook book = WorkbookFactory.Create(file.FullName))
+            {
+                Assert.Equal(new[] { 1, 1 }, new[] { 2, 3 }.Select(i => Rows(book.GetSheetAt(i)).Count(r => r == "End of page")));
+            }
+        }
+
+        [Theory]
+        [InlineData(true, "0.07")]
+        [InlineData(false, "0.57")]
+        public void RoundingKeepsAValueAlreadyAtItsScale(bool up, string value)
+        {
+            decimal val = decimal.Parse(value, CultureInfo.InvariantCulture);
+            Assert.Equal(val, up ? ReportBuilderUtil.RoundUp(val, 2) : ReportBuilderUtil.RoundDown(val, 2));
         }
 
         [Theory]

@@ -7,6 +7,7 @@ using DradeLin.Common.DataModel;
 using DradeLin.Common.Exceptions;
 using DradeLin.Common.Repository;
 using DradeLin.Common.Resources;
+using DradeLin.Runtime.Cybelor.DataAccess.Csv;
 using DradeLin.Runtime.Cybelor.DataAccess.Sql.Generator.SqlServer;
 using DradeLin.Runtime.Cybelor.Exceptions;
 using DradeLin.Runtime.Cybelor.Model;
@@ -33,6 +34,26 @@ namespace DradeLin.Runtime.Cybelor.Tests.Generate
             ResultData result = BehindLicenceCheck.Generate(input).ResultData;
 
             Assert.Equal(GEN_ORDERS, File.ReadAllText(result.CsvFile.FullName));
+        }
+
+        [Fact]
+        public void CsvReaderWithNoDataSourceHandsOutItsRowsThroughItsParser()
+        {
+            InputData input = Csv("SAMPLE_GEN_CSV");
+            input.SetInputCsvFilePath("CSV_GEN_ORDER", DataFile("gen_orders.csv"));
+            var common = new CommonRuntimeData(input) { RepositoryData = new FileRepositoryLoader().Load(input.ReportId, RuntimeExecuteType.PrintReport, null) };
+
+            DataObject data = new DefaultCsvReaderPlugin { CommonData = common }.Execute("CSV_GEN_ORDER");
+            data.Init();
+            var ids = new List<object>();
+            while (data.Read())
+            {
+                ids.Add(data.GetCurrentData("ORDER_ID"));
+            }
+            data.Close();
+
+            Assert.False(data.CacheFlg);
+            Assert.Equal(new object[] { 1, 2, 3 }, ids);
         }
 
         [Fact]

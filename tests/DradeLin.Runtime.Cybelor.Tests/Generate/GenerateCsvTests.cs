@@ -68,6 +68,16 @@ namespace DradeLin.Runtime.Cybelor.Tests.Generate
         }
 
         [Fact]
+        public void CsvIsWrittenUnquotedWhenNoQuotationIsSet()
+        {
+            WithServerSettings(() =>
+            {
+                ResultData result = BehindLicenceCheck.Generate(Sample01Csv()).ResultData;
+                Assert.StartsWith("2,C002,Smith, \"Jr.\" & Co,350.50,", File.ReadAllText(result.CsvFile.FullName));
+            }, "OutputCsv.Quotation=");
+        }
+
+        [Fact]
         public void AsyncRunInsertsItsHistoryInProgressAndUpdatesItWhenDone()
         {
             InputData input = new InputData() { ReportId = "SAMPLE_GEN_PLUGIN", Async = true };

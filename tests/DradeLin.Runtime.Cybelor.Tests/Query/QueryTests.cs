@@ -127,25 +127,50 @@ namespace DradeLin.Runtime.Cybelor.Tests.Query
         {
             InputData input = Input(ORDER, "P_DATES=2024/04/03,2024/04/10");
             input.SetQueryLock(ORDER, QueryLockKind.SelectiveTable);
+            string sql = Sql(database, Lang.Default, input);
+            Assert.Contains(lockPhrase, sql);
+            Assert.Contains(join, sql);
+            Assert.Contains(condition, sql);
+        }
+
+        [Fact]
+        public void PositionalLanguageWritesEveryParameterAsAMarker()
+        {
+            string sql = Sql(Database.PostgreSQL, Lang.JAVA, Input(ORDER, "P_CUSTOMER=C001;P_CODES=C001,C003;P_DATES=2024/04/03,2024/04/10;P_NAME_PART=a"));
+            Assert.Contains("O.CUSTOMER_CODE = ? AND O.CUSTOMER_CODE IN (?, ?) AND O.ORDER_DATE BETWEEN ? AND ? AND C.CUSTOMER_NAME LIKE ", sql);
+            Assert.DoesNotContain("@", sql);
+        }
+
+        [Fact]
+        public void SkippedConditionClosingAGroupClosesItsParenthesis()
+        {
+            // P_MIN opens a group that the missing P_MAX closes.
+            string sql = Sql(Database.PostgreSQL, Lang.Default, Input(ORDER, "P_MIN=400"), q => q.QueryCondition.First(c => c.ParameterId == "P_MIN").DependConditionNo = 6);
+            Assert.EndsWith(" AND (O.AMOUNT > @P_MIN ) ORDER BY O.ORDER_ID", sql);
+        }
+
+        /// <summary>The SELECT of the sample query for the database and language, its definition changed.</summary>
+        private static string Sql(Database database, Lang lang, InputData input, Action<CommonQuery> change = null)
+        {
             Dictionary<string, CommonQuery> queries = RepositoryLoaderFactory.GetLoader(true).Load(input.QueryIdList, RuntimeExecuteType.PrintQuery, null).QueryDic;
-            // The generator for SQL Server (and PostgreSQL) reads the project's database.
+            change?.Invoke(queries[ORDER]);
+            // The generator for SQL Server (and PostgreSQL) reads the project's database; operators read its language.
             ProjectConfig.ProjectInfoRow info = ProjectConfigManager.GetProjectInfo();
             Database saved = info.Database;
+            Lang savedLang = info.Lang;
             info.Database = database;
-            string sql;
+            info.Lang = lang;
             try
             {
                 var args = new object[] { queries, queries[ORDER], input.GetQueryInfo(ORDER, queries[ORDER]), input };
                 Type type = database == Database.Oracle ? typeof(OracleQueryGenerator) : database == Database.Symfoware ? typeof(SymfowareQueryGenerator) : typeof(SqlServerQueryGenerator);
-                sql = ((BaseQueryGenerator)Activator.CreateInstance(type, args)).GenerateQuery(QueryType.Select);
+                return ((BaseQueryGenerator)Activator.CreateInstance(type, args)).GenerateQuery(QueryType.Select);
             }
             finally
             {
                 info.Database = saved;
+                info.Lang = savedLang;
             }
-            Assert.Contains(lockPhrase, sql);
-            Assert.Contains(join, sql);
-            Assert.Contains(condition, sql);
         }
 
         [Fact]

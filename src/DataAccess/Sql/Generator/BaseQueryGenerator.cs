@@ -524,6 +524,12 @@ namespace DradeLin.Runtime.Cybelor.DataAccess.Sql.Generator
                 {
                     throw new ListSystemException("E92083", queryCondition.ParameterId);   // 必須エラー
                 }
+                // A skipped condition that closes an open group still closes its parenthesis.
+                if (dependCondition && queryCondition.ConditionNo == queryCondition.DependConditionNo)
+                {
+                    dependCondition = false;
+                    return " )";
+                }
                 return "";
             }
 

@@ -106,9 +106,9 @@ namespace DradeLin.Runtime.Cybelor.Edit.Ex.ReportBuilder
 				/// <returns>処理結果</returns>
 				public static decimal RoundUp(decimal val, int scale)
 				{
-						double target = decimal.ToDouble(val);
+						decimal target = val;
 						//指定された小数点以下の桁数に丸めるための倍率
-						double pow = Math.Pow(10, scale);
+						decimal pow = (decimal)Math.Pow(10, scale);
 						// Positive values go to Ceiling and zero or negative values go to Floor,
 						// so the value always moves away from zero; e.g. 1.21 at scale 1 gives 1.3
 						// and -1.21 gives -1.3.
@@ -122,10 +122,9 @@ namespace DradeLin.Runtime.Cybelor.Edit.Ex.ReportBuilder
 								//マイナスの場合は切り捨て
 								target = (Math.Floor(target * pow) / pow);
 						}
-						// The arithmetic runs in double, so decimal precision beyond double range
-						// or digits is lost, and a value already on the boundary can be pushed one
-						// step by binary representation error.
-						return Convert.ToDecimal(target);
+						// The arithmetic runs in decimal, so a value already on the boundary stays
+						// where it is.
+						return target;
 				}
 
 				/// <summary>
@@ -138,9 +137,9 @@ namespace DradeLin.Runtime.Cybelor.Edit.Ex.ReportBuilder
 				/// <returns>処理結果</returns>
 				public static decimal RoundDown(decimal val, int scale)
 				{
-						double target = decimal.ToDouble(val);
+						decimal target = val;
 						//指定された小数点以下の桁数に丸めるための倍率
-						double pow = Math.Pow(10, scale);
+						decimal pow = (decimal)Math.Pow(10, scale);
 						// Positive values go to Floor and others to Ceiling, so the value always
 						// moves toward zero; e.g. 1.29 at scale 1 gives 1.2 and -1.29 gives -1.2.
 						if (val > 0)
@@ -153,7 +152,7 @@ namespace DradeLin.Runtime.Cybelor.Edit.Ex.ReportBuilder
 								//マイナスの場合は切り上げ
 								target = (Math.Ceiling(target * pow) / pow);
 						}
-						return Convert.ToDecimal(target);
+						return target;
 				}
 
 				#endregion

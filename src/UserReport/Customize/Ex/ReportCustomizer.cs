@@ -850,12 +850,12 @@ namespace DradeLin.Runtime.Cybelor.UserReport.Customize.Ex
             string templateExt = Path.GetExtension(templateName).ToLower();
             // A culture file must have the same extension as the template. That is the uploaded
             // template's extension when one is sent, and the stored template's extension
-            // otherwise. With no stored template the upload is rejected.
+            // otherwise. With no stored template, or no key folder yet, the upload is rejected.
             if (string.IsNullOrEmpty(tempUpload))
             {
                 // テンプレートのアップロードがなかったら、元のファイルから拡張子をとる。
                 string templateidentify = string.Format("{0}.*", baseName);
-                string[] files = Directory.GetFiles(keyPath, templateidentify);
+                string[] files = string.IsNullOrEmpty(keyPath) ? new string[0] : Directory.GetFiles(keyPath, templateidentify);
                 if (files.Length == 1)
                 {
                     templateExt = Path.GetExtension(files[0]).ToLower();

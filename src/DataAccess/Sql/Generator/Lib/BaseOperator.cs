@@ -85,9 +85,9 @@ namespace DradeLin.Runtime.Cybelor.DataAccess.Sql.Generator.Lib
         /// <param name="list"></param>
         public virtual void CreatePhraseByParameter(StringBuilder rightBuf, string parameterId, List<object> list)
         {
-            // For Lang.JAVA a positional "?" is emitted; otherwise a named parameter is written as
-            // the bind character plus the ID.
-            rightBuf.Append(lang == Lang.JAVA ? "?" : bindChar + parameterId);
+            // For a language that binds by position (any but Lang.Default) a positional "?" is
+            // emitted; otherwise a named parameter is written as the bind character plus the ID.
+            rightBuf.Append(lang != Lang.Default ? "?" : bindChar + parameterId);
         }
 
         /// <summary>

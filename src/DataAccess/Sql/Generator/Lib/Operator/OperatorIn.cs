@@ -69,7 +69,7 @@ namespace DradeLin.Runtime.Cybelor.DataAccess.Sql.Generator.Lib.Operator
                     rightBuf.Append(", ");
                 }
                 // パラメータ名置換内容
-                rightBuf.Append(this.lang == Lang.CS ? "?" : this.bindChar + parameterId + "in" + (i + 1));
+                rightBuf.Append(this.lang != Lang.Default ? "?" : this.bindChar + parameterId + "in" + (i + 1));
             }
             rightBuf.Append(")");
         }

@@ -53,9 +53,9 @@ namespace DradeLin.Runtime.Cybelor.DataAccess.Sql.Generator.Lib.Operator
     /// <param name="list">パラメータリスト</param>
     public override void CreatePhraseByParameter(StringBuilder rightBuf, string parameterId, List<object> list)
     {
-			// For C# the % is appended in SQL through combineStr after the "?" marker; otherwise
-			// only the bound name is written, so the bound value must carry its own %.
-			rightBuf.Append((lang == Lang.CS) ? "?" + combineStr + "'%'" : bindChar + parameterId);
+			// For a positional language the % is appended in SQL through combineStr after the "?"
+			// marker; otherwise only the bound name is written, so the bound value must carry its own %.
+			rightBuf.Append((lang != Lang.Default) ? "?" + combineStr + "'%'" : bindChar + parameterId);
     }
 
     /// <summary>

@@ -53,9 +53,9 @@ namespace DradeLin.Runtime.Cybelor.DataAccess.Sql.Generator.Lib.Operator
         /// <history>Ver1.0.0:2015/05/21</history>
         public override void CreatePhraseByParameter(StringBuilder rightBuf, string parameterId, System.Collections.Generic.List<object> list)
         {
-            // For CS, % is joined on both sides of the ? placeholder. In named-parameter form the
-            // bound value must carry both wildcards itself.
-            rightBuf.Append(this.lang == GL.Lang.CS
+            // For a positional language, % is joined on both sides of the ? placeholder. In
+            // named-parameter form the bound value must carry both wildcards itself.
+            rightBuf.Append(this.lang != GL.Lang.Default
                 ? @"'%'" + this.combineStr + "?" + this.combineStr + @"'%'"
                 : this.bindChar + parameterId);
         }

@@ -51,10 +51,10 @@ namespace DradeLin.Runtime.Cybelor.DataAccess.Sql.Generator.Lib.Operator
         /// <history>Ver1.0.0:2015/05/21</history>
         public override void CreatePhraseByParameter(StringBuilder rightBuf, string parameterId, System.Collections.Generic.List<object> list)
         {
-            // For CS the leading % is joined in SQL with combineStr and a positional ?
-            // placeholder. For other languages only the named bind parameter is written, so the %
+            // For a positional language the leading % is joined in SQL with combineStr and a ?
+            // placeholder. For the default only the named bind parameter is written, so the %
             // wildcard must already be in the bound value, as LikeEscape adds it.
-            rightBuf.Append(this.lang == GL.Lang.CS
+            rightBuf.Append(this.lang != GL.Lang.Default
                 ? @"'%'" + this.combineStr + "?"
                 : this.bindChar + parameterId);
         }

@@ -53,9 +53,9 @@ namespace DradeLin.Runtime.Cybelor.DataAccess.Sql.Generator.Lib.Operator
 		{
             // The suffix used in the two bind names differs for Oracle (and PostgreSQL).
             string c = (database == Database.Oracle || database == Database.PostgreSQL) ? "bt" : "#";
-            // .NET uses two positional placeholders; other languages get two named binds built
-            // from the parameter ID with suffixes A and B, one for each bound.
-            string text = (lang == Lang.CS)
+            // A positional language uses two positional placeholders; the default gets two named
+            // binds built from the parameter ID with suffixes A and B, one for each bound.
+            string text = (lang != Lang.Default)
                 ? "? AND ?"
                 : string.Format("{0}{1}{4}A AND {2}{3}{4}B", this.bindChar, parameterId, this.bindChar, parameterId, c);
 

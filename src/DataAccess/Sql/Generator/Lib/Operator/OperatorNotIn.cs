@@ -79,10 +79,10 @@ namespace DradeLin.Runtime.Cybelor.DataAccess.Sql.Generator.Lib.Operator
 				{
 					rightBuf.Append(", ");
 				}
-				// C# output uses positional "?" markers, one per list item; otherwise names are
+				// A positional language uses "?" markers, one per list item; otherwise names are
 				// parameterId + "in" + a 1-based index, e.g. for id "X" with bind prefix ":" it
 				// gives :Xin1, :Xin2. An empty list yields "()".
-				rightBuf.Append((lang == Lang.CS) ? "?" : bindChar + parameterId + "in" + (cnt + 1));
+				rightBuf.Append((lang != Lang.Default) ? "?" : bindChar + parameterId + "in" + (cnt + 1));
 			}
 			rightBuf.Append(")");
 		}
