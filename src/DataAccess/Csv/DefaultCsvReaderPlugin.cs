@@ -197,9 +197,20 @@ namespace DradeLin.Runtime.Cybelor.DataAccess.Csv
             // FileShare.Read lets other readers open the file while the parser holds it, but
             // blocks writers.
             var fs = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.Read);
+            return GetTextFieldParser(csvDef, new StreamReader(fs, GetCsvEncoding(csvDef)));
+        }
+
+        /// <summary>
+        /// リーダーからcsvを読むTextFieldParser取得処理
+        /// </summary>
+        /// <param name="csvDef">CSV定義体</param>
+        /// <param name="reader">csvファイルのリーダー</param>
+        /// <returns>TextFieldParserを返却</returns>
+        private TextFieldParser GetTextFieldParser(CommonCsv csvDef, TextReader reader)
+        {
             // HasFieldsEnclosedInQuotes lets a quoted field contain the delimiter or line breaks,
             // so one record may span several physical lines.
-            return new TextFieldParser(fs, GetCsvEncoding(csvDef)) { TextFieldType = FieldType.Delimited, Delimiters = new string[] { EnumUtil.GetFileSeparater(csvDef.Csv[0].Delimiter) }, HasFieldsEnclosedInQuotes = true };//ファイルのセパレータを設定する。
+            return new TextFieldParser(reader) { TextFieldType = FieldType.Delimited, Delimiters = new string[] { EnumUtil.GetFileSeparater(csvDef.Csv[0].Delimiter) }, HasFieldsEnclosedInQuotes = true };//ファイルのセパレータを設定する。
         }
 
         /// <summary>
@@ -333,7 +344,7 @@ namespace DradeLin.Runtime.Cybelor.DataAccess.Csv
                 // ファイルを開く
                 // Records are counted as the reader parses them, so a quoted field with line
                 // breaks counts once.
-                using (TextFieldParser parser = new TextFieldParser(sr) { TextFieldType = FieldType.Delimited, Delimiters = new string[] { EnumUtil.GetFileSeparater(csv.Csv[0].Delimiter) }, HasFieldsEnclosedInQuotes = true })
+                using (TextFieldParser parser = GetTextFieldParser(csv, sr))
                 {
                     while (!parser.EndOfData)
                     {
