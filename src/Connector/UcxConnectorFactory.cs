@@ -22,21 +22,12 @@ namespace DradeLin.Runtime.Cybelor.Connector
         /// </summary>
         public static void Execute(CommonRuntimeData common)
         {
-            InputData inputData = common.InputData;
-
             // ユーザ様式印刷を行うかチェック
             // ユーザ帳票モード以外は未実行
-
-            Predicate<PrintInfo> match = delegate(PrintInfo r)
-            {
-                return r.PrintDiv != PrintDiv.None && r.RuntimeMode == RuntimeMode.UcxCreateCsv;
-            };
-
-            if (common.InputData.PrintInfoList.Exists(match))
+            if (common.InputData.PrintInfoList.Exists(r => r.PrintDiv != PrintDiv.None && r.RuntimeMode == RuntimeMode.UcxCreateCsv))
             {
                 CreateConnector(common).Execute();
             }
-            return;
         }
 
         /// <summary>
@@ -45,8 +36,7 @@ namespace DradeLin.Runtime.Cybelor.Connector
         /// <returns>プラグインオブジェクト</returns>
         private static IListPlugin CreateConnector(CommonRuntimeData common)
         {
-            IListPlugin connectorPlugin;
-            connectorPlugin = (IListPlugin)AssemblyLoader.Load(
+            IListPlugin connectorPlugin = (IListPlugin)AssemblyLoader.Load(
                 "DradeLin.Runtime.Reporting.Ucx.dll", "DradeLin.Runtime.Reporting.Ucx.Connector.UcxConnector");
             connectorPlugin.CommonData = common;
             return connectorPlugin;

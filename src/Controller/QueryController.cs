@@ -131,12 +131,12 @@ namespace DradeLin.Runtime.Cybelor.Controller
         private void ClearCountQuery(InputData inputData)
         {
             // 件数取得フラグをクリア
-            foreach (string squeryId in inputData.QueryIdList)
+            foreach (string queryId in inputData.QueryIdList)
             {
                 // Query IDs without an info entry are skipped rather than failing.
-                if (inputData.QueryInfoDic.ContainsKey(squeryId))
+                if (inputData.QueryInfoDic.ContainsKey(queryId))
                 {
-                    QueryInfo queryInfo = inputData.QueryInfoDic[squeryId];
+                    QueryInfo queryInfo = inputData.QueryInfoDic[queryId];
                     queryInfo.CountQuery = false;
                 }
             }

@@ -186,9 +186,9 @@ namespace DradeLin.Runtime.Cybelor.Dao
                     // the WHERE text built by GetSqlCondition.
                     SetFindByParameterBindPrarameter(cmd, condition);
 
-                    int num = cmd.ExecuteNonQuery();
-                    logger.Info(Word.DeleteCount + "=" + num);
-                    return num;
+                    int deleteCount = cmd.ExecuteNonQuery();
+                    logger.Info(Word.DeleteCount + "=" + deleteCount);
+                    return deleteCount;
                 }
             }
             catch (DbException ex)
@@ -257,9 +257,9 @@ namespace DradeLin.Runtime.Cybelor.Dao
                     // must not be null here.
                     BindParameter(cmd, "NO", outputData.PrintInfo.No);
 
-                    int num = cmd.ExecuteNonQuery();
-                    logger.Info(string.Format("{0}: {1}{2}", Word.UpdateCount, num, Word.Count));
-                    return num;
+                    int updateCount = cmd.ExecuteNonQuery();
+                    logger.Info(string.Format("{0}: {1}{2}", Word.UpdateCount, updateCount, Word.Count));
+                    return updateCount;
                 }
             }
             catch (DbException ex)
@@ -706,7 +706,7 @@ namespace DradeLin.Runtime.Cybelor.Dao
             outputData.RegistDate = DbUtil.GetString(reader, i++);
             List<string> categoryList = new List<string>();
             // Only the four category columns that GetSqlSelect names are read.
-            foreach (string category in this.categoryColumnIdList.GetRange(0, 4))
+            foreach (string columnId in this.categoryColumnIdList.GetRange(0, 4))
             {
                 categoryList.Add(DbUtil.GetString(reader, i++));
             }

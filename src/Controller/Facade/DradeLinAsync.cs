@@ -35,7 +35,7 @@ namespace DradeLin.Runtime.Cybelor.Controller.Facade
 
                 //AzureのWebApplicationの場合 CurrentCultureの引き継ぎ対応
                 bool? isThreadCulture = (bool?)param["IsThreadCulture"];
-                if (isThreadCulture != null && isThreadCulture == (bool?)true)
+                if (isThreadCulture != null && isThreadCulture == true)
                 {
                     string cultureName = param["RuntimeCulture"] != null ? Convert.ToString(param["RuntimeCulture"]) : null;
                     LbCultureInfo.SetThreadCulture(cultureName);

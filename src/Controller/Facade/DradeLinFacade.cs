@@ -79,10 +79,10 @@ namespace DradeLin.Runtime.Cybelor.Controller.Facade
                 manager.Begin(DbConnectKind.Repository);
 
                 // リポジトリデータのローディング
-                BaseRepositoryLoader load = RepositoryLoaderFactory.GetLoader(true);
-                // Loads by the query ID list in RUNNER mode, unlike Generate, which loads by a
-                // single report ID in NORMAL mode.
-                common.RepositoryData = load.Load(common.InputData.QueryIdList, RuntimeExecuteType.PrintQuery, manager.GetRepositoryTransaction()); // パフォーマンスの観点で、キャッシュは行わない。開始終了ログは呼び出し先起動時にしている。
+                BaseRepositoryLoader repositoryLoader = RepositoryLoaderFactory.GetLoader(true);
+                // Loads by the query ID list with PrintQuery, unlike Generate, which loads by a
+                // single report ID with PrintReport.
+                common.RepositoryData = repositoryLoader.Load(common.InputData.QueryIdList, RuntimeExecuteType.PrintQuery, manager.GetRepositoryTransaction()); // パフォーマンスの観点で、キャッシュは行わない。開始終了ログは呼び出し先起動時にしている。
 
                 // トランザクション開始（データ取得）
                 manager.Begin(DbConnectKind.Data);
@@ -316,7 +316,7 @@ namespace DradeLin.Runtime.Cybelor.Controller.Facade
             // データ更新前処理プラグインの起動
             pluginContainer.ExecuteFlgUpdatePlugin(manager);
 
-            // ListSenCorコネクタの起動
+            // ListCreatorコネクタの起動
             ListConnectorFactory.Execute(common);
             UcxConnectorFactory.Execute(common);
 
@@ -335,22 +335,22 @@ namespace DradeLin.Runtime.Cybelor.Controller.Facade
                 logger.Debug(MessageManager.GetMessage("I00203"));
                 repositoryConnect = manager.GetDataTransaction();
             }
-            Boolean sync2;
+            Boolean required;
             Boolean insert;
             // Web async: required and update, since the row was inserted before generation. Direct
             // synchronous call: optional insert. Call with sync false: required update of the row
             // GenerateASync inserted.
             if (IsWebAsync())
             {
-                sync2 = IsWebAsync();
+                required = IsWebAsync();
                 insert = !IsWebAsync();
             }
             else
             {
-                sync2 = !sync;
+                required = !sync;
                 insert = sync;
             }
-            RegistListOutputData(repositoryConnect, common.ResultData, sync2, insert);
+            RegistListOutputData(repositoryConnect, common.ResultData, required, insert);
             
 
             // ログ終了
@@ -506,10 +506,9 @@ namespace DradeLin.Runtime.Cybelor.Controller.Facade
                         {
                             if (type == CsvReportOutput.COPY || type == CsvReportOutput.MOVE)
                             {
-                                String blobFullPath = null;
                                 // Both COPY and MOVE upload the file. MOVE then deletes the local
                                 // file and keeps only the blob URI.
-                                blobFullPath = FileUtilWrapper.UploadBlob(blobKey, container, common.ResultData.CsvFile.Name, "text/comma-separated-values", common.ResultData.CsvFile.FullName);
+                                String blobFullPath = FileUtilWrapper.UploadBlob(blobKey, container, common.ResultData.CsvFile.Name, "text/comma-separated-values", common.ResultData.CsvFile.FullName);
 
                                 if (type == CsvReportOutput.MOVE)
                                 {
