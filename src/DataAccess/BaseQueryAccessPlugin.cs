@@ -314,8 +314,8 @@ namespace DradeLin.Runtime.Cybelor.DataAccess
                             throw new ListSystemException("E92080");
                         }
 
-                        string Type = (GetDatabaseKind() == Database.Oracle || GetDatabaseKind() == Database.PostgreSQL) ? "bt" : "#";
-                        SetParameter(bindChar + pOpe.ParameterId + ((i == 0) ? Type + "A" : Type + "B"), value);
+                        string suffix = (GetDatabaseKind() == Database.Oracle || GetDatabaseKind() == Database.PostgreSQL) ? "bt" : "#";
+                        SetParameter(bindChar + pOpe.ParameterId + ((i == 0) ? suffix + "A" : suffix + "B"), value);
                         continue;
                     }
 

@@ -408,7 +408,7 @@ namespace DradeLin.Runtime.Cybelor.DataAccess
 			if (database == Database.SqlServer || database == Database.Oracle || database == Database.PostgreSQL)
 			{
 				int maxCount = 0;
-				bool hasCache = false;
+				bool hasUncached = false;
 				if (this.common.IsGenerateReport)
 				{
 					foreach (ReportRepository report in this.common.RepositoryData.ReportRepositoryList)
@@ -416,20 +416,20 @@ namespace DradeLin.Runtime.Cybelor.DataAccess
 						maxCount += report.DataSource.Count(r => r.DataSourceType == DataSourceType.Database);
 						if (report.DataSource.Count(r => r.CacheFlg == false && r.DataSourceType == DataSourceType.Database) > 0)
 						{
-							hasCache = true;
+							hasUncached = true;
 						}
 					}
 				}
 				else
 				{
 					maxCount = this.common.InputData.QueryIdList.Count;
-					hasCache = !this.cache;
+					hasUncached = !this.cache;
 				}
 
 				DbConnect ctx = this.manager.GetDataTransaction();
 				if (maxCount > 1)
 				{
-					if (hasCache && ctx != null && !DbUtil.IsMultiCursor(ctx.Connection.ConnectionString, ctx.DataProvider))
+					if (hasUncached && ctx != null && !DbUtil.IsMultiCursor(ctx.Connection.ConnectionString, ctx.DataProvider))
 					{
 						throw new ListSystemException(database == Database.SqlServer ? "E92021" : "E92024");
 					}

@@ -46,7 +46,7 @@ namespace DradeLin.Runtime.Cybelor.DataAccess.Csv
                 // Azureの場合は入力CSVパスをAzureStorageInfoオブジェクトから取得
                 AzureStorageInfo azureInfo = this.CommonData.InputData.GetAzInputCsvFilePath(dataSourceId);
 
-                // Only LOCAL and CONATINER set a path; no storage info or another type leaves pathInput
+                // Only LOCAL_STORAGE and Blob set a path; no storage info or another type leaves pathInput
                 // null, which the empty-path check below turns into E92070.
                 switch (azureInfo?.AzureDirectoryType)
                 {

@@ -40,28 +40,28 @@ namespace DradeLin.Runtime.Cybelor.DataAccess.Object
             // スキーマ作成
             var dataTable = this.CreateDataTableSchema(dataSourceId, objectDef);
 
-            var tableToFill = objectData.GetDataTable();
+            var inputTable = objectData.GetDataTable();
 
             // The limit is checked before any row is copied, using whichever source will actually
             // be read: the DataTable if present, otherwise RowList.
             if (this.DataSource != null && this.DataSource.MaxRecordCheckFlg)
             {
                 // 最大件数設定値を超えていてるかのチェック
-                this.CheckMaxRecord(tableToFill != null ? tableToFill.Rows.Count : objectData.RowList.Count);
+                this.CheckMaxRecord(inputTable != null ? inputTable.Rows.Count : objectData.RowList.Count);
             }
 
             try
             {
                 // A supplied DataTable takes precedence; RowList is then ignored entirely.
-                if (tableToFill != null)
+                if (inputTable != null)
                 {
                     // Columns are matched by name before importing, so missing columns fail
                     // clearly instead of importing as null. Extra input columns are allowed and
                     // dropped by ImportRow.
-                    this.CheckItemId(dataSourceId, dataTable, tableToFill);
+                    this.CheckItemId(dataSourceId, dataTable, inputTable);
 
                     // テーブル高速設定処理
-                    foreach (DataRow row in tableToFill.Rows)
+                    foreach (DataRow row in inputTable.Rows)
                     {
                         dataTable.ImportRow(row);
                     }

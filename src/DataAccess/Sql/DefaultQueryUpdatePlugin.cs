@@ -20,10 +20,10 @@ namespace DradeLin.Runtime.Cybelor.DataAccess.Sql
         public override int ExecuteUpdate(string queryId)
         {
             // クエリの実行条件を満たすかどうかをチェックする
-            var inputData = this.CommonData.DataObjectContainer.GetDataObject(this.CommonQuery.QueryUpdateConditionItem[0].UpdateConditionQueryId);
+            var conditionData = this.CommonData.DataObjectContainer.GetDataObject(this.CommonQuery.QueryUpdateConditionItem[0].UpdateConditionQueryId);
             // Only the first update condition entry is checked; when its data object has no rows
             // the update is skipped and 0 is returned without reaching the zero-row check.
-            if (inputData.HasRows == false)
+            if (conditionData.HasRows == false)
             {
                 logger.Info(MessageManager.GetMessage("I00201"));
                 return 0;

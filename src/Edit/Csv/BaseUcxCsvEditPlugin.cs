@@ -218,8 +218,8 @@ namespace DradeLin.Runtime.Cybelor.Edit.Csv
                 {
                     // The value just added is the one for this transfer row. A type that added
                     // nothing would leave the previous row's value here, or fail on an empty list.
-                    var ImgVal = list[(list.Count - 1)];
-                    if (ImgVal != null && !string.IsNullOrEmpty(ImgVal.ToString()))
+                    var imageValue = list[(list.Count - 1)];
+                    if (imageValue != null && !string.IsNullOrEmpty(imageValue.ToString()))
                     {
                         // UcxInfo is created on demand so the image file list has somewhere to
                         // live when the input carried no UcxInfo.
@@ -444,9 +444,7 @@ namespace DradeLin.Runtime.Cybelor.Edit.Csv
                         // separator, e.g. "R01" + "LST5" gives "R01LST5.pdf".
                         string outputFileName = string.IsNullOrEmpty(this.InputData.ReportFileName) ? InputData.RequestId + this.InputData.ReportId : InputData.ReportFileName;
                         outputFileName += ".pdf";
-                        string path = Path.Combine(outputDir, outputFileName);
-
-                        return path;
+                        return Path.Combine(outputDir, outputFileName);
                     }
                 default :
                     return null;

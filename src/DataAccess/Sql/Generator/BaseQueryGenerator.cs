@@ -231,7 +231,7 @@ namespace DradeLin.Runtime.Cybelor.DataAccess.Sql.Generator
                 {
                     // SortedList.Add throws ArgumentException on a duplicate key, so two items
                     // with the same GroupKey fail the whole query.
-                    groupByList.Add((Int32)queryItem.GroupKey, queryItem);
+                    groupByList.Add(queryItem.GroupKey, queryItem);
                 }
                 // A negative sort key marks descending order; GenerateOrderBy reads the sign
                 // again, so only the absolute value is used as the list position here.
@@ -385,7 +385,7 @@ namespace DradeLin.Runtime.Cybelor.DataAccess.Sql.Generator
                             }
                         }
 
-                        Boolean outerFlg = false;
+                        Boolean firstOnTerm = false;
                         if (queryCondition.CompareValueType == CompareValueType.JoinValue)
                         {
                             // Consecutive conditions on the same table pair add to the previous ON
@@ -416,9 +416,9 @@ namespace DradeLin.Runtime.Cybelor.DataAccess.Sql.Generator
                                         }
                                         from.Append(GenerateTable(queryTable));
                                         from.Append(" ON ");
-                                        // outerFlg marks the first term after ON, so
+                                        // firstOnTerm marks the first term after ON, so
                                         // GenerateCondition adds no leading AND/OR there.
-                                        outerFlg = true;
+                                        firstOnTerm = true;
                                         leftQueryTableKey = queryCondition.LeftQueryTableKey;
                                         rightQueryTableKey = queryCondition.RightQueryTableKey;
                                     }
@@ -426,7 +426,7 @@ namespace DradeLin.Runtime.Cybelor.DataAccess.Sql.Generator
                             }
                         }
 
-                        from.Append(GenerateCondition(queryCondition, outerFlg));
+                        from.Append(GenerateCondition(queryCondition, firstOnTerm));
                     }
                 }
             }

@@ -77,19 +77,17 @@ namespace DradeLin.Runtime.Cybelor.DataAccess.Sql.Generator.SqlServer
 				}
 				query.Append(" FOR UPDATE OF " + string.Join(", ", tables) + (lockTimeout == 0 ? " NOWAIT" : ""));
 			}
-			bool has = (lockTimeout != 0);
-			bool hasDefault = (has && lockTimeout == 0);
-			if (!has || hasDefault)
+			if (lockTimeout == 0)
 			{
 				return;
 			}
-			StringBuilder tmp = new StringBuilder();
+			StringBuilder timeoutSql = new StringBuilder();
 
-			tmp.Append(database == Database.PostgreSQL ? "SET LOCAL lock_timeout = " : "SET LOCK_TIMEOUT ");
-			tmp.Append((lockTimeout * 1000).ToString());
-			tmp.Append(database == Database.PostgreSQL ? "; " : " ");
+			timeoutSql.Append(database == Database.PostgreSQL ? "SET LOCAL lock_timeout = " : "SET LOCK_TIMEOUT ");
+			timeoutSql.Append((lockTimeout * 1000).ToString());
+			timeoutSql.Append(database == Database.PostgreSQL ? "; " : " ");
 
-			query.Insert(0, tmp.ToString());
+			query.Insert(0, timeoutSql.ToString());
 		}
 
 		#endregion

@@ -69,11 +69,11 @@ namespace DradeLin.Runtime.Cybelor.DataAccess.Sql.Generator.Lib.Operator
 
             // Oracle (and PostgreSQL, whose bind names end at "#") gets a letter suffix while other
             // databases get "#", so with bind char ":" and id P1 Oracle yields ":P1btA AND :P1btB".
-            string hash = database == Database.Oracle || database == Database.PostgreSQL ? "bt" : "#";
+            string suffix = database == Database.Oracle || database == Database.PostgreSQL ? "bt" : "#";
             // A positional language takes "?" markers, as the other operators write them, so two
             // are written for the lower and upper bound.
             string phrase = lang != Lang.Default ? "? AND ?"
-                : string.Format("{0}{1}{4}A AND {2}{3}{4}B", bindChar, parameterId, bindChar, parameterId, hash);
+                : string.Format("{0}{1}{4}A AND {2}{3}{4}B", bindChar, parameterId, bindChar, parameterId, suffix);
 
             rightBuf.Append(phrase);
         }

@@ -52,14 +52,14 @@ namespace DradeLin.Runtime.Cybelor.DataAccess.Sql.Generator.Lib.Operator
         public override void CreatePhraseByParameter(StringBuilder rightBuf, string parameterId, System.Collections.Generic.List<object> list)
 		{
             // The suffix used in the two bind names differs for Oracle (and PostgreSQL).
-            string c = (database == Database.Oracle || database == Database.PostgreSQL) ? "bt" : "#";
+            string suffix = (database == Database.Oracle || database == Database.PostgreSQL) ? "bt" : "#";
             // A positional language uses two positional placeholders; the default gets two named
             // binds built from the parameter ID with suffixes A and B, one for each bound.
-            string text = (lang != Lang.Default)
+            string phrase = (lang != Lang.Default)
                 ? "? AND ?"
-                : string.Format("{0}{1}{4}A AND {2}{3}{4}B", this.bindChar, parameterId, this.bindChar, parameterId, c);
+                : string.Format("{0}{1}{4}A AND {2}{3}{4}B", this.bindChar, parameterId, this.bindChar, parameterId, suffix);
 
-            rightBuf.Append(text);
+            rightBuf.Append(phrase);
 		}
 
         #region 定数
