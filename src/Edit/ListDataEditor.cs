@@ -73,7 +73,7 @@ namespace DradeLin.Runtime.Cybelor.Edit
             breakItemIdList = new List<string>();
 
             // CSV editing runs when a form prints to CSV outside the UcxCreateCsv mode, or when
-            // any form is in CsvConvert mode. It is skipped when the caller already supplies a
+            // any form is in BATCH mode. It is skipped when the caller already supplies a
             // finished CSV through LcInputCsvFilePath.
             this.execCsvEdit = this.common.InputData.PrintInfoList.Exists(r =>
                 (r.PrintDiv == PrintDiv.CSV && r.RuntimeMode != RuntimeMode.UcxCreateCsv) || r.RuntimeMode == RuntimeMode.BATCH) &&
@@ -113,13 +113,13 @@ namespace DradeLin.Runtime.Cybelor.Edit
             #endregion
 
             #region Transのdetail取得
-            // Resolves QueryColumnNo for Sub and SumItem transfers up front, so the plugins can
+            // Resolves QueryColumnNo for Data and Scala transfers up front, so the plugins can
             // read columns by number while records stream.
             foreach (ReportRepository reportRepository in this.common.RepositoryData.ReportRepositoryList)
             {
                 foreach (ReportRepository.DataTransferRow trans in reportRepository.DataTransfer)
                 {
-                    // Only Sub and SumItem transfers need a column number, so every other transfer
+                    // Only Data and Scala transfers need a column number, so every other transfer
                     // type is left as it is.
                     if (trans.TransferType == TransferType.Data || trans.TransferType == TransferType.Scala)
                     {
@@ -143,10 +143,10 @@ namespace DradeLin.Runtime.Cybelor.Edit
                            string.IsNullOrEmpty(trans.EventId))
                         {
                             ReportRepository.DataSourceDataTable dataSourceTable = reportRepository.DataSource;
-                            ReportRepository.DataSourceRow d = dataSourceTable.FirstOrDefault(r => r.DataSourceId == trans.DataSourceId);
+                            ReportRepository.DataSourceRow dataSource = dataSourceTable.FirstOrDefault(r => r.DataSourceId == trans.DataSourceId);
                             // GetColumnNo dereferences the data source, so every such transfer
                             // must reference a DataSourceId present in this repository.
-                            trans.QueryColumnNo = GetColumnNo(d, trans);
+                            trans.QueryColumnNo = GetColumnNo(dataSource, trans);
                         }
 
                     }
@@ -216,7 +216,7 @@ namespace DradeLin.Runtime.Cybelor.Edit
                 //DataEditExPluginあり(Excel拡張モード)
                 BaseDataEditExPlugin exEditPlugin = this.GetDataEditExPlugin(dataObject);
                 //ユーザCSV編集プラグインあり(CSV加工モード)
-                BaseUcxCsvEditPlugin ucxCsvEditPolugin = this.GetUcxDataEditPlugin(dataObject);
+                BaseUcxCsvEditPlugin ucxCsvEditPlugin = this.GetUcxDataEditPlugin(dataObject);
                 
                 while (dataObject.Read())
                 {
@@ -243,13 +243,13 @@ namespace DradeLin.Runtime.Cybelor.Edit
                     //CSV加工
                     if (this.execUcxEdit)
                     {
-                        if (ucxCsvEditPolugin.IsUcxMainData(dataObject))
+                        if (ucxCsvEditPlugin.IsUcxMainData(dataObject))
                         {
                             // The index counts processed records across all data objects, not per
                             // form. So only the very first record of the whole run is flagged as
                             // the first form.
-                            ucxCsvEditPolugin.IsFirstExecuteForm = (index == 0 ? true : false);
-                            ucxCsvEditPolugin.ProcRecord();
+                            ucxCsvEditPlugin.IsFirstExecuteForm = (index == 0 ? true : false);
+                            ucxCsvEditPlugin.ProcRecord();
                             index++;
                         }
                     }
@@ -492,26 +492,26 @@ namespace DradeLin.Runtime.Cybelor.Edit
             string reportId = dataObject.DataInfo.ReportId;
 
             //プラグインクラスのインスタンス取得
-            BaseUcxCsvEditPlugin csvEditPlugin = this.GetUcxDataEditPlugin(reportId);
-            if (csvEditPlugin != null)
+            BaseUcxCsvEditPlugin ucxCsvEditPlugin = this.GetUcxDataEditPlugin(reportId);
+            if (ucxCsvEditPlugin != null)
             {
                 //編集プラグインに帳票データ情報をセットする
-                csvEditPlugin.DataObject = dataObject;
+                ucxCsvEditPlugin.DataObject = dataObject;
 
-                if (csvEditPlugin.IsUcxMainData(dataObject))
+                if (ucxCsvEditPlugin.IsUcxMainData(dataObject))
                 {
-                    csvEditPlugin.Init();
-                    this.csvFileObject = csvEditPlugin.FileObject;
+                    ucxCsvEditPlugin.Init();
+                    this.csvFileObject = ucxCsvEditPlugin.FileObject;
                 }
 
                 //1レコード1ファイル出力マスタ明細情報がなくても処理用に１レコード空の明細行データを作成する
                 if (this.common.ResultData.LcMultiNodDataReportIdList.Contains(reportId))
                 {
-                    csvEditPlugin.Write(new List<object>());
+                    ucxCsvEditPlugin.Write(new List<object>());
                 }
             }
 
-            return csvEditPlugin;
+            return ucxCsvEditPlugin;
         }
         #endregion
 
@@ -781,7 +781,7 @@ namespace DradeLin.Runtime.Cybelor.Edit
                     if (!string.IsNullOrEmpty(trans.TransItemId))
                     {
                         DataObject dataObject = null;
-                        // SumItem reads from its own data source's object. Other transfers read
+                        // Scala reads from its own data source's object. Other transfers read
                         // from the first main data object with the same source.
                         if (trans.TransferType == TransferType.Scala)
                         {

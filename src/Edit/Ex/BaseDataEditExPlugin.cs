@@ -154,12 +154,12 @@ namespace DradeLin.Runtime.Cybelor.Edit.Ex {
                 throw new ListApplicationException("E92230");
             }
 
-            string conifgPath = Path.Combine(targetDir, string.Format("{0}_Config.xlsx", this.InputData.ReportId));
+            string configPath = Path.Combine(targetDir, string.Format("{0}_Config.xlsx", this.InputData.ReportId));
 
-            if (File.Exists(conifgPath)) {
+            if (File.Exists(configPath)) {
 
                 // Create file object file.
-                var configFileObject = this.CreateConfigFileObject(conifgPath);
+                var configFileObject = this.CreateConfigFileObject(configPath);
 
                 // Configuration loader
                 var configReader = this.LoadConfigReader(configFileObject);
@@ -287,12 +287,12 @@ namespace DradeLin.Runtime.Cybelor.Edit.Ex {
             this.summaryInfo = new List<EventSummaryInfo>();
             string eventId = this.DataObject.DataInfo.ReportEvent.EventId;
             foreach (var sumItem in this.ReportRepository.EventSummaryItem.Where(d => d.ReportId == this.ReportId && d.EventId == eventId)) {
-                ReportDetailEventRow detailEvets = this.ReportRepository.ReportDetailEvent.SingleOrDefault(de => de.EventId == sumItem.EventId && de.DetailEventId == sumItem.DetailEventId);
+                ReportDetailEventRow detailEvent = this.ReportRepository.ReportDetailEvent.SingleOrDefault(de => de.EventId == sumItem.EventId && de.DetailEventId == sumItem.DetailEventId);
                 this.summaryInfo.Add(new EventSummaryInfo {
                     EventId = sumItem.EventId,
                     DetailEventId = sumItem.DetailEventId,
                     ItemId = sumItem.SummaryItemId,
-                    SummaryDetailEventId = detailEvets.SummaryEventId,
+                    SummaryDetailEventId = detailEvent.SummaryEventId,
                     IsAllAmount = sumItem.AllAmountFlg
                 });
             }
@@ -751,10 +751,10 @@ namespace DradeLin.Runtime.Cybelor.Edit.Ex {
             postPluginProc(this.DataObject, currentDetailEvent);
             this.builder.Context.IsPageEvent = isPageEvent;
 
-            var pageInfo2 = this.pageInfoList.Where(pi => pi.PageIndex == this.builder.Context.PageIndex)
+            var currentPageInfo = this.pageInfoList.Where(pi => pi.PageIndex == this.builder.Context.PageIndex)
                                               .SingleOrDefault();
-            if (pageInfo2 != null) {
-                this.UpdatePageInfoPageName(pageInfo2, this.builder.ActivePageName);
+            if (currentPageInfo != null) {
+                this.UpdatePageInfoPageName(currentPageInfo, this.builder.ActivePageName);
             }
 
             // set summary amount
@@ -981,15 +981,15 @@ namespace DradeLin.Runtime.Cybelor.Edit.Ex {
                         }
                         else {
 
-                            var amoundVal = this.GetTransferredData(detailEvent, transRow);
+                            var amountVal = this.GetTransferredData(detailEvent, transRow);
 
                             // At a group's start the total is not known yet, so it is written
                             // through the builder's summary handling rather than as a plain value.
                             if (detailEvent.OccurUnit == EventOccurUnit.DataStart || detailEvent.OccurUnit == EventOccurUnit.BreakBeforeFirst) {
-                                this.builder.PutBeforeSummaryValue(detailEvent.SectionId, transRow.ItemId, si, amoundVal);
+                                this.builder.PutBeforeSummaryValue(detailEvent.SectionId, transRow.ItemId, si, amountVal);
                             }
                             else {
-                                this.builder.PutValue(detailEvent.SectionId, transRow.ItemId, amoundVal);
+                                this.builder.PutValue(detailEvent.SectionId, transRow.ItemId, amountVal);
                             }
                         }
                     }
@@ -1105,8 +1105,7 @@ namespace DradeLin.Runtime.Cybelor.Edit.Ex {
             }
 
             var evtRow = this.ReportRepository.ReportEvent.Single(evt => evt.EventId == detailEvent.EventId);
-            var value = this.GetProcessFormatInfoValue(evtRow, fmtInf, formatter);
-            return value;
+            return this.GetProcessFormatInfoValue(evtRow, fmtInf, formatter);
         }
 
         /// <summary>
@@ -1219,11 +1218,10 @@ namespace DradeLin.Runtime.Cybelor.Edit.Ex {
                             break;
                     }
 
-                    decimal d;
                     // When a formatter is given, as it is for formulas, every value must parse as
                     // a decimal. Otherwise the expression passed to Compute would be malformed, so
                     // it fails early with details of the transfer row.
-                    if (formatter != null && !decimal.TryParse(val, out d)) {
+                    if (formatter != null && !decimal.TryParse(val, out _)) {
                         throw new ReportingSystemException("E50218", fmtInf.TransferRow.EventId,
                             fmtInf.TransferRow.DetailEventId,
                             fmtInf.TransferRow.SectionId,
@@ -1289,10 +1287,9 @@ namespace DradeLin.Runtime.Cybelor.Edit.Ex {
                     if (string.IsNullOrEmpty(fncVal)) {
                         throw new ReportingSystemException("E50214");
                     }
-                    decimal num;
                     // The digit count is checked as a decimal but converted with Convert.ToInt32,
                     // so a fractional value such as "1.5" passes this check.
-                    if (string.IsNullOrEmpty(fncDgt) || !decimal.TryParse(fncDgt, out num)) {
+                    if (string.IsNullOrEmpty(fncDgt) || !decimal.TryParse(fncDgt, out _)) {
                         throw new ReportingSystemException("E50213", fncDgt);
                     }
 
@@ -1317,10 +1314,10 @@ namespace DradeLin.Runtime.Cybelor.Edit.Ex {
 
                 // This string.Format also reads any literal braces left in the formula as format
                 // items.
-                string evalStr2 = string.Format(sb.ToString(), argAry.ToArray());
+                string resolvedEvalStr = string.Format(sb.ToString(), argAry.ToArray());
 
                 // 2. DataTable.Computeにより、計算実施。
-                ret = ReportBuilderUtil.Compute(evalStr2);
+                ret = ReportBuilderUtil.Compute(resolvedEvalStr);
             }
 
 

@@ -43,13 +43,13 @@ namespace DradeLin.Runtime.Cybelor.Edit.Ex
             var minReportIndex = allPageInfo.Min(p => p.ReportIndex);
 
             // 概要部のページ情報のみ取得
-            var temp = allPageInfo.Where(p => p.ReportIndex == minReportIndex).ToList();
+            var overviewPages = allPageInfo.Where(p => p.ReportIndex == minReportIndex).ToList();
 
             foreach (string breakId in breakItemIdList)
             {
                 if (isFirst)
                 {
-                    if (IsBreakItemAscending(temp, breakId))
+                    if (IsBreakItemAscending(overviewPages, breakId))
                     {
                         // A page without the key sorts as null, and NullValueLastComparer places
                         // nulls after every value.
@@ -65,7 +65,7 @@ namespace DradeLin.Runtime.Cybelor.Edit.Ex
                 }
                 else
                 {
-                    if (IsBreakItemAscending(temp, breakId))
+                    if (IsBreakItemAscending(overviewPages, breakId))
                     {
                         sortedPages = sortedPages.ThenBy(pi => pi.BreakInfo.ContainsKey(breakId) ? pi.BreakInfo[breakId] : null, new NullValueLastComparer());
                     }
