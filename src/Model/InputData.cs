@@ -642,14 +642,14 @@ namespace DradeLin.Runtime.Cybelor.Model
             sb.Append(Environment.NewLine).Append("ParameterDic:[");
             if (this.parameterDic != null && this.parameterDic.Count > 0)
             {
-                bool flg = true;
+                bool isFirst = true;
                 foreach (KeyValuePair<string, List<object>> item in parameterDic)
                 {
-                    if (!flg)
+                    if (!isFirst)
                     {
                         sb.Append(Environment.NewLine);
                     }
-                    flg = false;
+                    isFirst = false;
                     StringBuilder valStr = new StringBuilder();
                     foreach (object value in item.Value)
                     {

@@ -153,7 +153,7 @@ namespace DradeLin.Runtime.Cybelor.Plugin
                 bool? customizeEdit = this.common.InputData.CustomizeEdit;
                 // Requesting customised editing while no CSV edit plugin is configured is rejected
                 // with E70004 rather than falling back to the default.
-                if (customizeEdit == true && customizeEdit.HasValue == true)
+                if (customizeEdit == true)
                 {
                     throw new ListSystemException("E70004");
                 }
@@ -202,7 +202,7 @@ namespace DradeLin.Runtime.Cybelor.Plugin
             {
                 // ★カスタマイズENOからの指示があるのにExcelプラグインが使われなかったら例外を発生させる。
                 bool? customizeEdit = this.common.InputData.CustomizeEdit;
-                if (customizeEdit == true && customizeEdit.HasValue == true)
+                if (customizeEdit == true)
                 {
                     throw new ListSystemException("E70004");
                 }
@@ -252,7 +252,7 @@ namespace DradeLin.Runtime.Cybelor.Plugin
             {
                 // ★カスタマイズENOからの指示があるのにCSVプラグインが使われなかったら例外を発生させる。
                 bool? customizeEdit = this.common.InputData.CustomizeEdit;
-                if (customizeEdit == true && customizeEdit.HasValue == true)
+                if (customizeEdit == true)
                 {
                     throw new ListSystemException("E70004");
                 }
@@ -505,17 +505,17 @@ namespace DradeLin.Runtime.Cybelor.Plugin
         /// <summary>
         /// プラグインのキャスト
         /// </summary>
-        /// <param name="o">キャスト対象のプラグイン</param>
+        /// <param name="pluginObj">キャスト対象のプラグイン</param>
         /// <returns>プラグインファクトリ</returns>
-        private static BaseListPluginFactory CastPlugin(object o)
+        private static BaseListPluginFactory CastPlugin(object pluginObj)
         {
-            if (!(o is BaseListPluginFactory))
+            if (!(pluginObj is BaseListPluginFactory))
             {
-                // A null o would throw NullReferenceException here instead of E70005.
-                throw new ListSystemException("E70005", o.GetType().ToString());
+                // A null pluginObj would throw NullReferenceException here instead of E70005.
+                throw new ListSystemException("E70005", pluginObj.GetType().ToString());
             }
 
-            return (BaseListPluginFactory)o;
+            return (BaseListPluginFactory)pluginObj;
         }
 
         /// <summary>

@@ -199,7 +199,7 @@ namespace DradeLin.Runtime.Cybelor.Model.Input
         public string GetImageFileAll(string imageDir)
         {
             StringBuilder sb = new StringBuilder();
-            foreach (string iamgeFile in imageFileList)
+            foreach (string imageFile in imageFileList)
             {
                 if (sb.Length != 0)
                 {
@@ -207,11 +207,11 @@ namespace DradeLin.Runtime.Cybelor.Model.Input
                 }
                 if (string.IsNullOrEmpty(imageDir))
                 {
-                    sb.Append(iamgeFile);
+                    sb.Append(imageFile);
                 }
                 else
                 {
-                    sb.Append(Path.Combine(imageDir, iamgeFile));
+                    sb.Append(Path.Combine(imageDir, imageFile));
                 }
             }
             return sb.ToString();

@@ -227,15 +227,15 @@ namespace DradeLin.Runtime.Cybelor.Model.Output
         /// <returns>データを取得し続けている間はTrue</returns>
         private bool ReadNextRecord()
         {
-            bool flg = false;
+            bool recordRead = false;
             // A new array is made on every call. The array just shifted into currentRecord is
             // never overwritten by the look-ahead.
             nextRecord = new object[this.ColumnCount];
 
             if (dataSourceType == DataSourceType.Database)
             {
-                flg = dbReader.Read();
-                if (flg)
+                recordRead = dbReader.Read();
+                if (recordRead)
                 {
                     for (int i = 0; i < ColumnCount; i++)
                     {
@@ -247,13 +247,13 @@ namespace DradeLin.Runtime.Cybelor.Model.Output
             }
             else
             {
-                flg = !csvParser.EndOfData;
-                if (flg)
+                recordRead = !csvParser.EndOfData;
+                if (recordRead)
                 {
-                    var fileds = csvParser.ReadFields();
+                    var fields = csvParser.ReadFields();
                     // A line whose field count differs from the CSV definition stops the run
                     // instead of reading shifted columns.
-                    if (fileds.Count() != ColumnCount)
+                    if (fields.Count() != ColumnCount)
                     {
                         // CurrentRowIndex + 2 gives a 1-based line number for the row being read
                         // ahead. Example: after Init the index is -1, and the first data row is
@@ -263,17 +263,17 @@ namespace DradeLin.Runtime.Cybelor.Model.Output
                             , (CurrentRowIndex + 2).ToString()
                             , DataSourceId
                             , ColumnCount.ToString()
-                            , fileds.Count().ToString());
+                            , fields.Count().ToString());
                     }
                     for (int i = 0; i < ColumnCount; i++)
                     {
                         // Fields are converted by their position in the CSV definition. The column
                         // order of the file must match CommonCsv.CsvItem.
-                        nextRecord[i] = this.GetValue(CastCsvData(fileds, i));
+                        nextRecord[i] = this.GetValue(CastCsvData(fields, i));
                     }
                 }
             }
-            return flg;
+            return recordRead;
         }
 
         /// <summary>
