@@ -20,8 +20,7 @@ namespace DradeLin.Runtime.Cybelor.UserReport
             string extension = fileInfo.Extension.ToUpper();
             string className = extension == ".XLS" ?
                 "DradeLin.Runtime.Reporting.Axel.UserReport.XlsConfigFileObject" : "DradeLin.Runtime.Reporting.Axel.UserReport.XlsxConfigFileObject";
-            object obj = AssemblyLoader.Load(AppSettingsKey.LIBRARY_PATH, "DradeLin.Runtime.Reporting.Axel.dll", className);
-            return (BaseConfigFileObject)obj;
+            return (BaseConfigFileObject)AssemblyLoader.Load(AppSettingsKey.LIBRARY_PATH, "DradeLin.Runtime.Reporting.Axel.dll", className);
         }
 
     }

@@ -36,7 +36,7 @@ namespace DradeLin.Runtime.Cybelor.Util
         /// <param name="row"></param>
         public static void DebugEventInfo(this ILogger logger, ReportRepository.ReportDetailEventRow row)
         {
-            LoggerExtensions.DebugFormat(logger, "Occured Event. EventId={0} DetailEventId={1} OccurUnit={2} SectionId={3}",
+            logger.DebugFormat("Occured Event. EventId={0} DetailEventId={1} OccurUnit={2} SectionId={3}",
                 row.EventId,
                 row.DetailEventId,
                 row.OccurUnit.ToString(),
@@ -132,18 +132,18 @@ namespace DradeLin.Runtime.Cybelor.Util
             string resultMessage = null;
             if (e is ReportingSystemException && !String.IsNullOrEmpty(((ReportingSystemException)e).DetailErrorMessage))
             {
-                var reportR = (ReportingSystemException)e;
-                if (reportR.RuntimeMode == RuntimeMode.BATCH)
+                var reportingException = (ReportingSystemException)e;
+                if (reportingException.RuntimeMode == RuntimeMode.BATCH)
                 {
-                    resultMessage = String.Format("[{0}:{1}]{2}", Word.ListCreatorError, reportR.ErrorCode, reportR.DetailErrorMessage);
+                    resultMessage = String.Format("[{0}:{1}]{2}", Word.ListCreatorError, reportingException.ErrorCode, reportingException.DetailErrorMessage);
                 }
-                else if (reportR.RuntimeMode == RuntimeMode.ExcelExpansion)
+                else if (reportingException.RuntimeMode == RuntimeMode.ExcelExpansion)
                 {
-                    resultMessage = String.Format("[{0}]{1}", Word.ExcelError, reportR.DetailErrorMessage);
+                    resultMessage = String.Format("[{0}]{1}", Word.ExcelError, reportingException.DetailErrorMessage);
                 }
-                else if (reportR.RuntimeMode == RuntimeMode.UcxCreateCsv)
+                else if (reportingException.RuntimeMode == RuntimeMode.UcxCreateCsv)
                 {
-                    resultMessage = String.Format("[{0}]{1}", Word.SvfUcxError, reportR.DetailErrorMessage);
+                    resultMessage = String.Format("[{0}]{1}", Word.SvfUcxError, reportingException.DetailErrorMessage);
                 }
             }
             else if (e.InnerException is DbException)

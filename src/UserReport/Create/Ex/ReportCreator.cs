@@ -427,15 +427,15 @@ namespace DradeLin.Runtime.Cybelor.UserReport.Create.Ex
             string path = null;
 
             string kind = string.Empty;
-            string itemName = ProjectConfigManager.ProjectPath;
+            string projectPath = ProjectConfigManager.ProjectPath;
             switch (repoKind)
             {
                 case RepoKind.Excel:
-                    path = Path.Combine(itemName, PJPath.PROJECT_SERVER_REPORT);
+                    path = Path.Combine(projectPath, PJPath.PROJECT_SERVER_REPORT);
                     kind = Word.Report;
                     break;
                 case RepoKind.Csv:
-                    path = Path.Combine(itemName, PJPath.PROJECT_SERVER_CSV);
+                    path = Path.Combine(projectPath, PJPath.PROJECT_SERVER_CSV);
                     kind = Word.Csv;
                     break;
                 default:
@@ -454,8 +454,8 @@ namespace DradeLin.Runtime.Cybelor.UserReport.Create.Ex
         /// <param name="repoData">List of input repository</param>
         private void RegisterParameters(RepositoryData repoData)
         {
-            string itemName = ProjectConfigManager.ProjectPath;
-            string parameterPath = Path.Combine(itemName, PJPath.PROJECT_SERVER_PARAMETER);
+            string projectPath = ProjectConfigManager.ProjectPath;
+            string parameterPath = Path.Combine(projectPath, PJPath.PROJECT_SERVER_PARAMETER);
             string filePath = Path.Combine(parameterPath,
                 PJPath.RUNTIME_COMMON_PARAMETER_FILE + PJPath.REPOSITORY_EXTENDSION);
 
@@ -643,8 +643,8 @@ namespace DradeLin.Runtime.Cybelor.UserReport.Create.Ex
 
             // Copies template.
             string tempTemplatePath = userReportInfo.UploadTemplatePath[UserReportInfo.TEMPLATE];
-            string server = ProjectConfigManager.ProjectPath;
-            string layoutRoot = Path.Combine(server, PJPath.PROJECT_SERVER_LAYOUT);
+            string projectPath = ProjectConfigManager.ProjectPath;
+            string layoutRoot = Path.Combine(projectPath, PJPath.PROJECT_SERVER_LAYOUT);
 
             // Confirms uploaded template name and report ID.
             string uploadReportName = Path.GetFileName(tempTemplatePath);
@@ -688,7 +688,7 @@ namespace DradeLin.Runtime.Cybelor.UserReport.Create.Ex
                     destPath = Path.Combine(layoutRoot, fileName);
 
                     // Confirms uploaded file name and language file.
-                    this.ValidateCulture(key, fileName, userReportInfo.UploadTemplatePath["TEMPLATE"]);
+                    this.ValidateCulture(key, fileName, userReportInfo.UploadTemplatePath[UserReportInfo.TEMPLATE]);
 
                     FileUtil.Copy(tempfilePath, destPath, String.Empty, Word.Template, true);
                     registedPaths.Add(destPath);
@@ -1053,8 +1053,7 @@ namespace DradeLin.Runtime.Cybelor.UserReport.Create.Ex
         /// <returns>True:success, False:failure</returns>
         public bool DeleteUserReport(string reportId)
         {
-            bool result = this.DeleteUserReport(null, reportId);
-            return result;
+            return this.DeleteUserReport(null, reportId);
         }
 
 

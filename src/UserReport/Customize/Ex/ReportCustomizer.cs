@@ -486,17 +486,17 @@ namespace DradeLin.Runtime.Cybelor.UserReport.Customize.Ex
                 // The report ID is used here, not the template name. For example, report "R001"
                 // matches "R001_Config.*".
                 string configIdentify = string.Format("{0}_Config.*", userReportInfo.ReportId);
-                string[] config = Directory.GetFiles(keyPath, configIdentify);
-                if (config.Length == 1)
+                string[] configFiles = Directory.GetFiles(keyPath, configIdentify);
+                if (configFiles.Length == 1)
                 {
                     // コンフィグファイルをコピーして返却する
-                    string config2 = Path.Combine(userReportInfo.OutputDir, Path.GetFileName(config[0]));
+                    string outputConfigPath = Path.Combine(userReportInfo.OutputDir, Path.GetFileName(configFiles[0]));
                     // The key's own config is copied into the output folder, overwriting any file
                     // of the same name. A new config is generated only when the key has none.
-                    FileUtil.Copy(config[0], config2, null, Word.UserReportConfigFile, true);
-                    return config2;
+                    FileUtil.Copy(configFiles[0], outputConfigPath, null, Word.UserReportConfigFile, true);
+                    return outputConfigPath;
                 }
-                else if (config.Length > 1)
+                else if (configFiles.Length > 1)
                 {
                     // ERROR 【E92205】 ユーザ任意指定帳票の設定ファイルが複数存在します。
                     throw new ListApplicationException("E92205");
@@ -659,10 +659,10 @@ namespace DradeLin.Runtime.Cybelor.UserReport.Customize.Ex
                         }
 
                         // カスタムキーのパスを取得する
-                        string keyPath2 = this.GetKeyPath(userReportInfo, true);
+                        string customizeKeyPath = this.GetKeyPath(userReportInfo, true);
 
                         // すべてOKの場合、アップロードファイルの上書きを行う
-                        List<string> fileList = this.UploadFiles(userReportInfo, keyPath2);
+                        List<string> fileList = this.UploadFiles(userReportInfo, customizeKeyPath);
                         result.FileList = fileList;
 
                         if (SystemConfig.LogConfig.DefaultLoggerDebugTrace)
@@ -1140,11 +1140,11 @@ namespace DradeLin.Runtime.Cybelor.UserReport.Customize.Ex
             if (Directory.Exists(targetPath))
             {
                 // project/work以下のバックアップディレクトリへ再帰的にコピー
-                string projectPath = PathUtilWrapper.GetDirPath(AppSettingsKey.PROJECT_ROOT_PATH, PJPath.PROJECT_DIR);
-                string workPath = Path.Combine(projectPath, PJPath.PROJECT_ROOT_WORK_DIR);
-                string copPath = Path.Combine(workPath, sb.ToString());
-                FileUtil.CopyDirectory(targetPath, copPath, string.Empty, Word.Backup, Word.Make, false);
-                return copPath;
+                string projectsRootPath = PathUtilWrapper.GetDirPath(AppSettingsKey.PROJECT_ROOT_PATH, PJPath.PROJECT_DIR);
+                string workPath = Path.Combine(projectsRootPath, PJPath.PROJECT_ROOT_WORK_DIR);
+                string backupPath = Path.Combine(workPath, sb.ToString());
+                FileUtil.CopyDirectory(targetPath, backupPath, string.Empty, Word.Backup, Word.Make, false);
+                return backupPath;
             }
 
             return null;
